@@ -1,0 +1,8 @@
+/// <summary>
+/// Language names used as values for the LANG setting.
+/// </summary>
+public class LANGUAGE
+{
+    public static string RUSSIAN = "russian";
+	public static string ENGLISH = "english";
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+using RootMotion.FinalIK;
+using Inventory;
+
+public class MonsterSpawn : MonoBehaviour
+{
+
+}

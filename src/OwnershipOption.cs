@@ -1,0 +1,7 @@
+public enum OwnershipOption
+{
+    /// <summary>
+    /// Fixed keeps the creator as owner, Takeover needs no approval, and Request asks the owner.
+    /// </summary>
+    Fixed, Takeover, Request
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using CodeStage.AntiCheat.ObscuredTypes;
+
+public class RemoveUserFromClanMessageBox : MessageBox
+{
+    public ObscuredString userId = string.Empty;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to BaseTab.
+/// </summary>
+public class TabClans : BaseTab {
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+/// <summary>
+/// A sound event that is heard but not played, kept with its position, time, radius and the player
+/// who made it.
+/// </summary>
+public class VirtualSound
+{
+    public Vector3 position;
+	public float time;
+	public float radius;
+    public MonoPlayer owner;
+    public bool ownerIsPlayer = false;
+}
