@@ -11,7 +11,7 @@ public class CharacterAvatar : MonoBehaviour
 
         // The skin index must be inside both the character count and the sprite array. Otherwise
         // the authored sprite stays.
-        if (skin >= 0 && skin < @global.gameController.GetMaxCharacters())
+        if (skin >= 0 && skin < (int)@global.gameController.GetMaxCharacters())
         {
             if (skin < avatar.Length)
             {

@@ -2555,7 +2555,7 @@ public class GameController : MonoBehaviour
 			global.messageBoxController.ShowStandart(LocalizationController.GetText("Fights.TwoHelmets.MessageBox.Header"), LocalizationController.GetText("Fights.TwoHelmets.MessageBox.Text"));						
 			return false;
 		}
-		else if(!IsAllowHelmetForSkin((CHARACTER)dbUser.GetSkinValue()) && IsUserHaveActiveHelmet())
+		else if(!IsAllowHelmetForSkin((CHARACTER)(int)dbUser.GetSkinValue()) && IsUserHaveActiveHelmet())
 		{
 			global.messageBoxController.ShowStandart(LocalizationController.GetText("Fights.CantUseHelmet.MessageBox.Header"), LocalizationController.GetText("Fights.CantUseHelmet.MessageBox.Text"));						
 			return false;

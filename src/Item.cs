@@ -70,7 +70,7 @@ public class Item
     {
         ITEM_CATEGORY category = GetCategory();
 
-        if (category == ITEM_CATEGORY.Weapon ||
+        if (category == ITEM_CATEGORY.WEAPON ||
             category == ITEM_CATEGORY.HELMET ||
             category == ITEM_CATEGORY.ITEM ||
             category == ITEM_CATEGORY.ABILITY ||

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using CodeStage.AntiCheat;
+using ObscuredTypes = CodeStage.AntiCheat.ObscuredTypes;
 
 /**
  * Level controller
@@ -2239,17 +2240,3 @@ public class LevelController : Photon.MonoBehaviour
 	}
 }
 
-public class VirtualSound
-{
-	public MonoPlayer owner;
-
-	public Vector3 position;
-	public float time;
-	public float radius;
-
-	/// <summary>
-	/// Set when a sound has an owner. It stays set after RemoveMeFromData clears the owner, so
-	/// those sounds are no longer heard.
-	/// </summary>
-	public bool ownerIsPlayer							= false;
-}

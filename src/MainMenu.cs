@@ -9,6 +9,8 @@ public class MainMenu : UIMenuBase
 	public GUISkin defaultSkinWithLabels;
 	public GUISkin tableSkin;
 	public Texture2D payVoice;
+	public Texture2D mobileAdvert;
+	public Texture2D mobileAdvertEng;
 	public GUISkin fightSkin;
 	public GUISkin addUserStatusSkin;
 	public GUISkin buttonUserIcon;
@@ -159,7 +161,7 @@ public class MainMenu : UIMenuBase
 	{
 		// Nothing is drawn until the level sync is done, so tabs and popups stay hidden while data
 		// is loading.
-		if (gameController.GetLevelSyncState() != GameController.SyncState.Done)
+		if (gameController.GetLevelSyncState() != LoadLevelState.None)
 		{
 			return;
 		}

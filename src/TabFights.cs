@@ -95,9 +95,9 @@ public class TabFights : BaseTab {
 			string info = LocalizationController.GetText("Connection.InProgress");
 			if (state == PeerState.Disconnected)
 				info = LocalizationController.GetText("Connection.None");
-			else if (networkController.connectionErrorNumber != ConnectionFailCode.OK)
+			else if (networkController.connectionErrorNumber != ConnectionErrorState.None)
 			{
-				if (networkController.connectionErrorNumber < ConnectionFailCode.InvalidArgument)
+				if (networkController.connectionErrorNumber < ConnectionErrorState.ErrorMaxState)
 				{
 					string error = LocalizationController.GetText(string.Format("Photon.Connection.Error{0}", (int)networkController.connectionErrorNumber));
 					info = error;

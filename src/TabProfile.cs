@@ -547,7 +547,7 @@ public class TabProfile : BaseTab
 
             // The right arrow stops at GetMaxCharacters() - 1. Indices up to that limit need a
             // matching SelectCharacter, or currentCharacter becomes null.
-            GUI.enabled = (currentSkin < @global.gameController.GetMaxCharacters() - 1);
+            GUI.enabled = (currentSkin < (int)@global.gameController.GetMaxCharacters() - 1);
 
             GUI.skin = cellSkin;
             if (GUILayout.Button(arrowRight, GUILayout.Width(36)))

@@ -47,7 +47,7 @@ public class UILoginMessageBox : UIMessageBox {
         {
             // The button stays disabled until a success or failure callback hides the indicator.
             ShowActivityIndicator(true);
-            DBUser dbUser = @global.gameController.GetDBUser();
+            User dbUser = @global.gameController.GetDBUser();
             dbUser.LogIn(loginField.text, passwordField.text, false);
         }
 

@@ -70,7 +70,7 @@ public class UIMainMenu : UIMenuBase {
 	}
 	
 	public override void SetMessageBoxResult(DBError result, String errorPrefix, int newHeight) {
-		if (result != DBError.OK) {
+		if (result != DBError.None) {
 			// Non-OK results only; the text key is errorPrefix followed by the numeric error code,
 			// e.g. prefix + 14.
 			@global.messageBoxController.ShowBuySuccess(LocalizationController.GetText("MessageBox.Header"), LocalizationController.GetText(errorPrefix + (int)result));

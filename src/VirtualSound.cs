@@ -10,5 +10,9 @@ public class VirtualSound
 	public float time;
 	public float radius;
     public MonoPlayer owner;
+	/// <summary>
+	/// Set when a sound has an owner. It stays set after RemoveMeFromData clears the owner, so
+	/// those sounds are no longer heard.
+	/// </summary>
     public bool ownerIsPlayer = false;
 }

@@ -37,6 +37,13 @@ public enum ANIM
 	DODGE_RIGHT,
 	DEATH1,
 	DEATH2,
+	/// <summary>
+	/// Older names of the dodges (the roll was renamed); aliases, so no number moves.
+	/// </summary>
+	ROLL = DODGE_BACKWARD,
+	ROLL_FORWARD = DODGE_FORWARD,
+	ROLL_LEFT = DODGE_LEFT,
+	ROLL_RIGHT = DODGE_RIGHT,
 };
 
 public enum BLOOD_TYPE{

@@ -1,0 +1,190 @@
+using UnityEngine;
+using CodeStage.AntiCheat.ObscuredTypes;
+
+/// <summary>
+/// The human's controller on a keyboard and mouse: W/S and A/D (or the arrows) move, the mouse turns,
+/// the left button or Space attacks, the right button or Left Control blocks, Left Shift runs, E dodges
+/// and Tab locks the nearest enemy. It spawns the user's active items and names the fighter after the
+/// user's nick. MonoTouchController builds on it.
+/// </summary>
+public class MonoKeyboardController : MonoPlayerController
+{
+	protected MonoPlayerCamera playerCamera = null;
+	private ObscuredBool disabled = false;
+	private MonoPlayer keyboardLookTarget = null;
+
+	public override void Init()
+	{
+		base.Init();
+		GameObject cameraObject = GameObject.FindGameObjectWithTag("PlayerCamera");
+		if (cameraObject != null)
+		{
+			playerCamera = cameraObject.GetComponent<MonoPlayerCamera>();
+			if (playerCamera == null)
+				playerCamera = cameraObject.AddComponent<MonoPlayerCamera>();
+			if (player != null && player.IsMine())
+				playerCamera.target = transform;
+		}
+	}
+
+	/// <summary>
+	/// Spawns the items of the user's active slots on the fighter.
+	/// </summary>
+	public override void InitItems()
+	{
+		GameController gameController = @global.gameController;
+		for (int slot = 1; slot <= gameController.GetUserInventoryActiveSlotsCount(); slot++)
+		{
+			Item item = gameController.GetUserItemBySlot(slot);
+			if (item != null)
+				player.SpawnPlayerItemById(item.GetId());
+		}
+	}
+
+	public override void SwicthToFirstWeapon(BaseUserItem[] userItems)
+	{
+		foreach (BaseUserItem item in userItems)
+			if (Utils.IsWeapon(item.DBid))
+			{
+				player.SwitchToWeapon(item.DBid);
+				return;
+			}
+	}
+
+	public override void SwicthToFirstShield(BaseUserItem[] userItems)
+	{
+		foreach (BaseUserItem item in userItems)
+			if (Utils.IsShield(item.DBid))
+			{
+				player.SwitchToShield(item.DBid);
+				return;
+			}
+	}
+
+	public override string GetName()
+	{
+		return @global.gameController.GetNickName();
+	}
+
+	bool IsInputEnabled()
+	{
+		return !disabled && player != null && player.IsMine() && !player.IsDead()
+			&& (@global.messageBoxController == null || !@global.messageBoxController.IsMessageBoxShowed());
+	}
+
+	public override void Think()
+	{
+		if (!IsInputEnabled())
+			return;
+		if (Input.GetKeyDown(KeyCode.Tab))
+			SetLookTarget(keyboardLookTarget == null ? FindNearestEnemy() : null);
+	}
+
+	MonoPlayer FindNearestEnemy()
+	{
+		MonoPlayer nearest = null;
+		float best = float.MaxValue;
+		foreach (MonoPlayer other in (MonoPlayer[])FindObjectsOfType(typeof(MonoPlayer)))
+		{
+			if (other == player || other.IsDead() || player.IsTeammate(other))
+				continue;
+			float d = Vector3.Distance(other.transform.position, transform.position);
+			if (d < best)
+			{
+				best = d;
+				nearest = other;
+			}
+		}
+		return nearest;
+	}
+
+	public override float GetVerticalAxis()
+	{
+		if (!IsInputEnabled())
+			return 0;
+		float v = Input.GetAxis("Vertical");
+		if (Input.GetKey(KeyCode.W) || Input.GetKey(KeyCode.UpArrow)) v += 1;
+		if (Input.GetKey(KeyCode.S) || Input.GetKey(KeyCode.DownArrow)) v -= 1;
+		return Mathf.Clamp(v, -1, 1);
+	}
+
+	public override float GetHorizontalAxis()
+	{
+		if (!IsInputEnabled())
+			return 0;
+		float h = Input.GetAxis("Horizontal");
+		if (Input.GetKey(KeyCode.D) || Input.GetKey(KeyCode.RightArrow)) h += 1;
+		if (Input.GetKey(KeyCode.A) || Input.GetKey(KeyCode.LeftArrow)) h -= 1;
+		return Mathf.Clamp(h, -1, 1);
+	}
+
+	public override float GetMoveAxisDir()
+	{
+		return Mathf.Sign(GetVerticalAxis()) * (GetVerticalAxis() != 0 ? 1 : 0);
+	}
+
+	public override float GetTurnValue()
+	{
+		if (!IsInputEnabled())
+			return 0;
+		return Input.GetAxis("Mouse X") * @global.gameController.GetPlayerMouseScrollSpeed();
+	}
+
+	public override Vector3 GetMoveDirectory()
+	{
+		float vertical = GetVerticalAxis();
+		float horizontal = GetHorizontalAxis();
+		if (vertical == 0 && horizontal == 0)
+			return Vector3.zero;
+		Vector3 forward = playerCamera != null ? playerCamera.GetLookDir() : transform.forward;
+		forward.y = 0;
+		Vector3 right = new Vector3(forward.z, 0, -forward.x);
+		return horizontal * right + vertical * forward;
+	}
+
+	public override bool IsAttackButtonPressed()
+	{
+		return IsInputEnabled() && (Input.GetMouseButtonDown(0) || Input.GetKeyDown(KeyCode.Space));
+	}
+
+	public override bool IsBlockButtonPressedDown()
+	{
+		return IsInputEnabled() && (Input.GetMouseButton(1) || Input.GetKey(KeyCode.LeftControl));
+	}
+
+	public override bool IsDodgeButtonPressed()
+	{
+		return IsInputEnabled() && Input.GetKeyDown(KeyCode.E);
+	}
+
+	public override bool IsRunButtonPressed()
+	{
+		return IsInputEnabled() && Input.GetKey(KeyCode.LeftShift);
+	}
+
+	public override void SetLookTarget(MonoPlayer target)
+	{
+		keyboardLookTarget = target;
+	}
+
+	public override MonoPlayer GetLookTarget()
+	{
+		return keyboardLookTarget;
+	}
+
+	public override void ClearDataFrom(MonoPlayer target)
+	{
+		if (keyboardLookTarget == target)
+			keyboardLookTarget = null;
+	}
+
+	public override void Death()
+	{
+		keyboardLookTarget = null;
+	}
+
+	public override void Disable(ObscuredBool state)
+	{
+		disabled = state;
+	}
+}
