@@ -163,7 +163,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		{
 			StringBuilder b = new StringBuilder();
 			foreach (KeyValuePair<string, string> p in Values) b.Append(Escape(p.Key)).Append('\t').Append(Escape(p.Value)).Append('\n');
-			File.WriteAllText(FilePath, b.ToString(), Encoding.UTF8);
+			File.WriteAllText(FilePath, b.ToString(), new UTF8Encoding(false));
 		}
 	}
 }

@@ -67,6 +67,7 @@ namespace UnityEngine
 		{
 			string text = message == null ? "Null" : message.ToString();
 			Console.WriteLine((type == LogType.Log ? "" : type + ": ") + text);
+			if (!string.IsNullOrEmpty(stack) && Environment.GetEnvironmentVariable("GAME_TRACE") == "1") Console.WriteLine(stack);
 			Application.Raise(text, stack ?? "", type);
 		}
 	}

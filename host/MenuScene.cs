@@ -1,0 +1,219 @@
+// The "MainMenu" scene: the canvas with the uGUI menu, its panels, the dialogs of the
+// UIMessageBoxController and the row prefabs, built in code.
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+using static Host.Wiring;
+
+namespace Host
+{
+	public static class MenuScene
+	{
+		public const string Name = "MainMenu";
+
+		public static void Build()
+		{
+			Obj("EventSystem").AddComponent<EventSystem>();
+			GameObject canvasObject = UI("Canvas", null).gameObject;
+			Canvas canvas = canvasObject.AddComponent<Canvas>();
+			Transform root = canvasObject.transform;
+
+			// Dialogs first: the select-character dialog holds the ScrollSnap every panel uses.
+			UIMessageBoxController boxes = UI("MessageBoxes", root).gameObject.AddComponent<UIMessageBoxController>();
+			ScrollSnap snap = Dialogs(boxes, canvas);
+
+			UIMainMenu menu = UI("Menu", root).gameObject.AddComponent<UIMainMenu>();
+			Splashscreen splash = Add<Splashscreen>("Splash", menu.transform);
+			splash.textRus = Label(splash.transform, "Welcome").transform;
+			splash.textEng = Label(splash.transform, "Welcome").transform;
+			menu.splashScreen = splash;
+			Fill(menu);
+
+			UIPanelController panels = UI("Panels", root).gameObject.AddComponent<UIPanelController>();
+			panels.menu = menu;
+			panels.mainMenu = Panel<UITabMainMenu>("mainMenu", root, snap, "MainMenu.Profile", "MainMenu.Market", "Singleplayer.Header", "Fights.Header", "Top.Players", "MainMenu.Settings").transform as RectTransform;
+			panels.profile = Panel<UITabProfile>("profile", root, snap, "Profile.PersonalData.Header", "Profile.PersonalData.ChangeNickName", "Profile.PersonalData.SelectCharacter", "Chest").transform as RectTransform;
+			UITabMarket market = Panel<UITabMarket>("market", root, snap, "MainMenu.Market");
+			panels.market = (RectTransform)market.transform;
+			panels.multiplayer = Panel<UITabMultiplayer>("multiplayer", root, snap, "Fights.Header").transform as RectTransform;
+			panels.singleplayer = Panel<UITabSingleplayer>("singleplayer", root, snap, "Singleplayer.Header").transform as RectTransform;
+			panels.settings = Panel<UITabSettings>("settings", root, snap, "Settings.Header", "Settings.ChangeLanguage").transform as RectTransform;
+			panels.rating = Panel<UITop>("rating", root, snap, "Top.Players").transform as RectTransform;
+			panels.marketScrollView = UI("marketScrollView", market.transform);
+			panels.marketScrollView.sizeDelta = new Vector2(1000, 600);
+			panels.marketButtonGrid = UI("marketButtonGrid", market.transform).gameObject;
+			panels.marketButtonGrid.AddComponent<GridLayoutGroup>();
+		}
+
+		static T Panel<T>(string name, Transform root, ScrollSnap snap, params string[] labels) where T : UIBaseTab
+		{
+			RectTransform rt = UI(name, root);
+			foreach (string key in labels) Label(rt, key);
+			T tab = rt.gameObject.AddComponent<T>();
+			tab.snap = snap;
+			if (tab is UITabProfile)
+			{
+				UITabProfile profile = tab as UITabProfile;
+				Fill(profile, "cells", 9, "cellsExpired", 9);
+				profile.nickName.onEndEdit.AddPersistentListener(profile, "OnNickChanged");
+			}
+			else if (tab is UITabMarket)
+			{
+				UITabMarket market = tab as UITabMarket;
+				market.rowPrefab = Row<UIMarketRow>("MarketRow");
+				market.vipButtonText = ButtonText(market.transform, "vipButton");
+				Fill(market, "buttons", 6);
+			}
+			else if (tab is UITabMultiplayer)
+			{
+				UITabMultiplayer mp = tab as UITabMultiplayer;
+				mp.rowPrefab = Row<UIBattleRow>("BattleRow");
+				Fill(mp, "tabButtons", 2, "tab1Elements", 2, "tab2Elements", 2);
+				Options(mp.gameModeDropdown, "GameMode.0", "GameMode.1", "GameMode.2");
+				Options(mp.maxPlayersDropdown, "2", "4", "6", "8");
+				Options(mp.maxBotsDropdown, "0", "1", "2", "3", "4", "5");
+			}
+			else if (tab is UITabSingleplayer)
+			{
+				UITabSingleplayer sp = tab as UITabSingleplayer;
+				sp.questRowPrefab = Row<UIQuestRow>("QuestRow");
+				Fill(sp, "tabButtons", 2, "tab1Elements", 2, "tab2Elements", 2);
+				Options(sp.gameModeDropdown, "GameMode.0", "GameMode.1", "GameMode.2");
+				Options(sp.maxBotsDropdown, "0", "1", "2", "3", "4", "5");
+			}
+			else if (tab is UITabSettings)
+			{
+				UITabSettings settings = tab as UITabSettings;
+				Fill(settings, "tabButtons", 3, "tab1Elements", 2, "tab2Elements", 2, "tab3Elements", 2);
+				Options(settings.regionDropdown, "Region.0", "Region.1", "Region.2", "Region.3", "Region.4", "Region.5");
+				settings.highQualityToggle.onValueChanged.AddPersistentListener(settings, "OnHighQualityChanged");
+				settings.soundToggle.onValueChanged.AddPersistentListener(settings, "OnSoundChanged");
+				settings.autoAimToggle.onValueChanged.AddPersistentListener(settings, "OnAutoAimChanged");
+				settings.showPlayerNamesToggle.onValueChanged.AddPersistentListener(settings, "OnShowNamesChanged");
+				settings.regionDropdown.onValueChanged.AddPersistentListener(settings, "OnRegionChanged");
+			}
+			else if (tab is UITop)
+			{
+				UITop top = tab as UITop;
+				top.rowPrefab = Row<UIRatingRow>("RatingRow");
+				Fill(top, "tabButtons", 3);
+			}
+			Fill(tab);
+			return tab;
+		}
+
+		/// <summary>The Text of a button: a Button with its label as a child.</summary>
+		static Text ButtonText(Transform parent, string name)
+		{
+			Button b = Add<Button>(name, parent);
+			return Add<Text>("Text", b.transform);
+		}
+
+		static void Options(Dropdown d, params string[] texts)
+		{
+			foreach (string t in texts) d.options.Add(new Dropdown.OptionData(t));
+		}
+
+		static GameObject Row<T>(string name) where T : Component
+		{
+			RectTransform rt = UI(name, null);
+			rt.gameObject.AddComponent<Button>();
+			Fill(rt.gameObject.AddComponent<T>());
+			return Prefab(rt.gameObject);
+		}
+
+		static T Dialog<T>(string name, Transform parent, params string[] labels) where T : UIMessageBox
+		{
+			RectTransform rt = UI(name, parent);
+			foreach (string key in labels) Label(rt, key);
+			T box = rt.gameObject.AddComponent<T>();
+			return box;
+		}
+
+		static RectTransform Box(string name, Transform parent, params string[] labels)
+		{
+			return (RectTransform)Fill(Dialog<UIMessageBox>(name, parent, labels)).transform;
+		}
+
+		static ScrollSnap Dialogs(UIMessageBoxController c, Canvas canvas)
+		{
+			Transform p = c.transform;
+			c.screenLock = UI("screenLock", p);
+			c.standart = Box("standart", p, "Button.Close");
+			c.buySuccess = Box("buySuccess", p, "Button.Close");
+			UIOutOfMoneyMessageBox outOfMoney = Dialog<UIOutOfMoneyMessageBox>("outOfMoney", p, "MessageBox.AddMoney.Header");
+			outOfMoney.buttonText1000 = ButtonText(outOfMoney.transform, "buy1000");
+			outOfMoney.buttonText4500 = ButtonText(outOfMoney.transform, "buy4500");
+			outOfMoney.buttonText8000 = ButtonText(outOfMoney.transform, "buy8000");
+			outOfMoney.buttonText30000 = ButtonText(outOfMoney.transform, "buy30000");
+			outOfMoney.buttonText100000 = ButtonText(outOfMoney.transform, "buy100000");
+			c.outOfMoney = Fill(outOfMoney, "buttonTextMasks", 5);
+			RectTransform buyVip = Box("buyVip", p, "MessageBox.BuyVip.Text");
+			Add<UIBuyVipButton>("BuyButton", buyVip).buyButtonText = ButtonText(buyVip, "buyVipButton");
+			c.buyVip = buyVip;
+			c.changeLanguage = Box("changeLanguage", p, "MessageBox.SelectLanguage.Header", "English", "Russian");
+			c.outOfLevel = Box("outOfLevel", p);
+			c.outOfLevelWithVip = Box("outOfLevelWithVip", p, "MainMenu.GetVip");
+			UIConsoleMessageBox console = Dialog<UIConsoleMessageBox>("console", p);
+			console.rowPrefab = Row<UIConsoleRow>("ConsoleRow");
+			c.console = (RectTransform)Fill(console).transform;
+			RectTransform buyActiveCell = Box("buyActiveCell", p, "BuyCell");
+			Add<UIBuyActiveCellButton>("BuyButton", buyActiveCell).buyButtonText = ButtonText(buyActiveCell, "buyCellButton");
+			c.buyActiveCell = buyActiveCell;
+			UIChestMessageBox chest = Dialog<UIChestMessageBox>("chest", p, "Chest");
+			chest.rowPrefab = Row<UIChestRow>("ChestRow");
+			c.chest = (RectTransform)Fill(chest).transform;
+			c.inventoryItem = (RectTransform)Fill(Dialog<UIInventoryItemMessageBox>("inventoryItem", p, "Item.Description")).transform;
+			c.activeInventoryFull = Box("activeInventoryFull", p);
+			UISelectCharacterMessageBox select = Dialog<UISelectCharacterMessageBox>("selectCharacter", p, "Profile.PersonalData.SelectCharacter");
+			Fill(select);
+			c.selectCharacter = (RectTransform)select.transform;
+			UICreateBattleMessageBox create = Dialog<UICreateBattleMessageBox>("createBattle", p, "CreateBattle.Header");
+			create.rowPrefab = Row<UIArenaRow>("CreateArenaRow");
+			c.createBattle = (RectTransform)Fill(create).transform;
+			c.outOfWeapon = Box("outOfWeapon", p);
+			c.battleInvalidVersion = Box("battleInvalidVersion", p);
+			c.battleInvalidVersionWithUpdate = (RectTransform)Fill(Dialog<UIInvalidBattleVersionMessageBox>("battleInvalidVersionWithUpdate", p)).transform;
+			c.forceTraning = Box("forceTraning", p, "Fights.Traning");
+			UILevelUpMessageBox levelUp = Dialog<UILevelUpMessageBox>("levelUp", p, "MessageBox.LevelUp.Header", "MessageBox.LevelUp.Items");
+			levelUp.rowPrefab = Row<UIChestRow>("LevelUpRow");
+			c.levelUp = (RectTransform)Fill(levelUp).transform;
+			c.login = Fill(Dialog<UILoginMessageBox>("login", p, "Login.MessageBox.Header"));
+			c.registration = Fill(Dialog<UISignUpMessageBox>("registration", p));
+			c.resetPassword = (RectTransform)Fill(Dialog<UIResetPasswordMessageBox>("resetPassword", p)).transform;
+			c.userAccount = Fill(Dialog<UIUserAccountMessageBox>("userAccount", p));
+			c.buyConfirmation = (RectTransform)Fill(Dialog<UIBuyConfirmationMessageBox>("buyConfirmation", p, "Button.Yes", "Button.No")).transform;
+			c.blocked = Box("blocked", p);
+			c.confirmLogOut = Box("confirmLogOut", p, "Button.Yes", "Button.No");
+			c.confirmAppExit = Box("confirmAppExit", p, "Button.Yes", "Button.No");
+			c.forceAppUpdate = (RectTransform)Fill(Dialog<UIForceAppUpdateMessageBox>("forceAppUpdate", p)).transform;
+			c.rateUs = Box("rateUs", p);
+			c.socialInvite = (RectTransform)Fill(Dialog<UISocialInViteMessageBox>("socialInvite", p, "Button.InviteFriends", "Button.ConnectToGroup")).transform;
+			c.privacyPolicy = (RectTransform)Fill(Dialog<UIPrivacyPolicyMessageBox>("privacyPolicy", p, "PrivacyPolicy")).transform;
+			c.about = (RectTransform)Fill(Dialog<UIAboutMessageBox>("about", p, "About")).transform;
+			UISelectArenaMessageBox arena = Dialog<UISelectArenaMessageBox>("arena", p, "CreateFight.SelectArena");
+			arena.arenaRowPrefab = Row<UIArenaRow>("ArenaRow");
+			c.arena = (RectTransform)Fill(arena).transform;
+
+			// The character carousel inside the select-character dialog.
+			ScrollSnap snap = Add<ScrollSnap>("Carousel", select.transform);
+			snap.messagexBox = select;
+			snap.canvas = canvas;
+			snap.scroll = Add<ScrollRect>("Scroll", snap.transform);
+			snap.scroll.viewport = UI("Viewport", snap.scroll.transform);
+			snap.content = UI("Content", snap.scroll.viewport);
+			snap.scroll.content = snap.content;
+			snap.Characters = new SelectCharacter[(int)CHARACTER.MAX_CHARACTERS];
+			for (int i = 0; i < snap.Characters.Length; i++)
+			{
+				SelectCharacter character = Add<SelectCharacter>("Character" + i, snap.content);
+				character.gameObject.AddComponent<Image>();
+				character.type = (CHARACTER)i;
+				snap.Characters[i] = character;
+				character.transform.localPosition = new Vector3(200 * i, 0, 0);
+				Fill(character);
+			}
+			return snap;
+		}
+	}
+}

@@ -1,0 +1,77 @@
+// One start of the game, as the host runs it, in a load context of its own so that every start begins
+// with fresh static state (as a new process does). Tests type the host's commands and read the screen,
+// the log and the saved prefs.
+using System;
+using System.IO;
+using System.Reflection;
+using System.Runtime.Loader;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+	public sealed class Session : IDisposable
+	{
+		sealed class GameContext : AssemblyLoadContext
+		{
+			public GameContext() : base(isCollectible: true) { }
+			protected override Assembly Load(AssemblyName name)
+			{
+				string path = Path.Combine(AppContext.BaseDirectory, name.Name + ".dll");
+				return name.Name == "Host" || name.Name == "Game" || name.Name == "LitJson" ? LoadFromAssemblyPath(path) : null;
+			}
+		}
+
+		readonly GameContext context = new GameContext();
+		readonly object host;
+		readonly StringWriter output = new StringWriter();
+		readonly TextWriter console = Console.Out;
+		public readonly string PrefsFile;
+
+		/// <summary>Starts the game with the prefs file given (a new one when null) and runs the boot to the menu.</summary>
+		public Session(string prefsFile = null, float boot = 10)
+		{
+			PrefsFile = prefsFile ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N") + ".txt");
+			Environment.SetEnvironmentVariable("GAME_PREFS", PrefsFile);
+			Console.SetOut(output);
+			Type hostType = context.LoadFromAssemblyName(new AssemblyName("Host")).GetType("Host.GameHost");
+			host = hostType.GetMethod("Start").Invoke(null, null);
+			if (boot > 0) Run("wait " + boot.ToString(System.Globalization.CultureInfo.InvariantCulture));
+		}
+
+		/// <summary>Types commands into the host; returns what they printed.</summary>
+		public string Run(params string[] commands)
+		{
+			int start = output.GetStringBuilder().Length;
+			foreach (string c in commands) host.GetType().GetMethod("Execute").Invoke(host, new object[] { c });
+			return output.ToString().Substring(start);
+		}
+
+		public string Screen() { return Run("show"); }
+		public string Log { get { return output.ToString(); } }
+
+		/// <summary>A test's own call into the game or a stand-in: a static method or property by type and name.</summary>
+		public object Static(string typeName, string member, params object[] args)
+		{
+			Type t = context.LoadFromAssemblyName(new AssemblyName("Game")).GetType(typeName, true);
+			PropertyInfo p = t.GetProperty(member, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+			if (p != null && args.Length == 0) return p.GetValue(null);
+			FieldInfo f = t.GetField(member, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+			if (f != null) { if (args.Length == 1) f.SetValue(null, args[0]); return f.GetValue(null); }
+			foreach (MethodInfo m in t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				if (m.Name == member && m.GetParameters().Length == args.Length) return m.Invoke(null, args);
+			throw new MissingMemberException(typeName, member);
+		}
+
+		public string Pref(string key) { return (string)Static("CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs", "GetString", key, ""); }
+		public int Coins { get { return (int)Static("Soomla.Store.StoreInventory", "GetItemBalance", "currency_coin"); } }
+
+		/// <summary>Ends the run as the player does: OnApplicationQuit, then the prefs are written.</summary>
+		public void Dispose()
+		{
+			try { host.GetType().GetMethod("Stop").Invoke(host, null); }
+			finally { Console.SetOut(console); context.Unload(); }
+		}
+	}
+}
