@@ -60,7 +60,7 @@ namespace Host
 				switch (words[0])
 				{
 					case "wait": Wait(float.Parse(words[1], CultureInfo.InvariantCulture)); return;
-					case "show": Console.Write(Show()); return;
+					case "show": Frame(); Console.Write(Show()); return;
 					case "quit": Stop(); return;
 					case "call": Call(words[1], Slice(words, 2)); break;
 					case "set": Set(words[1], words[2]); break;

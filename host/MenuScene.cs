@@ -55,6 +55,7 @@ namespace Host
 			{
 				UITabProfile profile = tab as UITabProfile;
 				Fill(profile, "cells", 9, "cellsExpired", 9);
+				Label(profile.vipImage.transform, "MainMenu.Vip");
 				profile.nickName.onEndEdit.AddPersistentListener(profile, "OnNickChanged");
 			}
 			else if (tab is UITabMarket)

@@ -90,6 +90,12 @@ namespace Host
 			if (IsAsset(ft)) { UnityEngine.Object o = (UnityEngine.Object)Activator.CreateInstance(ft); o.name = name; return o; }
 			if (ft == typeof(GameObject)) return UI(name, parent).gameObject;
 			if (ft == typeof(Transform) || ft == typeof(RectTransform)) return UI(name, parent);
+			if (ft == typeof(InputField))
+			{
+				InputField input = UI(name, parent).gameObject.AddComponent<InputField>();
+				input.textComponent = Add<Text>("Text", input.transform);
+				return input;
+			}
 			if (IsEngineComponent(ft)) return UI(name, parent).gameObject.AddComponent(ft);
 			return null;
 		}

@@ -25,6 +25,7 @@ namespace Tests
 
 		readonly GameContext context = new GameContext();
 		readonly object host;
+		public object Host { get { return host; } }
 		readonly StringWriter output = new StringWriter();
 		readonly TextWriter console = Console.Out;
 		public readonly string PrefsFile;
@@ -62,6 +63,36 @@ namespace Tests
 			foreach (MethodInfo m in t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 				if (m.Name == member && m.GetParameters().Length == args.Length) return m.Invoke(null, args);
 			throw new MissingMemberException(typeName, member);
+		}
+
+		/// <summary>Writes a prefs file as a earlier run would have left it (key, value pairs).</summary>
+		public static string Prefs(params string[] pairs)
+		{
+			string file = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N") + ".txt");
+			System.Text.StringBuilder b = new System.Text.StringBuilder();
+			for (int i = 0; i + 1 < pairs.Length; i += 2) b.Append(pairs[i]).Append('\t').Append(pairs[i + 1]).Append('\n');
+			File.WriteAllText(file, b.ToString());
+			return file;
+		}
+
+		/// <summary>The i-th active component of a type, in hierarchy order, and a field or property of an object.</summary>
+		public object Find(string typeName, int index = 0)
+		{
+			Type t = context.LoadFromAssemblyName(new AssemblyName("Game")).GetType(typeName, true);
+			System.Collections.IList list = (System.Collections.IList)host.GetType().GetMethod("Active").Invoke(null, new object[] { t });
+			return index < list.Count ? list[index] : null;
+		}
+
+		public static object Get(object target, string member)
+		{
+			for (Type t = target.GetType(); t != null; t = t.BaseType)
+			{
+				FieldInfo f = t.GetField(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+				if (f != null) return f.GetValue(target);
+				PropertyInfo p = t.GetProperty(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+				if (p != null) return p.GetValue(target);
+			}
+			throw new MissingMemberException(target.GetType().Name, member);
 		}
 
 		public string Pref(string key) { return (string)Static("CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs", "GetString", key, ""); }

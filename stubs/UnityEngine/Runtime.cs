@@ -52,7 +52,7 @@ namespace UnityEngine
 		public static int loadedLevel { get { return Engine.loadedLevel; } }
 		public static void LoadLevel(string name) { Engine.RequestLoad(name); }
 		public static void Quit() { Engine.quitRequested = true; }
-		public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); }
+		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
 		public static void ExternalCall(string function, params object[] args) { }
 		public static void ExternalEval(string script) { }
 	}
