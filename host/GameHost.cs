@@ -120,12 +120,12 @@ namespace Host
 			return list;
 		}
 
-		static void Collect(Transform t, Type type, List<Component> list)
+		static void Collect(Transform t, Type type, List<Component> list, bool inactive = false)
 		{
-			if (!t.gameObject.activeInHierarchy) return;
+			if (!inactive && !t.gameObject.activeInHierarchy) return;
 			foreach (Component c in t.GetComponents<Component>())
-				if (type.IsInstanceOfType(c) && (!(c is Behaviour) || ((Behaviour)c).enabled)) list.Add(c);
-			foreach (Transform child in t) Collect(child, type, list);
+				if (type.IsInstanceOfType(c) && (inactive || !(c is Behaviour) || ((Behaviour)c).enabled)) list.Add(c);
+			foreach (Transform child in t) Collect(child, type, list, inactive);
 		}
 
 		/// <summary>"Type.member" or "Type[i].member" (the i-th active one, from 0).</summary>
@@ -142,7 +142,10 @@ namespace Host
 				index = int.Parse(typeName.Substring(bracket + 1, typeName.IndexOf(']') - bracket - 1));
 				typeName = typeName.Substring(0, bracket);
 			}
-			List<Component> found = Active(FindType(typeName));
+			Type type = FindType(typeName);
+			List<Component> found = Active(type);
+			// A button may be wired to a handler on an object that is not shown (a hidden panel or dialog).
+			if (found.Count == 0) foreach (GameObject root in Engine.Roots()) Collect(root.transform, type, found, true);
 			if (index >= found.Count) throw new ArgumentException("No active " + typeName + (index > 0 ? " #" + index : ""));
 			return found[index];
 		}
@@ -184,6 +187,8 @@ namespace Host
 				f = t.GetField(fieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
 			if (f == null) throw new ArgumentException("No field " + fieldName + " on " + target.GetType().Name);
 			object widget = f.GetValue(target);
+			if (widget is Text && ((Text)widget).transform.parent != null && ((Text)widget).transform.parent.GetComponent<InputField>() != null)
+				widget = ((Text)widget).transform.parent.GetComponent<InputField>();
 			if (widget is InputField) { InputField input = (InputField)widget; input.text = value; input.onEndEdit.Invoke(value); }
 			else if (widget is Toggle) ((Toggle)widget).isOn = bool.Parse(value);
 			else if (widget is Dropdown) ((Dropdown)widget).value = int.Parse(value, CultureInfo.InvariantCulture);

@@ -180,8 +180,14 @@ namespace Host
 			levelUp.rowPrefab = Row<UIChestRow>("LevelUpRow");
 			c.levelUp = (RectTransform)Fill(levelUp).transform;
 			c.login = Fill(Dialog<UILoginMessageBox>("login", p, "Login.MessageBox.Header"));
-			c.registration = Fill(Dialog<UISignUpMessageBox>("registration", p));
-			c.resetPassword = (RectTransform)Fill(Dialog<UIResetPasswordMessageBox>("resetPassword", p)).transform;
+			UISignUpMessageBox registration = Fill(Dialog<UISignUpMessageBox>("registration", p, "PrivacyPolicy"));
+			registration.ruPrivacyAgree.onValueChanged.AddPersistentListener(registration, "OnPrivacyChecked");
+			registration.engPrivacyAgree.onValueChanged.AddPersistentListener(registration, "OnPrivacyChecked");
+			c.registration = registration;
+			UIResetPasswordMessageBox reset = Dialog<UIResetPasswordMessageBox>("resetPassword", p);
+			InputField email = Add<InputField>("email", reset.transform);
+			reset.emailText = email.textComponent = Add<Text>("Text", email.transform);
+			c.resetPassword = (RectTransform)Fill(reset).transform;
 			c.userAccount = Fill(Dialog<UIUserAccountMessageBox>("userAccount", p));
 			c.buyConfirmation = (RectTransform)Fill(Dialog<UIBuyConfirmationMessageBox>("buyConfirmation", p, "Button.Yes", "Button.No")).transform;
 			c.blocked = Box("blocked", p);

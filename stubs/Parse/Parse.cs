@@ -162,8 +162,38 @@ namespace Parse
 			typeof(ParseUser).GetField("current", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		}
 
-		/// <summary>Stores an object of any class as if it had been saved (UserList rows and the like).</summary>
-		public static string Add(ParseObject o) { return Save(o.Snapshot()); }
+		/// <summary>Adds a user as if another player had signed up (fields as key, value pairs); returns its object id.</summary>
+		public static string AddUser(string username, string password, string email, params object[] fields)
+		{
+			ParseUser row = new ParseUser { Username = username, Password = password };
+			if (email != null) row.Email = email;
+			return Store(row, fields);
+		}
+
+		/// <summary>Adds an object of any class (UserList rows and the like), fields as key, value pairs; returns its id.</summary>
+		public static string AddObject(string className, params object[] fields) { return Store(new ParseObject(className), fields); }
+
+		static string Store(ParseObject o, object[] fields)
+		{
+			for (int i = 0; i + 1 < fields.Length; i += 2) o.data[(string)fields[i]] = fields[i + 1];
+			lock (gate) return Save(o);
+		}
+
+		/// <summary>A field of a stored object, as the server holds it (null when absent).</summary>
+		public static object Field(string className, string objectId, string key)
+		{
+			lock (gate)
+			{
+				ParseObject row = rows.Find(r => r.ClassName == className && r.ObjectId == objectId);
+				return row != null && row.data.ContainsKey(key) ? row.data[key] : null;
+			}
+		}
+
+		/// <summary>The id of the user with that name (null when there is none).</summary>
+		public static string UserId(string username)
+		{
+			lock (gate) { ParseUser u = UserRow(x => x.Username == username); return u != null ? u.ObjectId : null; }
+		}
 
 		internal static Task Run(Action work) { return Run<object>(() => { work(); return null; }); }
 		internal static Task<T> Run<T>(Func<T> work)
