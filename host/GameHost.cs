@@ -22,6 +22,7 @@ namespace Host
 			AssetBundle.ClearRegistry();
 			Engine.RegisterScene(BootScene.Name, BootScene.Build);
 			Engine.RegisterScene(MenuScene.Name, MenuScene.Build);
+			foreach (string arena in BootScene.Arenas) ArenaScene.Register(arena + "_1");
 			GameHost host = new GameHost();
 			Engine.LoadFirstScene(BootScene.Name);
 			return host;

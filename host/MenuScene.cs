@@ -71,8 +71,15 @@ namespace Host
 				mp.rowPrefab = Row<UIBattleRow>("BattleRow");
 				Fill(mp, "tabButtons", 2, "tab1Elements", 2, "tab2Elements", 2);
 				Options(mp.gameModeDropdown, "GameMode.0", "GameMode.1", "GameMode.2");
-				Options(mp.maxPlayersDropdown, "2", "4", "6", "8");
+				Options(mp.maxPlayersDropdown, "2", "3", "4", "5", "6", "7", "8");
 				Options(mp.maxBotsDropdown, "0", "1", "2", "3", "4", "5");
+				mp.gameModeDropdown.onValueChanged.AddPersistentListener(mp, "OnGameModeChanged");
+				mp.maxPlayersDropdown.onValueChanged.AddPersistentListener(mp, "OnMaxPlayersChanged");
+				mp.maxBotsDropdown.onValueChanged.AddPersistentListener(mp, "OnMaxBotsChanged");
+				mp.levelToggle.onValueChanged.AddPersistentListener(mp, "OnLevelLimitChanged");
+				InputField nameInput = Add<InputField>("battleNameInput", mp.transform);
+				mp.battleName = nameInput.textComponent = Add<Text>("Text", nameInput.transform);
+				nameInput.onEndEdit.AddPersistentListener(mp, "OnBattleNameChanged");
 			}
 			else if (tab is UITabSingleplayer)
 			{
@@ -80,7 +87,9 @@ namespace Host
 				sp.questRowPrefab = Row<UIQuestRow>("QuestRow");
 				Fill(sp, "tabButtons", 2, "tab1Elements", 2, "tab2Elements", 2);
 				Options(sp.gameModeDropdown, "GameMode.0", "GameMode.1", "GameMode.2");
-				Options(sp.maxBotsDropdown, "0", "1", "2", "3", "4", "5");
+				Options(sp.maxBotsDropdown, "1", "2", "3", "4", "5", "6");
+				sp.gameModeDropdown.onValueChanged.AddPersistentListener(sp, "OnGameModeChanged");
+				sp.maxBotsDropdown.onValueChanged.AddPersistentListener(sp, "OnMaxBotsChanged");
 			}
 			else if (tab is UITabSettings)
 			{

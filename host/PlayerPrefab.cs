@@ -20,6 +20,7 @@ namespace Host
 			go.AddComponent<CharacterMotor>();
 			go.AddComponent<MonoPlayer>();
 			go.AddComponent<MonoAiController>();
+			go.AddComponent<MonoKeyboardController>();
 			go.AddComponent<MonoTouchController>();
 			RagdollParts ragdoll = go.AddComponent<RagdollParts>();
 			ragdoll.root = go.transform;

@@ -83,6 +83,45 @@ namespace Tests
 			return index < list.Count ? list[index] : null;
 		}
 
+		/// <summary>Calls a method of an object of the game (a component found with Find).</summary>
+		public static object Call(object target, string method, params object[] args)
+		{
+			for (Type t = target.GetType(); t != null; t = t.BaseType)
+				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (m.Name == method && m.GetParameters().Length == args.Length) return m.Invoke(target, args);
+			throw new MissingMethodException(target.GetType().Name, method);
+		}
+
+		public static void Set(object target, string member, object value)
+		{
+			for (Type t = target.GetType(); t != null; t = t.BaseType)
+			{
+				PropertyInfo p = t.GetProperty(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+				if (p != null && p.CanWrite) { p.SetValue(target, value); return; }
+				FieldInfo f = t.GetField(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+				if (f != null) { f.SetValue(target, value); return; }
+			}
+			throw new MissingMemberException(target.GetType().Name, member);
+		}
+
+		/// <summary>A Vector3 of the game's engine.</summary>
+		public object Vec(float x, float y, float z)
+		{
+			return Activator.CreateInstance(context.LoadFromAssemblyName(new AssemblyName("Game")).GetType("UnityEngine.Vector3", true), x, y, z);
+		}
+
+		public static float[] Xyz(object vector)
+		{
+			return new[] { (float)Get(vector, "x"), (float)Get(vector, "y"), (float)Get(vector, "z") };
+		}
+
+		/// <summary>Every active component of a type, in hierarchy order.</summary>
+		public System.Collections.IList FindAll(string typeName)
+		{
+			Type t = context.LoadFromAssemblyName(new AssemblyName("Game")).GetType(typeName, true);
+			return (System.Collections.IList)host.GetType().GetMethod("Active").Invoke(null, new object[] { t });
+		}
+
 		public static object Get(object target, string member)
 		{
 			for (Type t = target.GetType(); t != null; t = t.BaseType)

@@ -14,7 +14,17 @@ namespace UnityEngine
 		public Vector3 size = Vector3.one;
 		public bool enabled { get { return enabledValue; } set { enabledValue = value; } }
 		public virtual Vector3 Extents { get { return Vector3.Scale(size, transform.localScale) * 0.5f; } }
-		public Bounds bounds { get { return new Bounds(transform.position + transform.rotation * center, Extents * 2); } }
+		/// <summary>The world box around the turned collider.</summary>
+		public Bounds bounds
+		{
+			get
+			{
+				Quaternion r = transform.rotation;
+				Vector3 e = Extents, x = r * new Vector3(e.x, 0, 0), y = r * new Vector3(0, e.y, 0), z = r * new Vector3(0, 0, e.z);
+				Vector3 world = new Vector3(Math.Abs(x.x) + Math.Abs(y.x) + Math.Abs(z.x), Math.Abs(x.y) + Math.Abs(y.y) + Math.Abs(z.y), Math.Abs(x.z) + Math.Abs(y.z) + Math.Abs(z.z));
+				return new Bounds(transform.position + r * center, world * 2);
+			}
+		}
 		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 		internal bool Live { get { return !destroyed && enabledValue && go.activeInHierarchy; } }
 	}

@@ -142,10 +142,15 @@ namespace UnityEngine
 		/// <summary>Host input: sets a virtual axis ("Horizontal", "Vertical", "Mouse X" ...).</summary>
 		public static void SetAxis(string name, float value) { axes[name] = value; }
 		/// <summary>Host input: a touch of one finger; Ended and Canceled touches last one frame.</summary>
+		static float lastTapTime = -1;
+		static Vector2 lastTapPosition;
 		public static void SetTouch(int fingerId, Vector2 position, TouchPhase phase)
 		{
 			int i = touches.FindIndex(t => t.fingerId == fingerId);
-			Touch touch = new Touch { fingerId = fingerId, position = position, phase = phase, tapCount = 1 };
+			// A second tap soon after the last one, near it, counts as a double tap.
+			int taps = phase == TouchPhase.Began && Time.time - lastTapTime < 0.4f && (position - lastTapPosition).magnitude < 40 ? 2 : 1;
+			if (phase == TouchPhase.Ended) { lastTapTime = Time.time; lastTapPosition = position; }
+			Touch touch = new Touch { fingerId = fingerId, position = position, phase = phase, tapCount = i >= 0 ? touches[i].tapCount : taps };
 			if (i >= 0) { touch.deltaPosition = position - touches[i].position; touches[i] = touch; } else touches.Add(touch);
 		}
 		internal static void EndFrame()
@@ -291,15 +296,25 @@ namespace UnityEngine
 	}
 	public static class RectTransformUtility
 	{
+		/// <summary>Where a rect's pivot lies on the screen: the anchored positions of its rect chain added up.</summary>
+		static Vector2 ScreenPivot(RectTransform rect)
+		{
+			Vector2 p = Vector2.zero;
+			for (Transform t = rect; t != null; t = t.parent)
+				if (t is RectTransform) p = p + ((RectTransform)t).anchoredPosition;
+			return p;
+		}
 		public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint)
 		{
-			if (rect == null) return false;
-			Vector2 c = rect.anchoredPosition;
-			return Math.Abs(screenPoint.x - c.x) <= rect.sizeDelta.x / 2 && Math.Abs(screenPoint.y - c.y) <= rect.sizeDelta.y / 2;
+			if (rect == null || !rect.gameObject.activeInHierarchy) return false;
+			Vector2 corner = ScreenPivot(rect) - new Vector2(rect.sizeDelta.x * rect.pivot.x, rect.sizeDelta.y * rect.pivot.y);
+			return screenPoint.x >= corner.x && screenPoint.x <= corner.x + rect.sizeDelta.x && screenPoint.y >= corner.y && screenPoint.y <= corner.y + rect.sizeDelta.y;
 		}
+		/// <summary>The point relative to the rect's lower left corner.</summary>
 		public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
 		{
-			localPoint = screenPoint - (rect != null ? rect.anchoredPosition : Vector2.zero);
+			Vector2 corner = ScreenPivot(rect) - new Vector2(rect.sizeDelta.x * rect.pivot.x, rect.sizeDelta.y * rect.pivot.y);
+			localPoint = screenPoint - corner;
 			return true;
 		}
 	}
