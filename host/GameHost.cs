@@ -11,8 +11,35 @@ using CodeStage.AntiCheat.ObscuredTypes;
 
 namespace Host
 {
+	/// <summary>The main loop's task scheduler: what the game continues tasks with runs here, between frames.</summary>
+	sealed class MainLoopScheduler : System.Threading.Tasks.TaskScheduler
+	{
+		readonly System.Collections.Concurrent.ConcurrentQueue<System.Threading.Tasks.Task> queue = new System.Collections.Concurrent.ConcurrentQueue<System.Threading.Tasks.Task>();
+		protected override void QueueTask(System.Threading.Tasks.Task task) { queue.Enqueue(task); }
+		protected override bool TryExecuteTaskInline(System.Threading.Tasks.Task task, bool queued) { return false; }
+		protected override IEnumerable<System.Threading.Tasks.Task> GetScheduledTasks() { return queue.ToArray(); }
+
+		public bool Drain()
+		{
+			bool any = false;
+			System.Threading.Tasks.Task task;
+			while (queue.TryDequeue(out task)) { TryExecuteTask(task); any = true; }
+			return any;
+		}
+
+		/// <summary>Runs game code on the main loop, then what it queued.</summary>
+		public void Run(Action action)
+		{
+			System.Threading.Tasks.Task task = new System.Threading.Tasks.Task(action);
+			task.Start(this);
+			Drain();
+			if (task.IsFaulted) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(task.Exception.InnerException).Throw();
+		}
+	}
+
 	public class GameHost
 	{
+		readonly MainLoopScheduler scheduler = new MainLoopScheduler();
 		public bool Finished { get; private set; }
 
 		/// <summary>Builds and loads the boot scene; the game itself goes on to the menu.</summary>
@@ -24,15 +51,16 @@ namespace Host
 			Engine.RegisterScene(MenuScene.Name, MenuScene.Build);
 			foreach (string arena in BootScene.Arenas) ArenaScene.Register(arena + "_1");
 			GameHost host = new GameHost();
-			Engine.LoadFirstScene(BootScene.Name);
+			host.scheduler.Run(() => Engine.LoadFirstScene(BootScene.Name));
 			return host;
 		}
 
 		public void Frame()
 		{
 			if (Finished) return;
-			Engine.Frame();
-			Parse.ParseServer.Settle();
+			scheduler.Run(Engine.Frame);
+			// The answers of the requests made in the frame, and what the game continues them with.
+			while (Parse.ParseServer.WaitForAnswers() | scheduler.Drain()) { }
 			if (Engine.quitRequested) Stop();
 		}
 
@@ -47,7 +75,7 @@ namespace Host
 		{
 			if (Finished) return;
 			Finished = true;
-			Engine.Quit();
+			scheduler.Run(Engine.Quit);
 			ObscuredPrefs.Save();
 		}
 
@@ -63,8 +91,8 @@ namespace Host
 					case "wait": Wait(float.Parse(words[1], CultureInfo.InvariantCulture)); return;
 					case "show": Frame(); Console.Write(Show()); return;
 					case "quit": Stop(); return;
-					case "call": Call(words[1], Slice(words, 2)); break;
-					case "set": Set(words[1], words[2]); break;
+					case "call": scheduler.Run(() => Call(words[1], Slice(words, 2))); break;
+					case "set": scheduler.Run(() => Set(words[1], words[2])); break;
 					case "key": Input.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true), words[2] == "down"); break;
 					case "touch":
 						Input.SetTouch(0, new Vector2(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture)),

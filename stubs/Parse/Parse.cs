@@ -196,26 +196,35 @@ namespace Parse
 		}
 
 		internal static Task Run(Action work) { return Run<object>(() => { work(); return null; }); }
+		/// <summary>
+		/// The request runs on another thread; the task the caller gets is completed by the caller's task
+		/// scheduler (the host's main loop, where the game runs), so what the game continues with runs there in
+		/// a repeatable order.
+		/// </summary>
 		internal static Task<T> Run<T>(Func<T> work)
 		{
+			TaskScheduler caller = TaskScheduler.Current;
 			Task<T> t = Task.Run(() => { lock (gate) return work(); });
 			lock (running) running.Add(t);
-			return t;
+			if (caller == TaskScheduler.Default) return t;
+			TaskCompletionSource<T> answer = new TaskCompletionSource<T>();
+			t.ContinueWith(x =>
+			{
+				if (x.IsFaulted) answer.SetException(x.Exception.InnerExceptions);
+				else if (x.IsCanceled) answer.SetCanceled();
+				else answer.SetResult(x.Result);
+			}, CancellationToken.None, TaskContinuationOptions.None, caller);
+			return answer.Task;
 		}
 
-		/// <summary>Waits until every request has been answered and its continuations have run.</summary>
-		public static void Settle()
+		/// <summary>Waits until every request made so far has been answered; false when there was none.</summary>
+		public static bool WaitForAnswers()
 		{
 			Task[] tasks;
 			lock (running) { tasks = running.ToArray(); running.Clear(); }
-			if (tasks.Length == 0) return;
-			try { Task.WaitAll(tasks, 5000); } catch (AggregateException) { }
-			for (int i = 0; i < 200; i++)
-			{
-				long done = ThreadPool.CompletedWorkItemCount;
-				Thread.Sleep(2);
-				if (ThreadPool.PendingWorkItemCount == 0 && ThreadPool.CompletedWorkItemCount == done) break;
-			}
+			if (tasks.Length == 0) return false;
+			try { Task.WaitAll(tasks, 10000); } catch (AggregateException) { }
+			return true;
 		}
 
 		static string NewId() { return "obj" + (++nextId).ToString("D6"); }
