@@ -53,7 +53,7 @@ namespace Host
 
 			GameObject canvas = UI("Canvas", null).gameObject;
 			canvas.AddComponent<Canvas>();
-			GameObject levelObject = Obj("Level");
+			GameObject levelObject = Obj("Level", canvas.transform);
 			levelObject.AddComponent<PhotonView>().viewID = 1;
 			LevelController level = levelObject.AddComponent<LevelController>();
 			Hud(level, canvas.transform);

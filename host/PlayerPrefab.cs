@@ -53,6 +53,16 @@ namespace Host
 			s.AddComponent<MonoAiSensor>().type = type;
 		}
 
+		/// <summary>A half of a broken shield: it flies off and fades out.</summary>
+		static Transform ShieldPart(string name)
+		{
+			GameObject part = Obj(name);
+			part.AddComponent<MeshRenderer>();
+			part.AddComponent<Rigidbody>();
+			part.AddComponent<AutoFadeOut>();
+			return Prefab(part).transform;
+		}
+
 		/// <summary>The model of one item: its BaseUserItem and the trigger (BodyPart) that finds hits.</summary>
 		public static Transform ItemModel(int id)
 		{
@@ -69,8 +79,8 @@ namespace Host
 			{
 				GameObject glow = Obj("Glow", go.transform, false);
 				go.AddComponent<ShieldEffect>().effect = glow;
-				item.breakedShieldPart1 = Prefab(Obj("ShieldPart1")).transform;
-				item.breakedShieldPart2 = Prefab(Obj("ShieldPart2")).transform;
+				item.breakedShieldPart1 = ShieldPart("ShieldPart1");
+				item.breakedShieldPart2 = ShieldPart("ShieldPart2");
 			}
 			return Prefab(go).transform;
 		}

@@ -461,7 +461,8 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 		BaseUserItem item = go.GetComponent<BaseUserItem>();
 		item.DBid = dbId;
 		item.segmentIndex = data.bodySegment;
-		item.type = Utils.IsShield(dbId) ? USER_ITEM_TYPE.SHIELD : Utils.IsWeapon(dbId) ? USER_ITEM_TYPE.WEAPON : USER_ITEM_TYPE.ITEM;
+		// A potion is used like a weapon (with the attack key), so its uses are counted as a weapon's.
+		item.type = Utils.IsShield(dbId) ? USER_ITEM_TYPE.SHIELD : Utils.IsWeapon(dbId) || Utils.IsPotion(dbId) ? USER_ITEM_TYPE.WEAPON : USER_ITEM_TYPE.ITEM;
 		if (Utils.IsPotion(dbId) && item.useMaxCount == 0)
 			item.useMaxCount = 1;
 		items.Add(item);

@@ -13,7 +13,7 @@ namespace Tests
 			Session game = new Session(prefs);
 			if (keyboard) Session.Set(game.Find("GameController"), "isMobile", false);
 			game.Run("call UITabMainMenu.OnOpenSingleplayer", "call UITabSingleplayer.OnOpenFreeplayTab", "set UITabSingleplayer.gameModeDropdown " + mode,
-				"set UITabSingleplayer.maxBotsDropdown " + (bots - 1), "call UITabSingleplayer.OnFreeplayStart", "wait " + (6 + 2 * bots));
+				"set UITabSingleplayer.maxBotsDropdown " + (bots - 1), "call UITabSingleplayer.OnFreeplayStart", "wait " + (9 + 2 * bots));
 			return game;
 		}
 
@@ -102,6 +102,185 @@ namespace Tests
 				Assert.True((bool)Session.Call(human, "IsShieldOn"));
 				game.Run("key LeftControl up", "wait 1", "key E down");
 				Assert.True((bool)Session.Call(human, "IsDodgeAnimationPlaying"));
+			}
+		}
+	
+		static int Defense(Session game, object fighter)
+		{
+			object gc = game.Find("GameController");
+			int defense = (int)Session.Call(gc, "GetStartDefenseForSkin", Session.Call(fighter, "GetSkin")).ToString().Length >= 0 ? int.Parse(Session.Call(gc, "GetStartDefenseForSkin", Session.Call(fighter, "GetSkin")).ToString()) : 0;
+			int helmet = (int)Session.Call(fighter, "GetCurrentHelmetId");
+			if (helmet > 0) defense += int.Parse(Session.Get(Session.Call(gc, "GetUserItemDataById", helmet), "defense").ToString());
+			return defense;
+		}
+
+		[Fact]
+		public void AHitInReachTakesTheDamageLessDefenceAShieldOrADodgeStopsItAndDeathsAreCounted()
+		{
+			using (Session game = FreePlay())
+			{
+				object human = Human(game), bot = Bot(game);
+				Stand(game, bot, 1.3f);
+				int before = Health(bot);
+				game.Run("touch 1150 150 down", "wait 0.5", "touch 1150 150 up", "wait 0.5");
+				Assert.Equal(before - Math.Max(1, 10 - Defense(game, bot)), Health(bot));
+
+				// A raised shield facing the blow takes it; the shield loses the damage.
+				int botView = (int)Session.Get(Session.Call(bot, "GetPhotonView"), "viewID");
+				object towardHuman = game.Vec(0, 0, 0);
+				float[] h = Position(human), b = Position(bot);
+				object direction = game.Vec(h[0] - b[0], 0, h[2] - b[2]);
+				game.Run("touch 1000 150 down");
+				int health = Health(human), shield = (int)Session.Call(human, "GetShieldHealth");
+				Session.Call(human, "TakeDamage", 20, Session.Call(direction, "get_normalized"), towardHuman, towardHuman, false, false, 50, botView);
+				Assert.Equal(health, Health(human));
+				Assert.Equal(shield - 20, (int)Session.Call(human, "GetShieldHealth"));
+				// Enough to break it: the rest reaches no one, and the shield is gone.
+				Session.Call(human, "TakeDamage", 200, Session.Call(direction, "get_normalized"), towardHuman, towardHuman, false, false, 50, botView);
+				Assert.False((bool)Session.Call(human, "IsShieldArmed"));
+				Assert.Equal(health, Health(human));
+				game.Run("touch 1000 150 up", "wait 1", "touch 150 100 down", "touch 150 100 up", "touch 150 100 down");
+				Session.Call(human, "TakeDamage", 20, Session.Call(direction, "get_normalized"), towardHuman, towardHuman, false, false, 50, botView);
+				Assert.Equal(health, Health(human));
+				game.Run("touch 150 100 up", "wait 1");
+
+				// The bot at its last health points dies from the next blow: the kill is the player's.
+				Session.Set(bot, "health", game.Static("CodeStage.AntiCheat.ObscuredTypes.ObscuredInt", "op_Implicit", 1));
+				Stand(game, bot, 1.3f);
+				game.Run("touch 1150 150 down", "wait 0.5", "touch 1150 150 up", "wait 0.5");
+				Assert.True((bool)Session.Call(bot, "IsDead"));
+				Assert.Equal(1, Session.Get(Stats(human), "kills"));
+				Assert.Equal("1", game.Pref("HeroKills"));
+				Assert.Equal("2", game.Pref("HeroExp"));
+				Assert.Contains("Player > ", game.Screen());
+				game.Run("wait 6");
+				Assert.False((bool)Session.Call(bot, "IsDead"));
+
+				// The player killed in turn comes back after the respawn time.
+				Session.Call(human, "TakeDamage", 500, Session.Call(direction, "get_normalized"), towardHuman, towardHuman, false, false, 50, botView);
+				Assert.True((bool)Session.Call(human, "IsDead"));
+				Assert.Equal("1", game.Pref("HeroDeaths"));
+				game.Run("wait 4");
+				Assert.False((bool)Session.Call(human, "IsDead"));
+				Assert.Equal(Session.Call(human, "GetStartHealth"), Health(human));
+			}
+		}
+
+		[Fact]
+		public void BotsFindApproachAndFightThePlayerAndEachOther()
+		{
+			using (Session game = FreePlay(bots: 2))
+			{
+				object human = Human(game);
+				int start = Health(human);
+				game.Run("wait 40");
+				int botDamage = 0;
+				for (int i = 0; i < 2; i++) botDamage += (int)Session.Call(Bot(game, i), "GetStartHealth") - Health(Bot(game, i)) + 100 * (int)Session.Get(Stats(Bot(game, i)), "deaths");
+				Assert.True(Health(human) < start || (int)Session.Get(Stats(human), "deaths") > 0);
+				Assert.True(botDamage > 0);
+			}
+		}
+
+		[Fact]
+		public void CoinsArePlacedDroppedOnDeathAndPickedUp()
+		{
+			using (Session game = FreePlay())
+			{
+				IList coins = game.FindAll("MoneyDropped");
+				Assert.Equal(4 + 2, coins.Count);
+				object human = Human(game), bot = Bot(game);
+				Stand(game, bot, 4f);
+				float[] b = Position(bot);
+				Session.Call(bot, "TakeDamage", 500, game.Vec(0, 0, 1), game.Vec(0, 0, 0), game.Vec(0, 0, 0), false, false, 1, (int)Session.Get(Session.Call(human, "GetPhotonView"), "viewID"));
+				int dropped = 0;
+				foreach (object coin in game.FindAll("MoneyDropped")) if (!(bool)Session.Call(coin, "IsDisabled")) dropped++;
+				Assert.Equal(1, dropped);
+				int coinsBefore = game.Coins;
+				game.Run("wait 2.5");
+				Session.Set(Session.Get(human, "transform"), "position", game.Vec(b[0], 0, b[2]));
+				game.Run("wait 0.5");
+				Assert.Equal(1, Session.Get(Stats(human), "money"));
+				Assert.Equal(coinsBefore + 1, game.Coins);
+			}
+		}
+
+		[Fact]
+		public void TheBattleInventorySwitchesBySlotAndAPotionRestoresHealth()
+		{
+			string prefs = Session.Prefs("HeroCreated", "1", "HeroInventory", "1-1-all&150-2-all&300-3-all");
+			using (Session game = FreePlay(prefs: prefs))
+			{
+				object human = Human(game);
+				Session.Call(Session.Call(Bot(game), "GetPlayerController"), "EnableAi", false);
+				game.Run("touch 1150 350 down", "touch 1150 350 up");
+				Assert.NotNull(game.Find("UIBattleInventoryMessageBox"));
+				game.Run("call UIBattleInventoryMessageBox.SelectItem 3");
+				Assert.Equal(300, Session.Call(human, "GetCurrentWeaponId"));
+				Session.Set(human, "health", game.Static("CodeStage.AntiCheat.ObscuredTypes.ObscuredInt", "op_Implicit", 10));
+				game.Run("touch 1150 150 down", "wait 1", "touch 1150 150 up", "wait 0.5");
+				Assert.Equal(50, Health(human));
+				// The potion is spent; the sword is back in hand.
+				Assert.Equal(1, Session.Call(human, "GetCurrentWeaponId"));
+				Assert.False((bool)Session.Call(human, "IsCanSelectItemWithId", 300));
+			}
+		}
+
+		[Fact]
+		public void TheBattleMenuOpensWithTheBannerAndExitShowsTheMatchInTheProfile()
+		{
+			using (Session game = FreePlay())
+			{
+				object human = Human(game), bot = Bot(game);
+				Session.Call(bot, "TakeDamage", 500, game.Vec(0, 0, 1), game.Vec(0, 0, 0), game.Vec(0, 0, 0), false, false, 1, (int)Session.Get(Session.Call(human, "GetPhotonView"), "viewID"));
+				string log = game.Run("touch 1200 650 down", "touch 1200 650 up");
+				Assert.Contains("Ads: banner shown", log);
+				Assert.Contains("[battleExitToMenu] Battle menu", game.Screen());
+				log = game.Run("call UIMessageBox.OnButonClose");
+				Assert.Contains("Ads: banner hidden", log);
+				game.Run("touch 1200 650 down", "touch 1200 650 up", "call LevelController.OnExitToMainMenu", "wait 3", "call UITabMainMenu.OnOpenCharacter");
+				Assert.Contains("[profile] Experience: 2/200", game.Screen());
+				Assert.Equal("1", game.Pref("HeroKills"));
+			}
+		}
+
+		[Fact]
+		public void TheScoreboardListsTheFightersWithTheirKills()
+		{
+			using (Session game = FreePlay())
+			{
+				object human = Human(game), bot = Bot(game);
+				Session.Call(bot, "TakeDamage", 500, game.Vec(0, 0, 1), game.Vec(0, 0, 0), game.Vec(0, 0, 0), false, false, 1, (int)Session.Get(Session.Call(human, "GetPhotonView"), "viewID"));
+				string screen = game.Run("touch 640 650 down", "touch 640 650 up", "show");
+				// Sorted by kills: the player's kill puts the player first.
+				Assert.Contains("[Canvas] > 1. Player", screen);
+				Assert.Contains("[Canvas]  2. " + Session.Call(bot, "GetName"), screen);
+			}
+		}
+
+		[Fact]
+		public void InTeamDeathmatchThePlayerPicksATeamAndTheBotsTakeTheirs()
+		{
+			using (Session game = FreePlay(bots: 2, mode: 1))
+			{
+				object human = Human(game);
+				Assert.Equal("NONE", Session.Get(Stats(human), "team").ToString());
+				Assert.Contains("[Canvas] Red team", game.Screen());
+				game.Run("call LevelController.OnSelectBlueTeam");
+				Assert.Equal("BLUE", Session.Get(Stats(human), "team").ToString());
+				Assert.DoesNotContain("[Canvas] Red team", game.Screen());
+				for (int i = 0; i < 2; i++) Assert.NotEqual("NONE", Session.Get(Stats(Bot(game, i)), "team").ToString());
+			}
+		}
+
+		[Fact]
+		public void AnInterstitialShowsEveryBannerRateLevelLoadAndTheLoadGoesOn()
+		{
+			string prefs = Session.Prefs("HeroCreated", "1", "HeroDefaults", "1", "HeroInventory", "1-1-all&150-2-all", "HeroBannerRate", "2", "HeroBannerCount", "1");
+			using (Session game = FreePlay(prefs: prefs))
+			{
+				Assert.Contains("Ads: interstitial shown and closed", game.Log);
+				Assert.NotNull(game.Find("LevelController"));
+				Assert.Equal("0", game.Pref("HeroBannerCount"));
 			}
 		}
 	}
