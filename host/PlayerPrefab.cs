@@ -75,6 +75,8 @@ namespace Host
 			BaseUserItem item = go.AddComponent<BaseUserItem>();
 			item.DBid = id;
 			go.AddComponent<BodyPart>();
+			if (id == (int)ITEM_ID.ARCHERY)
+				Obj("Arrow", go.transform, false).AddComponent<ArcheryArrow>();
 			if (Utils.IsShield(id))
 			{
 				GameObject glow = Obj("Glow", go.transform, false);

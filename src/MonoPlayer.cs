@@ -829,7 +829,12 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 				SwitchToWeapon(lastWeapon.DBid);
 		}
 		if (IsHitEventRunning())
-			FindHits();
+		{
+			if (currentWeapon != null && currentWeapon.IsArchery())
+				Shoot();
+			else
+				FindHits();
+		}
 		if (t >= 1)
 			EndAction();
 	}
@@ -866,6 +871,21 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 		direction.y = 0;
 		currentWeapon.PlayHitSound(this, victim.GetHealth() <= damage);
 		victim.TakeDamage(damage, direction.normalized, target.transform.position, direction.normalized, false, critical, currentWeapon.DBid, ViewId());
+	}
+
+	/// <summary>A bow looses one arrow a shot: a copy of the arrow its model holds, flying straight ahead.</summary>
+	void Shoot()
+	{
+		ArcheryArrow arrow = currentWeapon.GetComponentInChildren<ArcheryArrow>(true);
+		if (arrow == null || hitThisAction.Contains(this))
+			return;
+		hitThisAction.Add(this);
+		Vector3 from = transform.position + Vector3.up * 1.4f + transform.forward * 0.6f;
+		ArcheryArrow shot = (ArcheryArrow)Instantiate(arrow, from, transform.rotation);
+		shot.gameObject.SetActive(true);
+		shot.transform.forward = transform.forward;
+		shot.owner = this;
+		shot.StartFly(currentWeapon.GetDamage() + ItemsBoost(d => d.damageBoost), currentWeapon.DBid);
 	}
 
 	void Move(Vector3 direction, bool running)

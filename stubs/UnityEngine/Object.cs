@@ -217,9 +217,9 @@ namespace UnityEngine
 			foreach (Component c in go.components) if (c is T && !c.destroyed) list.Add((T)(object)c);
 			return list.ToArray();
 		}
-		public T GetComponentInChildren<T>()
+		public T GetComponentInChildren<T>(bool includeInactive = false)
 		{
-			foreach (T t in GetComponentsInChildren<T>(false)) return t;
+			foreach (T t in GetComponentsInChildren<T>(includeInactive)) return t;
 			return default(T);
 		}
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
