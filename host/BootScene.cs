@@ -128,17 +128,58 @@ namespace Host
 			Fill(p);
 		}
 
+		// type, level, award, limit, game mode, bots per group (a group a number), target weapon, target shield, boss
+		static readonly object[][] quests =
+		{
+			new object[] { QUEST_TYPE.TRANING, 1, 50, 0, GAME_MODE.DEATHMATCH, new[] { 1 }, "all", "all", false },
+			new object[] { QUEST_TYPE.KILL_NUMBER_OF_BOTS, 1, 100, 2, GAME_MODE.DEATHMATCH, new[] { 1, 1 }, "all", "all", false },
+			new object[] { QUEST_TYPE.COLLECT_COINS, 1, 100, 3, GAME_MODE.DEATHMATCH, new[] { 1 }, "all", "all", false },
+			new object[] { QUEST_TYPE.TEAM_PLAY_KILLS, 2, 150, 3, GAME_MODE.TEAM_DEATHMATCH, new[] { 3 }, "all", "all", false },
+			new object[] { QUEST_TYPE.DUEL, 2, 150, 1, GAME_MODE.DEATHMATCH, new[] { 1 }, "swords", "all", false },
+			new object[] { QUEST_TYPE.WITHOUT_SHIELD, 3, 200, 2, GAME_MODE.DEATHMATCH, new[] { 2 }, "all", "all", false },
+			new object[] { QUEST_TYPE.BOSS, 3, 250, 1, GAME_MODE.DEATHMATCH, new[] { 1 }, "all", "all", true },
+			new object[] { QUEST_TYPE.CHAMPION, 4, 300, 3, GAME_MODE.DEATHMATCH, new[] { 3 }, "all", "all", false },
+			new object[] { QUEST_TYPE.MIDNIGHT_WARRIOR, 4, 300, 2, GAME_MODE.DEATHMATCH, new[] { 2 }, "all", "all", false },
+			new object[] { QUEST_TYPE.TEST, 5, 400, 0, GAME_MODE.DEATHMATCH, new[] { 1, 2 }, "all", "all", false },
+			new object[] { QUEST_TYPE.BREAKING_BAD, 5, 400, 2, GAME_MODE.DEATHMATCH, new[] { 2 }, "all", "all", false },
+			new object[] { QUEST_TYPE.TEAMPLAY_CHAMPION, 6, 500, 5, GAME_MODE.TEAM_DEATHMATCH, new[] { 4 }, "all", "all", false },
+		};
+
+		/// <summary>Quest1 .. QuestN, one of each type the game's quest check knows, with their bot groups.</summary>
 		static void Quests(Transform parent, Arena[] arenas)
 		{
-			Quest q = Obj("Quest1", parent).AddComponent<Quest>();
-			q.type = QUEST_TYPE.TRANING;
-			q.image = QUEST_IMAGE_TYPE.TRANING;
-			q.level = 1;
-			q.award = 50;
-			q.arena = arenas[0];
-			q.titleId = "Quest.1.Title";
-			q.decriptionId = "Quest.1.Description";
-			q.enemiesGroup = new QuestBotGroup[0];
+			for (int i = 0; i < quests.Length; i++)
+			{
+				object[] row = quests[i];
+				Quest q = Obj("Quest" + (i + 1), parent).AddComponent<Quest>();
+				q.type = (QUEST_TYPE)row[0];
+				q.image = (QUEST_IMAGE_TYPE)i;
+				q.level = (int)row[1];
+				q.award = (int)row[2];
+				q.limit = (int)row[3];
+				q.gameMode = (GAME_MODE)row[4];
+				q.arena = arenas[i % arenas.Length];
+				q.targetWeapon = (string)row[6];
+				q.targetShield = (string)row[7];
+				q.titleId = "Quest." + (i + 1) + ".Title";
+				q.decriptionId = "Quest." + (i + 1) + ".Description";
+				int[] groups = (int[])row[5];
+				q.enemiesGroup = new QuestBotGroup[groups.Length];
+				for (int g = 0; g < groups.Length; g++)
+				{
+					QuestBotGroup group = Obj("Group" + g, q.transform).AddComponent<QuestBotGroup>();
+					group.enemies = new QuestBot[groups[g]];
+					for (int b = 0; b < groups[g]; b++)
+					{
+						QuestBot bot = Obj("Bot" + b, group.transform).AddComponent<QuestBot>();
+						bot.boss = (bool)row[8];
+						bot.aiMinLevel = 15;
+						bot.aiMaxLevel = 40;
+						group.enemies[b] = bot;
+					}
+					q.enemiesGroup[g] = group;
+				}
+			}
 		}
 
 		static Transform MoneyPrefab()

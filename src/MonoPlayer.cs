@@ -392,6 +392,7 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 		if (IsAI() && @global.gameController.GetCurrentQuest() != null)
 		{
 			@global.gameController.RemoveQuestBot(botIndex);
+			respawnAt = float.MaxValue;
 			Destroy(gameObject, 2f);
 			return;
 		}

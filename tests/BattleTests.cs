@@ -17,6 +17,14 @@ namespace Tests
 			return game;
 		}
 
+		/// <summary>A blow from the player to a fighter's back, where no shield covers it.</summary>
+		internal static void Behind(Session game, object victim, int damage)
+		{
+			object human = Human(game);
+			object back = Session.Get(Session.Get(victim, "transform"), "forward");
+			Session.Call(victim, "TakeDamage", damage, back, game.Vec(0, 0, 0), game.Vec(0, 0, 0), false, false, 1, (int)Session.Get(Session.Call(human, "GetPhotonView"), "viewID"));
+		}
+
 		internal static object Human(Session game) { return Session.Call(game.Find("LevelController"), "GetCurrentPlayer"); }
 
 		internal static object Bot(Session game, int i = 0)
@@ -191,7 +199,7 @@ namespace Tests
 				object human = Human(game), bot = Bot(game);
 				Stand(game, bot, 4f);
 				float[] b = Position(bot);
-				Session.Call(bot, "TakeDamage", 500, game.Vec(0, 0, 1), game.Vec(0, 0, 0), game.Vec(0, 0, 0), false, false, 1, (int)Session.Get(Session.Call(human, "GetPhotonView"), "viewID"));
+				Behind(game, bot, 500);
 				int dropped = 0;
 				foreach (object coin in game.FindAll("MoneyDropped")) if (!(bool)Session.Call(coin, "IsDisabled")) dropped++;
 				Assert.Equal(1, dropped);
@@ -231,7 +239,7 @@ namespace Tests
 			using (Session game = FreePlay())
 			{
 				object human = Human(game), bot = Bot(game);
-				Session.Call(bot, "TakeDamage", 500, game.Vec(0, 0, 1), game.Vec(0, 0, 0), game.Vec(0, 0, 0), false, false, 1, (int)Session.Get(Session.Call(human, "GetPhotonView"), "viewID"));
+				Behind(game, bot, 500);
 				string log = game.Run("touch 1200 650 down", "touch 1200 650 up");
 				Assert.Contains("Ads: banner shown", log);
 				Assert.Contains("[battleExitToMenu] Battle menu", game.Screen());
@@ -249,7 +257,7 @@ namespace Tests
 			using (Session game = FreePlay())
 			{
 				object human = Human(game), bot = Bot(game);
-				Session.Call(bot, "TakeDamage", 500, game.Vec(0, 0, 1), game.Vec(0, 0, 0), game.Vec(0, 0, 0), false, false, 1, (int)Session.Get(Session.Call(human, "GetPhotonView"), "viewID"));
+				Behind(game, bot, 500);
 				string screen = game.Run("touch 640 650 down", "touch 640 650 up", "show");
 				// Sorted by kills: the player's kill puts the player first.
 				Assert.Contains("[Canvas] > 1. Player", screen);
