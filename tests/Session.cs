@@ -104,6 +104,9 @@ namespace Tests
 			throw new MissingMemberException(target.GetType().Name, member);
 		}
 
+		/// <summary>A type of the game's assembly.</summary>
+		public Type Type(string name) { return context.LoadFromAssemblyName(new AssemblyName("Game")).GetType(name, true); }
+
 		/// <summary>A Vector3 of the game's engine.</summary>
 		public object Vec(float x, float y, float z)
 		{

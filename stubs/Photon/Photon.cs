@@ -116,7 +116,8 @@ public class Room : RoomInfo
 	internal PhotonPlayer masterClient;
 	internal string[] lobbyProperties;
 	public Room(string roomName, Hashtable props) : base(roomName, props) { }
-	public new int playerCount { get { return Math.Max(players.Count, base.playerCount); } set { base.playerCount = value; } }
+	/// <summary>The players of other clients (as the server counts them) and the ones in this client.</summary>
+	public new int playerCount { get { return base.playerCount + players.Count; } set { base.playerCount = value; } }
 	public new int maxPlayers { get { return base.maxPlayers; } set { base.maxPlayers = value; } }
 	public void SetCustomProperties(Hashtable props) { foreach (var p in props) properties[p.Key] = p.Value; }
 }
@@ -129,6 +130,7 @@ public static class PhotonServer
 	public static Room AddRoom(string name, int maxPlayers, int players, Hashtable props)
 	{
 		Room r = new Room(name, props) { maxPlayers = maxPlayers, playerCount = players };
+		if (players > 0) r.masterClient = new PhotonPlayer(false, "host");
 		rooms.Add(r);
 		return r;
 	}
@@ -143,8 +145,19 @@ public class PhotonView : UnityEngine.MonoBehaviour
 	public PhotonPlayer ownerPlayer;
 	public UnityEngine.Component observed;
 	public int viewID { get { return viewIdField; } set { viewIdField = value; } }
-	public bool isSceneView { get { return ownerPlayer == null; } }
-	public PhotonPlayer owner { get { return ownerPlayer ?? (PhotonNetwork.room != null ? PhotonNetwork.room.masterClient : PhotonNetwork.player); } }
+	/// <summary>As in PUN, a view id's thousands are its owner's player id; 0 is a scene view, owned by the master client.</summary>
+	public int ownerId { get { return viewIdField / 1000; } }
+	public bool isSceneView { get { return ownerId == 0; } }
+	public PhotonPlayer owner
+	{
+		get
+		{
+			if (ownerPlayer != null) return ownerPlayer;
+			if (ownerId == PhotonNetwork.player.ID) return PhotonNetwork.player;
+			if (isSceneView && PhotonNetwork.room != null && PhotonNetwork.room.masterClient != null) return PhotonNetwork.room.masterClient;
+			return isSceneView ? PhotonNetwork.player : null;
+		}
+	}
 	public bool isMine { get { return PhotonNetwork.offlineMode || owner == PhotonNetwork.player; } }
 
 	public void RPC(string methodName, PhotonTargets target, params object[] parameters)
