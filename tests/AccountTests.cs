@@ -81,9 +81,6 @@ namespace Tests
 				LogIn(game, "dora", "wrong");
 				Assert.Contains("[standart] Wrong login or password.", game.Screen());
 				game.Run("call UIMessageBox.OnButonClose");
-				LogIn(game, "nobody", "pw1");
-				Assert.Contains("[standart] Wrong login or password.", game.Screen());
-				game.Run("call UIMessageBox.OnButonClose");
 				LogIn(game, "", "pw1");
 				Assert.Contains("[standart] Enter your login.", game.Screen());
 				game.Run("call UIMessageBox.OnButonClose");

@@ -323,5 +323,19 @@ namespace Tests
 				Assert.Equal("", game.Pref("HeroVip"));
 			}
 		}
+	
+		[Fact]
+		public void SavedInventoryEntriesThatBreakTheRulesAreDroppedAtStart()
+		{
+			// Slot 7 is past the three active cells, 9999 is no item, and a date with dashes splits into too many parts.
+			string prefs = Session.Prefs("HeroCreated", "1", "HeroInventory", "1-1-all&150-2-all&2-7-all&9999-3-all&3-100-2026-12-01");
+			using (Session game = new Session(prefs))
+			{
+				Assert.Contains("[profile] Items in the chest: 0", game.Run("call UITabMainMenu.OnOpenCharacter", "show"));
+				string market = game.Run("call UIPanelController.OpenMarket", "show");
+				Assert.Contains("Short sword", market);
+				Assert.Contains("Long sword", market);
+			}
+		}
 	}
 }
