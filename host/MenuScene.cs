@@ -22,6 +22,7 @@ namespace Host
 			UIMessageBoxController boxes = UI("MessageBoxes", root).gameObject.AddComponent<UIMessageBoxController>();
 			ScrollSnap snap = Dialogs(boxes, canvas);
 
+			Add<Text>("Fps", root).gameObject.AddComponent<FpsLabel>();
 			UIMainMenu menu = UI("Menu", root).gameObject.AddComponent<UIMainMenu>();
 			Splashscreen splash = Add<Splashscreen>("Splash", menu.transform);
 			splash.textRus = Label(splash.transform, "Welcome").transform;

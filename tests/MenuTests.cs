@@ -274,11 +274,12 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TheConsoleShowsTheCapturedLogAndClearEmptiesIt()
+		public void TheFpsLabelAndTheConsoleShowAndClearEmptiesTheLog()
 		{
-			string prefs = Session.Prefs("HeroCreated", "1", "HeroInventory", "1-1-all&150-2-all", "HeroSettings", "Log-1");
+			string prefs = Session.Prefs("HeroCreated", "1", "HeroInventory", "1-1-all&150-2-all", "HeroSettings", "Log-1&Fps-1");
 			using (Session game = new Session(prefs))
 			{
+				Assert.Contains(" fps)", game.Screen());
 				game.Run("call UITabMainMenu.OnOpenSettings", "call UITabSettings.OnSendEmail", "call UITabSettings.ShowConsole");
 				Assert.Matches(@"\[console\] .+", game.Screen().Replace("[console] Message", ""));
 				game.Run("call UIConsoleMessageBox.OnButtonClear");

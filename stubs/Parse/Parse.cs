@@ -156,12 +156,6 @@ namespace Parse
 		/// <summary>The e-mails a password reset was sent to.</summary>
 		public static readonly List<string> ResetMails = new List<string>();
 
-		public static void Reset()
-		{
-			lock (gate) { rows.Clear(); nextId = 0; Settings.data.Clear(); ResetMails.Clear(); }
-			typeof(ParseUser).GetField("current", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-		}
-
 		/// <summary>Adds a user as if another player had signed up (fields as key, value pairs); returns its object id.</summary>
 		public static string AddUser(string username, string password, string email, params object[] fields)
 		{

@@ -135,8 +135,6 @@ public static class PhotonServer
 		return r;
 	}
 	public static void Clear() { rooms.Clear(); }
-	/// <summary>When set, the server refuses connections with this cause.</summary>
-	public static DisconnectCause? refuseConnections;
 }
 
 public class PhotonView : UnityEngine.MonoBehaviour
@@ -271,7 +269,6 @@ public static class PhotonNetwork
 		state = PeerState.Connecting;
 		Later(() =>
 		{
-			if (PhotonServer.refuseConnections.HasValue) { state = PeerState.Disconnected; Send("OnFailedToConnectToPhoton", PhotonServer.refuseConnections.Value); return; }
 			state = PeerState.ConnectedToMaster;
 			Send("OnConnectedToPhoton");
 			Send("OnConnectedToMaster");
@@ -358,14 +355,6 @@ public static class PhotonNetwork
 	public static int AllocateViewID() { return ++lastViewId + player.ID * 1000; }
 	public static int AllocateSceneViewID() { return ++lastViewId; }
 	public static void Destroy(GameObject go) { if (go != null) UnityEngine.Object.Destroy(go); }
-
-	/// <summary>Puts the stand-in back to its first state (for a new run in the same process).</summary>
-	public static void Reset()
-	{
-		offline = false; state = PeerState.PeerCreated; room = null; lastViewId = 0; pending.Clear(); handler = null;
-		player = new PhotonPlayer(true, "");
-		PhotonServer.Clear(); PhotonServer.refuseConnections = null;
-	}
 
 	static void Later(Action a)
 	{

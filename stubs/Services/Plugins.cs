@@ -1,5 +1,5 @@
 // Stand-ins for small plug-ins and services: InternetReachabilityVerifier (reports NetVerified, or Offline
-// when the GAME_OFFLINE environment variable is 1 or a test sets it), UnbiasedTime (the machine's clock),
+// when the GAME_OFFLINE environment variable is 1), UnbiasedTime (the machine's clock),
 // Google Analytics (inert), the SunShafts image effect (inert), and the namespaces the game imports only.
 using System;
 using UnityEngine;
@@ -8,8 +8,6 @@ public class InternetReachabilityVerifier : MonoBehaviour
 {
 	public enum Status { Offline, PendingVerification, Error, Mismatch, NetVerified }
 	static InternetReachabilityVerifier instance;
-	/// <summary>Overrides the status for every instance (null: from GAME_OFFLINE).</summary>
-	public static Status? forcedStatus;
 	public static InternetReachabilityVerifier Instance
 	{
 		get
@@ -26,11 +24,7 @@ public class InternetReachabilityVerifier : MonoBehaviour
 	void Awake() { if (instance == null) instance = this; }
 	public Status status
 	{
-		get
-		{
-			if (forcedStatus.HasValue) return forcedStatus.Value;
-			return Environment.GetEnvironmentVariable("GAME_OFFLINE") == "1" ? Status.Offline : Status.NetVerified;
-		}
+		get { return Environment.GetEnvironmentVariable("GAME_OFFLINE") == "1" ? Status.Offline : Status.NetVerified; }
 	}
 }
 

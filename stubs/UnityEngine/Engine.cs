@@ -27,7 +27,6 @@ namespace UnityEngine
 
 		/// <summary>Registers a scene: the code that builds its objects.</summary>
 		public static void RegisterScene(string name, Action build) { if (!scenes.ContainsKey(name)) sceneOrder.Add(name); scenes[name] = build; }
-		public static bool HasScene(string name) { return scenes.ContainsKey(name); }
 
 		/// <summary>Clears every object and all state, for a new run in the same process.</summary>
 		public static void Reset()
