@@ -24,8 +24,8 @@ namespace GoogleMobileAds.Api
 		public bool IsShown { get; private set; }
 		public BannerView(string adUnitId, AdSize size, AdPosition position) { }
 		public void LoadAd(AdRequest request) { if (AdLoaded != null) AdLoaded(this, EventArgs.Empty); }
-		public void Show() { IsShown = true; Console.WriteLine("Ads: banner shown"); }
-		public void Hide() { IsShown = false; Console.WriteLine("Ads: banner hidden"); }
+		public void Show() { if (!IsShown) Console.WriteLine("Ads: banner shown"); IsShown = true; }
+		public void Hide() { if (IsShown) Console.WriteLine("Ads: banner hidden"); IsShown = false; }
 		public void Destroy() { IsShown = false; }
 	}
 
