@@ -136,7 +136,7 @@ namespace UnityEngine
 			foreach (GameObject g in objects)
 				if (!g.destroyed && g.activeInHierarchy)
 					foreach (Component c in g.components)
-						if (type.IsInstanceOfType(c) && !c.destroyed && (!(c is Behaviour) || ((Behaviour)c).enabled || !(c is MonoBehaviour))) list.Add(c);
+						if (type.IsInstanceOfType(c) && !c.destroyed) list.Add(c);
 			return list;
 		}
 
