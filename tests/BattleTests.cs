@@ -83,7 +83,12 @@ namespace Tests
 				game.Run("touch 150 200 down", "wait 1");
 				float[] moved = Position(human);
 				Assert.True(Math.Abs(moved[0] - start[0]) + Math.Abs(moved[2] - start[2]) > 2);
-				game.Run("touch 150 200 up", "touch 1150 150 down");
+				// A drag elsewhere on the screen turns the player.
+				float[] facing = Session.Xyz(Session.Get(Session.Get(human, "transform"), "forward"));
+				game.Run("touch 150 200 up", "touch 700 300 down", "touch 760 300 move", "touch 760 300 up");
+				float[] turned = Session.Xyz(Session.Get(Session.Get(human, "transform"), "forward"));
+				Assert.True(Math.Abs(turned[0] - facing[0]) + Math.Abs(turned[2] - facing[2]) > 0.1f);
+				game.Run("touch 1150 150 down");
 				Assert.Equal(1, Session.Call(Session.Call(human, "GetAnimator"), "GetInteger", "Action"));
 				game.Run("touch 1150 150 up", "wait 1", "touch 1000 150 down");
 				Assert.True((bool)Session.Call(human, "IsShieldOn"));
@@ -104,6 +109,11 @@ namespace Tests
 				game.Run("key W down", "wait 1", "key W up");
 				float[] moved = Position(human);
 				Assert.True(Math.Abs(moved[0] - start[0]) + Math.Abs(moved[2] - start[2]) > 2);
+				// Moving sideways turns the player that way.
+				float[] facing = Session.Xyz(Session.Get(Session.Get(human, "transform"), "forward"));
+				game.Run("key A down", "wait 0.5", "key A up");
+				float[] turned = Session.Xyz(Session.Get(Session.Get(human, "transform"), "forward"));
+				Assert.True(Math.Abs(turned[0] - facing[0]) + Math.Abs(turned[2] - facing[2]) > 0.5f);
 				game.Run("key Space down");
 				Assert.Equal(1, Session.Call(Session.Call(human, "GetAnimator"), "GetInteger", "Action"));
 				game.Run("key Space up", "wait 1", "key LeftControl down");
