@@ -156,9 +156,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public static string GetString(string key, string defaultValue = "") { string v; return Values.TryGetValue(key, out v) ? v : defaultValue; }
 		public static void SetBool(string key, bool value) { Values[key] = value ? "1" : "0"; }
 		public static bool GetBool(string key, bool defaultValue = false) { string v; return Values.TryGetValue(key, out v) ? v == "1" : defaultValue; }
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); }
-		public static void DeleteAll() { Values.Clear(); }
 		public static void Save()
 		{
 			StringBuilder b = new StringBuilder();

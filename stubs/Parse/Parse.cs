@@ -56,7 +56,6 @@ namespace Parse
 		public string Username { get { return data.ContainsKey("username") ? (string)data["username"] : null; } set { data["username"] = value; } }
 		public string Email { get { return data.ContainsKey("email") ? (string)data["email"] : null; } set { data["email"] = value; } }
 		public string Password { set { data["password"] = value; } }
-		public string SessionToken { get { return sessionToken; } }
 		public bool IsAuthenticated { get { return sessionToken != null && CurrentUser == this; } }
 
 		static ParseUser current;

@@ -27,7 +27,6 @@ namespace Photon
 	public class MonoBehaviour : UnityEngine.MonoBehaviour
 	{
 		public PhotonView photonView { get { return GetComponent<PhotonView>(); } }
-		public PhotonView networkView { get { return photonView; } }
 	}
 }
 
@@ -74,7 +73,6 @@ public class PhotonStream
 	int read;
 	public PhotonStream(bool write) { isWriting = write; }
 	public bool isWriting { get; private set; }
-	public bool isReading { get { return !isWriting; } }
 	public void SendNext(object o) { data.Add(o); }
 	public object ReceiveNext() { return read < data.Count ? data[read++] : null; }
 	public int Count { get { return data.Count; } }
@@ -103,7 +101,6 @@ public class RoomInfo
 	public int maxPlayers { get; internal set; }
 	public bool open { get; set; }
 	public bool visible { get; set; }
-	public bool removedFromList { get; internal set; }
 	public override bool Equals(object o) { RoomInfo r = o as RoomInfo; return r != null && r.name == name; }
 	public override int GetHashCode() { return name == null ? 0 : name.GetHashCode(); }
 	public override string ToString() { return string.Format("Room: '{0}' {1}/{2}", name, playerCount, maxPlayers); }
@@ -252,13 +249,8 @@ public static class PhotonNetwork
 			}
 		}
 	}
-	public static bool connectedAndReady { get { return offline || state == PeerState.JoinedLobby || state == PeerState.Joined || state == PeerState.ConnectedToMaster; } }
-	public static bool insideLobby { get { return state == PeerState.JoinedLobby; } }
 	public static bool isMasterClient { get { return offline || (room != null && room.masterClient == player); } }
 	public static int countOfPlayers { get { int n = room != null ? room.players.Count : 0; foreach (Room r in PhotonServer.rooms) n += r.playerCount; return n; } }
-	public static int countOfRooms { get { return PhotonServer.rooms.Count; } }
-	public static PhotonPlayer[] playerList { get { return room != null ? room.players.ToArray() : new[] { player }; } }
-	public static PhotonPlayer[] otherPlayers { get { return new PhotonPlayer[0]; } }
 
 	/// <summary>Connects to the stand-in server; the steps complete over the next frames.</summary>
 	public static bool ConnectUsingSettings(string version, ServerSettings.HostingOption hosting, CloudRegionCode region)

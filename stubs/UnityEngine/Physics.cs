@@ -25,7 +25,6 @@ namespace UnityEngine
 				return new Bounds(transform.position + r * center, world * 2);
 			}
 		}
-		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 		internal bool Live { get { return !destroyed && enabledValue && go.activeInHierarchy; } }
 	}
 	public class BoxCollider : Collider { }
@@ -42,7 +41,7 @@ namespace UnityEngine
 	public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
 	public class CharacterController : Collider
 	{
-		public float radius = 0.5f, height = 2, slopeLimit = 45, stepOffset = 0.3f;
+		public float radius = 0.5f, height = 2, stepOffset = 0.3f;
 		public Vector3 velocity { get; private set; }
 		public bool isGrounded { get; private set; }
 		public CollisionFlags collisionFlags { get; private set; }
@@ -61,7 +60,6 @@ namespace UnityEngine
 			collisionFlags = flags;
 			return flags;
 		}
-		public bool SimpleMove(Vector3 speed) { Move(speed * Time.deltaTime + Vector3.down * 0.1f); return isGrounded; }
 	}
 
 	public static class Physics
@@ -189,7 +187,6 @@ namespace UnityEngine
 	public struct NavMeshHit { public Vector3 position { get; set; } public float distance { get; set; } }
 	public static class NavMesh
 	{
-		public const int AllAreas = -1;
 		public static bool FindClosestEdge(Vector3 source, out NavMeshHit hit, int areaMask) { hit = new NavMeshHit { position = source }; return true; }
 	}
 	public class NavMeshAgent : Behaviour
@@ -200,12 +197,8 @@ namespace UnityEngine
 		public float angularSpeed { get; set; } = 120;
 		public float stoppingDistance { get; set; }
 		public bool autoTraverseOffMeshLink { get; set; }
-		public bool updatePosition { get; set; } = true;
-		public bool updateRotation { get; set; } = true;
 		public bool isPathStale { get { return false; } }
 		public NavMeshPathStatus pathStatus { get { return NavMeshPathStatus.PathComplete; } }
-		public bool hasPathValue { get { return hasPath; } }
-		public float remainingDistance { get { return hasPath ? Vector3.Distance(transform.position, destination) : 0; } }
 		/// <summary>The velocity straight to the destination at the agent's speed.</summary>
 		public Vector3 desiredVelocity
 		{
@@ -226,8 +219,6 @@ namespace UnityEngine
 	{
 		public float normalizedTime { get; set; }
 		public float length { get; set; }
-		internal string stateName;
-		public bool IsName(string name) { return stateName == name; }
 	}
 	public class Animator : Behaviour
 	{
@@ -237,7 +228,6 @@ namespace UnityEngine
 		string state = "";
 		float stateStart;
 		public float speed { get; set; } = 1;
-		public bool applyRootMotion { get; set; }
 		/// <summary>The length in seconds of every state.</summary>
 		public float stateLength = 1;
 		public void SetFloat(string n, float v) { floats[n] = v; }
@@ -246,7 +236,6 @@ namespace UnityEngine
 		public int GetInteger(string n) { int v; return ints.TryGetValue(n, out v) ? v : 0; }
 		public void SetBool(string n, bool v) { bools[n] = v; }
 		public bool GetBool(string n) { bool v; return bools.TryGetValue(n, out v) && v; }
-		public void SetTrigger(string n) { bools[n] = true; }
 		public void Play(string stateName) { state = stateName; stateStart = Time.time; }
 		public void Play(string stateName, int layer, float normalizedTime) { state = stateName; stateStart = Time.time - normalizedTime * stateLength / Math.Max(speed, 1e-3f); }
 		public void CrossFade(string stateName, float transition) { Play(stateName); }
@@ -254,7 +243,7 @@ namespace UnityEngine
 		public bool IsInTransition(int layer) { return false; }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
 		{
-			return new AnimatorStateInfo { stateName = state, length = stateLength, normalizedTime = (Time.time - stateStart) * speed / stateLength };
+			return new AnimatorStateInfo { length = stateLength, normalizedTime = (Time.time - stateStart) * speed / stateLength };
 		}
 	}
 }

@@ -11,11 +11,6 @@ namespace UnityEngine
 		public const float step = 1f / 30f;
 		public static float time { get; private set; }
 		public static float deltaTime { get { return step; } }
-		public static float fixedDeltaTime { get { return step; } }
-		public static float unscaledDeltaTime { get { return step; } }
-		public static float smoothDeltaTime { get { return step; } }
-		public static float realtimeSinceStartup { get { return time; } }
-		public static float timeSinceLevelLoad { get { return time; } }
 		public static float timeScale { get; set; } = 1;
 		public static int frameCount { get; private set; }
 		internal static void Advance() { if (frameCount > 0) time += step; frameCount++; }
@@ -39,15 +34,12 @@ namespace UnityEngine
 		}
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return true; } }
 		// The game's integrity check stays in force: the check is available and this build is not genuine.
 		public static bool genuineCheckAvailable { get { return true; } }
 		public static bool genuine { get { return false; } }
 		public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
-		public static string persistentDataPath { get { return AppContext.BaseDirectory; } }
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 		public static int targetFrameRate { get; set; }
-		public static bool runInBackground { get; set; }
 		public static string loadedLevelName { get { return Engine.loadedLevelName; } }
 		public static int loadedLevel { get { return Engine.loadedLevel; } }
 		public static void LoadLevel(string name) { Engine.RequestLoad(name); }
@@ -78,10 +70,9 @@ namespace UnityEngine
 		public static int height { get { return 720; } }
 		public static bool fullScreen { get; set; }
 		public static int sleepTimeout { get; set; }
-		public static float dpi { get { return 160; } }
 	}
 
-	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+	public static class SleepTimeout { public const int NeverSleep = -1; }
 
 	public static class SystemInfo
 	{
@@ -140,7 +131,6 @@ namespace UnityEngine
 			else if (held.Remove(key)) up.Add(key);
 		}
 		/// <summary>Host input: sets a virtual axis ("Horizontal", "Vertical", "Mouse X" ...).</summary>
-		public static void SetAxis(string name, float value) { axes[name] = value; }
 		/// <summary>Host input: a touch of one finger; Ended and Canceled touches last one frame.</summary>
 		static float lastTapTime = -1;
 		static Vector2 lastTapPosition;
@@ -167,9 +157,7 @@ namespace UnityEngine
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 		public static bool GetMouseButton(int button) { return held.Contains(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return down.Contains(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonUp(int button) { return up.Contains(KeyCode.Mouse0 + button); }
 		public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0; }
-		public static float GetAxisRaw(string name) { return GetAxis(name); }
 		public static int touchCount { get { return touches.Count; } }
 		public static Touch GetTouch(int index) { return touches[index]; }
 	}
@@ -268,8 +256,6 @@ namespace UnityEngine
 	public class AnimationClip : Object { }
 	public class Avatar : Object { }
 	public class LightProbes : Object { }
-	public class Mesh : Object { }
-	public class PhysicMaterial : Object { }
 
 	public enum RenderingPath { UsePlayerSettings = -1, VertexLit, Forward, DeferredLighting, DeferredShading }
 	public enum LightShadows { None, Hard, Soft }
@@ -277,7 +263,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public RenderingPath renderingPath { get; set; }
-		public float fieldOfView { get; set; } = 60;
 		public static Camera main { get { GameObject g = GameObject.FindGameObjectWithTag("MainCamera"); return g != null ? g.GetComponent<Camera>() : null; } }
 		public Ray ScreenPointToRay(Vector3 p)
 		{
@@ -367,8 +352,6 @@ namespace UnityEngine
 
 	public class Rigidbody : Component
 	{
-		public bool isKinematic { get; set; }
-		public bool useGravity { get; set; } = true;
 		public Vector3 velocity { get; set; }
 		public void AddForce(Vector3 f) { }
 		public void AddTorque(Vector3 t) { }

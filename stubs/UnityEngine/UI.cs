@@ -33,7 +33,6 @@ namespace UnityEngine.Events
 		/// <summary>Host wiring: calls method of target when the event fires (passing the event's value if the method takes it).</summary>
 		public void AddPersistentListener(Object target, string methodName) { persistentCalls.Add(new PersistentCall { target = target, methodName = methodName }); }
 		public void AddPersistentListener(Object target, string methodName, object argument) { persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument, hasArgument = true }); }
-		public int GetPersistentEventCount() { return persistentCalls.Count; }
 	}
 
 	[Serializable]
@@ -74,7 +73,6 @@ namespace UnityEngine.EventSystems
 	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
 	public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
 	public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
 	public class BaseEventData { }
 	public class PointerEventData : BaseEventData { public Vector2 position { get; set; } }
 	public class UIBehaviour : MonoBehaviour { }
@@ -90,9 +88,8 @@ namespace UnityEngine.UI
 	{
 		public Color color = Color.white;
 	}
-	public class MaskableGraphic : Graphic { }
 
-	public class Text : MaskableGraphic
+	public class Text : Graphic
 	{
 		[SerializeField] string textValue = "";
 		public Font font;
@@ -100,24 +97,17 @@ namespace UnityEngine.UI
 		public virtual string text { get { return textValue; } set { textValue = value ?? ""; } }
 	}
 
-	public class Image : MaskableGraphic
+	public class Image : Graphic
 	{
 		public Sprite sprite;
-		public float fillAmount = 1;
 	}
-	public class RawImage : MaskableGraphic { public Texture texture; }
 
 	public class Selectable : UIBehaviour
 	{
 		public bool interactable = true;
-		public bool IsInteractable() { return interactable; }
 	}
 
-	public class Button : Selectable
-	{
-		[Serializable] public class ButtonClickedEvent : UnityEvent { }
-		public ButtonClickedEvent onClick = new ButtonClickedEvent();
-	}
+	public class Button : Selectable { }
 
 	public class Toggle : Selectable
 	{
@@ -137,7 +127,6 @@ namespace UnityEngine.UI
 		[Serializable] public class OnChangeEvent : UnityEvent<string> { }
 		[SerializeField] string textValue = "";
 		public Text textComponent;
-		public int characterLimit;
 		public SubmitEvent onEndEdit = new SubmitEvent();
 		public OnChangeEvent onValueChanged = new OnChangeEvent();
 		public string text
@@ -150,8 +139,6 @@ namespace UnityEngine.UI
 				onValueChanged.Invoke(textValue);
 			}
 		}
-		public bool isFocused { get { return false; } }
-		public void ActivateInputField() { }
 	}
 
 	public class Dropdown : Selectable
@@ -184,31 +171,20 @@ namespace UnityEngine.UI
 		{
 			if (captionText != null && valueValue >= 0 && valueValue < options.Count) captionText.text = options[valueValue].text;
 		}
-		public void AddOptions(List<string> list) { foreach (string s in list) options.Add(new OptionData(s)); }
-		public void ClearOptions() { options.Clear(); }
 	}
 
 	public class ScrollRect : UIBehaviour
 	{
 		public RectTransform content;
 		public RectTransform viewport;
-		public bool horizontal, vertical = true;
+		public bool horizontal;
 		public Vector2 velocity;
-		public Vector2 normalizedPosition;
-		public float verticalNormalizedPosition = 1, horizontalNormalizedPosition;
 		public void StopMovement() { velocity = Vector2.zero; }
 	}
 
-	public class LayoutGroup : UIBehaviour { }
-	public class GridLayoutGroup : LayoutGroup
+	public class GridLayoutGroup : UIBehaviour
 	{
 		public Vector2 cellSize = new Vector2(100, 100);
 		public Vector2 spacing;
 	}
-	public class VerticalLayoutGroup : LayoutGroup { }
-	public class HorizontalLayoutGroup : LayoutGroup { }
-	public class ContentSizeFitter : UIBehaviour { }
-	public class CanvasScaler : UIBehaviour { }
-	public class GraphicRaycaster : UIBehaviour { }
-	public class Mask : UIBehaviour { }
 }
