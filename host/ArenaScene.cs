@@ -22,8 +22,9 @@ namespace Host
 			Obj("EventSystem").AddComponent<EventSystem>();
 			Camera("MainCamera", new Vector3(0, 20, -20));
 			Camera("PlayerCamera", new Vector3(0, 3, -4)).gameObject.AddComponent<MonoPlayerCamera>();
-			Obj("PlayerTempSpawnPosition").tag = "PlayerTempSpawnPosition";
-			GameObject.FindGameObjectWithTag("PlayerTempSpawnPosition").transform.position = new Vector3(0, 0, -40);
+			GameObject spawn = Obj("PlayerTempSpawnPosition");
+			spawn.tag = "PlayerTempSpawnPosition";
+			spawn.transform.position = new Vector3(0, 0, -40);
 
 			Vector3[] spawns = { new Vector3(-6, 0, -6), new Vector3(6, 0, -6), new Vector3(-6, 0, 6), new Vector3(6, 0, 6) };
 			for (int i = 0; i < spawns.Length; i++)
@@ -70,34 +71,26 @@ namespace Host
 		}
 
 		/// <summary>A control of the HUD: an image whose first child is the touch area.</summary>
-		static T Control<T>(string name, Transform parent, string label = null) where T : Component
+		static T Control<T>(string name, Transform parent, Vector2 at) where T : Component
 		{
 			RectTransform rt = UI(name, parent);
+			rt.anchoredPosition = at;
 			rt.gameObject.AddComponent<Image>();
-			RectTransform area = UI("Area", rt);
-			area.sizeDelta = new Vector2(120, 120);
-			if (label != null) Label(rt, label);
+			UI("Area", rt).sizeDelta = new Vector2(120, 120);
 			return typeof(T) == typeof(RectTransform) ? (T)(Component)rt : rt.gameObject.AddComponent<T>();
 		}
 
 		static void Hud(LevelController level, Transform canvas)
 		{
 			Transform hud = UI("Hud", canvas);
-			level.moveImageBackground = Control<RectTransform>("Joystick", hud);
-			level.moveImageBackground.anchoredPosition = new Vector2(150, 150);
+			level.moveImageBackground = Control<RectTransform>("Joystick", hud, new Vector2(150, 150));
 			level.moveImage = UI("Knob", level.moveImageBackground);
-			level.attackImage = Fill(Control<UIBattleControl>("Attack", hud));
-			level.attackImage.GetComponent<RectTransform>().anchoredPosition = new Vector2(1150, 150);
-			level.blockImage = Fill(Control<UIBattleControl>("Block", hud));
-			level.blockImage.GetComponent<RectTransform>().anchoredPosition = new Vector2(1000, 150);
-			level.statsImage = Fill(Control<UIBattleControl>("Stats", hud));
-			level.statsImage.GetComponent<RectTransform>().anchoredPosition = new Vector2(640, 650);
-			level.exitToMenuImage = Fill(Control<UIBattleControl>("Exit", hud));
-			level.exitToMenuImage.GetComponent<RectTransform>().anchoredPosition = new Vector2(1200, 650);
-			level.inventoryImage = Control<RectTransform>("Inventory", hud);
-			level.inventoryImage.anchoredPosition = new Vector2(1150, 350);
-			level.lockTargetImage = Control<RectTransform>("LockTarget", hud);
-			level.lockTargetImage.anchoredPosition = new Vector2(640, 400);
+			level.attackImage = Fill(Control<UIBattleControl>("Attack", hud, new Vector2(1150, 150)));
+			level.blockImage = Fill(Control<UIBattleControl>("Block", hud, new Vector2(1000, 150)));
+			level.statsImage = Fill(Control<UIBattleControl>("Stats", hud, new Vector2(640, 650)));
+			level.exitToMenuImage = Fill(Control<UIBattleControl>("Exit", hud, new Vector2(1200, 650)));
+			level.inventoryImage = Control<RectTransform>("Inventory", hud, new Vector2(1150, 350));
+			level.lockTargetImage = Control<RectTransform>("LockTarget", hud, new Vector2(640, 400));
 			level.teamSelectText = Label(UI("TeamSelect", hud), "GameMode.1").transform.parent;
 			level.redTeamButton = Label(UI("RedTeam", hud), "Team.1").transform.parent;
 			level.blueTeamButton = Label(UI("BlueTeam", hud), "Team.2").transform.parent;
@@ -117,25 +110,14 @@ namespace Host
 			return Fill(stats, "names", 8, "kills", 8, "deaths", 8, "coins", 8, "pings", 8, "ids", 8, "vips", 8);
 		}
 
-		static RectTransform Box<T>(string name, Transform parent, params string[] labels) where T : UIMessageBox
-		{
-			RectTransform rt = UI(name, parent);
-			foreach (string key in labels) Label(rt, key);
-			return (RectTransform)Fill(rt.gameObject.AddComponent<T>()).transform;
-		}
-
 		static void BattleDialogs(UIMessageBoxController c)
 		{
 			Transform p = c.transform;
 			c.screenLock = UI("screenLock", p);
-			RectTransform inventory = UI("battleInventory", p);
-			Fill(inventory.gameObject.AddComponent<UIBattleInventoryMessageBox>(), "images", 9, "selected", 9);
-			c.battleInventory = inventory;
+			c.battleInventory = (RectTransform)Fill(Dialog<UIBattleInventoryMessageBox>("battleInventory", p), "images", 9, "selected", 9).transform;
 			c.traning = Box<UIMessageBox>("traning", p, "Button.Close");
 			c.battleExitToMenu = Box<UIBattleMenuMessageBox>("battleExitToMenu", p, "BattleMenu.MessageBox.Header", "CreateFight.BackToMenu");
-			RectTransform chat = UI("chat", p);
-			Label(chat, "Chat.MessageBox.Header");
-			c.chat = Fill(chat.gameObject.AddComponent<UIChatMessageBox>(), "chatMessages", 10);
+			c.chat = Fill(Dialog<UIChatMessageBox>("chat", p, "Chat.MessageBox.Header"), "chatMessages", 10);
 			c.standart = Box<UIMessageBox>("standart", p, "Button.Close");
 			c.outOfWeapon = Box<UIMessageBox>("outOfWeapon", p);
 		}

@@ -45,13 +45,6 @@ namespace Host
 			new object[] { 1000, ITEM_CATEGORY.WEAPON, 3, 300, 0, 16, 0, 0, 0, 0, "" },
 		};
 
-		public static int[] ItemIds()
-		{
-			int[] ids = new int[items.Length];
-			for (int i = 0; i < items.Length; i++) ids[i] = (int)items[i][0];
-			return ids;
-		}
-
 		public static void Build()
 		{
 			GameObject root = Obj("GameController");

@@ -135,9 +135,8 @@ namespace Host
 
 		static Type FindType(string name)
 		{
-			foreach (Assembly a in new[] { typeof(GameController).Assembly })
-				foreach (Type t in a.GetTypes())
-					if (t.Name == name && typeof(Component).IsAssignableFrom(t)) return t;
+			foreach (Type t in typeof(GameController).Assembly.GetTypes())
+				if (t.Name == name && typeof(Component).IsAssignableFrom(t)) return t;
 			throw new ArgumentException("No component type " + name);
 		}
 

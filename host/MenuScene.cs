@@ -133,25 +133,12 @@ namespace Host
 			return Prefab(rt.gameObject);
 		}
 
-		static T Dialog<T>(string name, Transform parent, params string[] labels) where T : UIMessageBox
-		{
-			RectTransform rt = UI(name, parent);
-			foreach (string key in labels) Label(rt, key);
-			T box = rt.gameObject.AddComponent<T>();
-			return box;
-		}
-
-		static RectTransform Box(string name, Transform parent, params string[] labels)
-		{
-			return (RectTransform)Fill(Dialog<UIMessageBox>(name, parent, labels)).transform;
-		}
-
 		static ScrollSnap Dialogs(UIMessageBoxController c, Canvas canvas)
 		{
 			Transform p = c.transform;
 			c.screenLock = UI("screenLock", p);
-			c.standart = Box("standart", p, "Button.Close");
-			c.buySuccess = Box("buySuccess", p, "Button.Close");
+			c.standart = Box<UIMessageBox>("standart", p, "Button.Close");
+			c.buySuccess = Box<UIMessageBox>("buySuccess", p, "Button.Close");
 			UIOutOfMoneyMessageBox outOfMoney = Dialog<UIOutOfMoneyMessageBox>("outOfMoney", p, "MessageBox.AddMoney.Header");
 			outOfMoney.buttonText1000 = ButtonText(outOfMoney.transform, "buy1000");
 			outOfMoney.buttonText4500 = ButtonText(outOfMoney.transform, "buy4500");
@@ -159,33 +146,33 @@ namespace Host
 			outOfMoney.buttonText30000 = ButtonText(outOfMoney.transform, "buy30000");
 			outOfMoney.buttonText100000 = ButtonText(outOfMoney.transform, "buy100000");
 			c.outOfMoney = Fill(outOfMoney, "buttonTextMasks", 5);
-			RectTransform buyVip = Box("buyVip", p, "MessageBox.BuyVip.Text");
+			RectTransform buyVip = Box<UIMessageBox>("buyVip", p, "MessageBox.BuyVip.Text");
 			Add<UIBuyVipButton>("BuyButton", buyVip).buyButtonText = ButtonText(buyVip, "buyVipButton");
 			c.buyVip = buyVip;
-			c.changeLanguage = Box("changeLanguage", p, "MessageBox.SelectLanguage.Header", "English", "Russian");
-			c.outOfLevel = Box("outOfLevel", p);
-			c.outOfLevelWithVip = Box("outOfLevelWithVip", p, "MainMenu.GetVip");
+			c.changeLanguage = Box<UIMessageBox>("changeLanguage", p, "MessageBox.SelectLanguage.Header", "English", "Russian");
+			c.outOfLevel = Box<UIMessageBox>("outOfLevel", p);
+			c.outOfLevelWithVip = Box<UIMessageBox>("outOfLevelWithVip", p, "MainMenu.GetVip");
 			UIConsoleMessageBox console = Dialog<UIConsoleMessageBox>("console", p);
 			console.rowPrefab = Row<UIConsoleRow>("ConsoleRow");
 			c.console = (RectTransform)Fill(console).transform;
-			RectTransform buyActiveCell = Box("buyActiveCell", p, "BuyCell");
+			RectTransform buyActiveCell = Box<UIMessageBox>("buyActiveCell", p, "BuyCell");
 			Add<UIBuyActiveCellButton>("BuyButton", buyActiveCell).buyButtonText = ButtonText(buyActiveCell, "buyCellButton");
 			c.buyActiveCell = buyActiveCell;
 			UIChestMessageBox chest = Dialog<UIChestMessageBox>("chest", p, "Chest");
 			chest.rowPrefab = Row<UIChestRow>("ChestRow");
 			c.chest = (RectTransform)Fill(chest).transform;
-			c.inventoryItem = (RectTransform)Fill(Dialog<UIInventoryItemMessageBox>("inventoryItem", p, "Item.Description")).transform;
-			c.activeInventoryFull = Box("activeInventoryFull", p);
+			c.inventoryItem = Box<UIInventoryItemMessageBox>("inventoryItem", p, "Item.Description");
+			c.activeInventoryFull = Box<UIMessageBox>("activeInventoryFull", p);
 			UISelectCharacterMessageBox select = Dialog<UISelectCharacterMessageBox>("selectCharacter", p, "Profile.PersonalData.SelectCharacter");
 			Fill(select);
 			c.selectCharacter = (RectTransform)select.transform;
 			UICreateBattleMessageBox create = Dialog<UICreateBattleMessageBox>("createBattle", p, "CreateBattle.Header");
 			create.rowPrefab = Row<UIArenaRow>("CreateArenaRow");
 			c.createBattle = (RectTransform)Fill(create).transform;
-			c.outOfWeapon = Box("outOfWeapon", p);
-			c.battleInvalidVersion = Box("battleInvalidVersion", p);
-			c.battleInvalidVersionWithUpdate = (RectTransform)Fill(Dialog<UIInvalidBattleVersionMessageBox>("battleInvalidVersionWithUpdate", p)).transform;
-			c.forceTraning = Box("forceTraning", p, "Fights.Traning");
+			c.outOfWeapon = Box<UIMessageBox>("outOfWeapon", p);
+			c.battleInvalidVersion = Box<UIMessageBox>("battleInvalidVersion", p);
+			c.battleInvalidVersionWithUpdate = Box<UIInvalidBattleVersionMessageBox>("battleInvalidVersionWithUpdate", p);
+			c.forceTraning = Box<UIMessageBox>("forceTraning", p, "Fights.Traning");
 			UILevelUpMessageBox levelUp = Dialog<UILevelUpMessageBox>("levelUp", p, "MessageBox.LevelUp.Header", "MessageBox.LevelUp.Items");
 			levelUp.rowPrefab = Row<UIChestRow>("LevelUpRow");
 			c.levelUp = (RectTransform)Fill(levelUp).transform;
@@ -199,15 +186,15 @@ namespace Host
 			reset.emailText = email.textComponent = Add<Text>("Text", email.transform);
 			c.resetPassword = (RectTransform)Fill(reset).transform;
 			c.userAccount = Fill(Dialog<UIUserAccountMessageBox>("userAccount", p));
-			c.buyConfirmation = (RectTransform)Fill(Dialog<UIBuyConfirmationMessageBox>("buyConfirmation", p, "Button.Yes", "Button.No")).transform;
-			c.blocked = Box("blocked", p);
-			c.confirmLogOut = Box("confirmLogOut", p, "Button.Yes", "Button.No");
-			c.confirmAppExit = Box("confirmAppExit", p, "Button.Yes", "Button.No");
-			c.forceAppUpdate = (RectTransform)Fill(Dialog<UIForceAppUpdateMessageBox>("forceAppUpdate", p)).transform;
-			c.rateUs = Box("rateUs", p);
-			c.socialInvite = (RectTransform)Fill(Dialog<UISocialInViteMessageBox>("socialInvite", p, "Button.InviteFriends", "Button.ConnectToGroup")).transform;
-			c.privacyPolicy = (RectTransform)Fill(Dialog<UIPrivacyPolicyMessageBox>("privacyPolicy", p, "PrivacyPolicy")).transform;
-			c.about = (RectTransform)Fill(Dialog<UIAboutMessageBox>("about", p, "About")).transform;
+			c.buyConfirmation = Box<UIBuyConfirmationMessageBox>("buyConfirmation", p, "Button.Yes", "Button.No");
+			c.blocked = Box<UIMessageBox>("blocked", p);
+			c.confirmLogOut = Box<UIMessageBox>("confirmLogOut", p, "Button.Yes", "Button.No");
+			c.confirmAppExit = Box<UIMessageBox>("confirmAppExit", p, "Button.Yes", "Button.No");
+			c.forceAppUpdate = Box<UIForceAppUpdateMessageBox>("forceAppUpdate", p);
+			c.rateUs = Box<UIMessageBox>("rateUs", p);
+			c.socialInvite = Box<UISocialInViteMessageBox>("socialInvite", p, "Button.InviteFriends", "Button.ConnectToGroup");
+			c.privacyPolicy = Box<UIPrivacyPolicyMessageBox>("privacyPolicy", p, "PrivacyPolicy");
+			c.about = Box<UIAboutMessageBox>("about", p, "About");
 			UISelectArenaMessageBox arena = Dialog<UISelectArenaMessageBox>("arena", p, "CreateFight.SelectArena");
 			arena.arenaRowPrefab = Row<UIArenaRow>("ArenaRow");
 			c.arena = (RectTransform)Fill(arena).transform;

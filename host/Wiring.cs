@@ -41,6 +41,20 @@ namespace Host
 			return t;
 		}
 
+		/// <summary>A message box: its labels, then its component.</summary>
+		public static T Dialog<T>(string name, Transform parent, params string[] labels) where T : UIMessageBox
+		{
+			RectTransform rt = UI(name, parent);
+			foreach (string key in labels) Label(rt, key);
+			return rt.gameObject.AddComponent<T>();
+		}
+
+		/// <summary>A message box with its references filled, as the controller holds it.</summary>
+		public static RectTransform Box<T>(string name, Transform parent, params string[] labels) where T : UIMessageBox
+		{
+			return (RectTransform)Fill(Dialog<T>(name, parent, labels)).transform;
+		}
+
 		static bool IsAsset(Type t)
 		{
 			return t == typeof(Sprite) || t == typeof(Texture2D) || t == typeof(Texture) || t == typeof(AudioClip) || t == typeof(Material)
