@@ -98,29 +98,31 @@ public class MonoKeyboardController : MonoPlayerController
 		return nearest;
 	}
 
-	public override float GetVerticalAxis()
+	/// <summary>The input axis plus the keys of its positive and negative ends, within -1 and 1.</summary>
+	float Axis(string name, KeyCode positive, KeyCode positiveArrow, KeyCode negative, KeyCode negativeArrow)
 	{
 		if (!IsInputEnabled())
 			return 0;
-		float v = Input.GetAxis("Vertical");
-		if (Input.GetKey(KeyCode.W) || Input.GetKey(KeyCode.UpArrow)) v += 1;
-		if (Input.GetKey(KeyCode.S) || Input.GetKey(KeyCode.DownArrow)) v -= 1;
-		return Mathf.Clamp(v, -1, 1);
+		float value = Input.GetAxis(name);
+		if (Input.GetKey(positive) || Input.GetKey(positiveArrow)) value += 1;
+		if (Input.GetKey(negative) || Input.GetKey(negativeArrow)) value -= 1;
+		return Mathf.Clamp(value, -1, 1);
+	}
+
+	public override float GetVerticalAxis()
+	{
+		return Axis("Vertical", KeyCode.W, KeyCode.UpArrow, KeyCode.S, KeyCode.DownArrow);
 	}
 
 	public override float GetHorizontalAxis()
 	{
-		if (!IsInputEnabled())
-			return 0;
-		float h = Input.GetAxis("Horizontal");
-		if (Input.GetKey(KeyCode.D) || Input.GetKey(KeyCode.RightArrow)) h += 1;
-		if (Input.GetKey(KeyCode.A) || Input.GetKey(KeyCode.LeftArrow)) h -= 1;
-		return Mathf.Clamp(h, -1, 1);
+		return Axis("Horizontal", KeyCode.D, KeyCode.RightArrow, KeyCode.A, KeyCode.LeftArrow);
 	}
 
 	public override float GetMoveAxisDir()
 	{
-		return Mathf.Sign(GetVerticalAxis()) * (GetVerticalAxis() != 0 ? 1 : 0);
+		float vertical = GetVerticalAxis();
+		return vertical == 0 ? 0 : Mathf.Sign(vertical);
 	}
 
 	public override float GetTurnValue()

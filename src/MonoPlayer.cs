@@ -777,7 +777,7 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 		float vertical = controller.GetVerticalAxis();
 		float horizontal = controller.GetHorizontalAxis();
 		bool running = controller.IsRunButtonPressed() && vertical > 0;
-		if (horizontal != 0 && Mathf.Sign(horizontal) != Mathf.Sign(lastHorizontal) || (horizontal != 0 && lastHorizontal == 0))
+		if (horizontal != 0 && (lastHorizontal == 0 || Mathf.Sign(horizontal) != Mathf.Sign(lastHorizontal)))
 			PressKey(horizontal < 0 ? Utils.KEY_LEFT : Utils.KEY_RIGHT);
 		lastHorizontal = horizontal;
 
