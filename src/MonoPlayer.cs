@@ -232,20 +232,21 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 	/// <summary>The skin's health plus the health boost of the active items.</summary>
 	public int GetStartHealth()
 	{
-		int start = @global.gameController.GetStartHealthForSkin(GetSkin());
-		foreach (BaseUserItem item in items)
-			if (IsActive(item))
-				start += Data(item).healthBoost;
-		return start;
+		return @global.gameController.GetStartHealthForSkin(GetSkin()) + ActiveItemsSum(d => d.healthBoost);
 	}
 
 	int GetDefense()
 	{
-		int defense = @global.gameController.GetStartDefenseForSkin(GetSkin());
+		return @global.gameController.GetStartDefenseForSkin(GetSkin()) + ActiveItemsSum(d => d.defense);
+	}
+
+	int ActiveItemsSum(System.Func<UserItemPrefab, int> value)
+	{
+		int sum = 0;
 		foreach (BaseUserItem item in items)
 			if (IsActive(item))
-				defense += Data(item).defense;
-		return defense;
+				sum += value(Data(item));
+		return sum;
 	}
 
 	int ItemsBoost(System.Func<UserItemPrefab, int> boost)
@@ -741,8 +742,6 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 			return;
 		if (!spawned || IsDead())
 		{
-			if (currentAction != null && ActionTime() >= 1 && !IsDead())
-				EndAction();
 			if (respawnAt < Time.time)
 				Respawn();
 			if (IsDead() || !spawned)
