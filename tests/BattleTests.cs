@@ -36,17 +36,19 @@ namespace Tests
 		}
 
 		internal static float[] Position(object fighter) { return Session.Xyz(Session.Get(Session.Get(fighter, "transform"), "position")); }
+		internal static float[] Forward(object fighter) { return Session.Xyz(Session.Get(Session.Get(fighter, "transform"), "forward")); }
+		/// <summary>How far apart two points or directions are on the ground plane.</summary>
+		static float Apart(float[] a, float[] b) { return Math.Abs(a[0] - b[0]) + Math.Abs(a[2] - b[2]); }
+		internal static void StopBrain(object bot) { Session.Call(Session.Call(bot, "GetPlayerController"), "EnableAi", false); }
 		internal static int Health(object fighter) { return (int)Session.Call(fighter, "GetHealth"); }
 		internal static object Stats(object fighter) { return Session.Call(fighter, "GetStats"); }
 
 		/// <summary>Stops a bot's brain and puts it in front of the human, facing it, at that distance.</summary>
 		internal static void Stand(Session game, object bot, float distance)
 		{
-			Session.Call(Session.Call(bot, "GetPlayerController"), "EnableAi", false);
+			StopBrain(bot);
 			object human = Human(game);
-			float[] h = Position(human);
-			object forward = Session.Get(Session.Get(human, "transform"), "forward");
-			float[] f = Session.Xyz(forward);
+			float[] h = Position(human), f = Forward(human);
 			Session.Set(Session.Get(bot, "transform"), "position", game.Vec(h[0] + f[0] * distance, 0, h[2] + f[2] * distance));
 			Session.Set(Session.Get(bot, "transform"), "forward", game.Vec(-f[0], 0, -f[2]));
 		}
@@ -76,18 +78,18 @@ namespace Tests
 		{
 			using (Session game = FreePlay())
 			{
-				Session.Call(Session.Call(Bot(game), "GetPlayerController"), "EnableAi", false);
+				StopBrain(Bot(game));
 				object human = Human(game);
 				float[] start = Position(human);
 				// The joystick's top: forward.
 				game.Run("touch 150 200 down", "wait 1");
 				float[] moved = Position(human);
-				Assert.True(Math.Abs(moved[0] - start[0]) + Math.Abs(moved[2] - start[2]) > 2);
+				Assert.True(Apart(moved, start) > 2);
 				// A drag elsewhere on the screen turns the player.
-				float[] facing = Session.Xyz(Session.Get(Session.Get(human, "transform"), "forward"));
+				float[] facing = Forward(human);
 				game.Run("touch 150 200 up", "touch 700 300 down", "touch 760 300 move", "touch 760 300 up");
-				float[] turned = Session.Xyz(Session.Get(Session.Get(human, "transform"), "forward"));
-				Assert.True(Math.Abs(turned[0] - facing[0]) + Math.Abs(turned[2] - facing[2]) > 0.1f);
+				float[] turned = Forward(human);
+				Assert.True(Apart(turned, facing) > 0.1f);
 				game.Run("touch 1150 150 down");
 				Assert.Equal(1, Session.Call(Session.Call(human, "GetAnimator"), "GetInteger", "Action"));
 				game.Run("touch 1150 150 up", "wait 1", "touch 1000 150 down");
@@ -102,18 +104,18 @@ namespace Tests
 		{
 			using (Session game = FreePlay(keyboard: true))
 			{
-				Session.Call(Session.Call(Bot(game), "GetPlayerController"), "EnableAi", false);
+				StopBrain(Bot(game));
 				object human = Human(game);
 				Assert.Equal("MonoKeyboardController", Session.Call(human, "GetPlayerController").GetType().Name);
 				float[] start = Position(human);
 				game.Run("key W down", "wait 1", "key W up");
 				float[] moved = Position(human);
-				Assert.True(Math.Abs(moved[0] - start[0]) + Math.Abs(moved[2] - start[2]) > 2);
+				Assert.True(Apart(moved, start) > 2);
 				// Moving sideways turns the player that way.
-				float[] facing = Session.Xyz(Session.Get(Session.Get(human, "transform"), "forward"));
+				float[] facing = Forward(human);
 				game.Run("key A down", "wait 0.5", "key A up");
-				float[] turned = Session.Xyz(Session.Get(Session.Get(human, "transform"), "forward"));
-				Assert.True(Math.Abs(turned[0] - facing[0]) + Math.Abs(turned[2] - facing[2]) > 0.5f);
+				float[] turned = Forward(human);
+				Assert.True(Apart(turned, facing) > 0.5f);
 				game.Run("key Space down");
 				Assert.Equal(1, Session.Call(Session.Call(human, "GetAnimator"), "GetInteger", "Action"));
 				game.Run("key Space up", "wait 1", "key LeftControl down");
@@ -122,11 +124,11 @@ namespace Tests
 				Assert.True((bool)Session.Call(human, "IsDodgeAnimationPlaying"));
 			}
 		}
-	
+
 		static int Defense(Session game, object fighter)
 		{
 			object gc = game.Find("GameController");
-			int defense = (int)Session.Call(gc, "GetStartDefenseForSkin", Session.Call(fighter, "GetSkin")).ToString().Length >= 0 ? int.Parse(Session.Call(gc, "GetStartDefenseForSkin", Session.Call(fighter, "GetSkin")).ToString()) : 0;
+			int defense = int.Parse(Session.Call(gc, "GetStartDefenseForSkin", Session.Call(fighter, "GetSkin")).ToString());
 			int helmet = (int)Session.Call(fighter, "GetCurrentHelmetId");
 			if (helmet > 0) defense += int.Parse(Session.Get(Session.Call(gc, "GetUserItemDataById", helmet), "defense").ToString());
 			return defense;
@@ -145,20 +147,21 @@ namespace Tests
 
 				// A raised shield facing the blow takes it; the shield loses the damage.
 				int botView = (int)Session.Get(Session.Call(bot, "GetPhotonView"), "viewID");
-				object towardHuman = game.Vec(0, 0, 0);
+				object zero = game.Vec(0, 0, 0);
 				float[] h = Position(human), b = Position(bot);
-				object direction = game.Vec(h[0] - b[0], 0, h[2] - b[2]);
+				object towardHuman = Session.Call(game.Vec(h[0] - b[0], 0, h[2] - b[2]), "get_normalized");
+				Action<int> blow = damage => Session.Call(human, "TakeDamage", damage, towardHuman, zero, zero, false, false, 50, botView);
 				game.Run("touch 1000 150 down");
 				int health = Health(human), shield = (int)Session.Call(human, "GetShieldHealth");
-				Session.Call(human, "TakeDamage", 20, Session.Call(direction, "get_normalized"), towardHuman, towardHuman, false, false, 50, botView);
+				blow(20);
 				Assert.Equal(health, Health(human));
 				Assert.Equal(shield - 20, (int)Session.Call(human, "GetShieldHealth"));
 				// Enough to break it: the rest reaches no one, and the shield is gone.
-				Session.Call(human, "TakeDamage", 200, Session.Call(direction, "get_normalized"), towardHuman, towardHuman, false, false, 50, botView);
+				blow(200);
 				Assert.False((bool)Session.Call(human, "IsShieldArmed"));
 				Assert.Equal(health, Health(human));
 				game.Run("touch 1000 150 up", "wait 1", "touch 150 100 down", "touch 150 100 up", "touch 150 100 down");
-				Session.Call(human, "TakeDamage", 20, Session.Call(direction, "get_normalized"), towardHuman, towardHuman, false, false, 50, botView);
+				blow(20);
 				Assert.Equal(health, Health(human));
 				game.Run("touch 150 100 up", "wait 1");
 
@@ -175,7 +178,7 @@ namespace Tests
 				Assert.False((bool)Session.Call(bot, "IsDead"));
 
 				// The player killed in turn comes back after the respawn time.
-				Session.Call(human, "TakeDamage", 500, Session.Call(direction, "get_normalized"), towardHuman, towardHuman, false, false, 50, botView);
+				blow(500);
 				Assert.True((bool)Session.Call(human, "IsDead"));
 				Assert.Equal("1", game.Pref("HeroDeaths"));
 				game.Run("wait 4");
@@ -229,7 +232,7 @@ namespace Tests
 			using (Session game = FreePlay(prefs: prefs))
 			{
 				object human = Human(game);
-				Session.Call(Session.Call(Bot(game), "GetPlayerController"), "EnableAi", false);
+				StopBrain(Bot(game));
 				game.Run("touch 1150 350 down", "touch 1150 350 up");
 				Assert.NotNull(game.Find("UIBattleInventoryMessageBox"));
 				game.Run("call UIBattleInventoryMessageBox.SelectItem 3");
@@ -248,7 +251,7 @@ namespace Tests
 		{
 			using (Session game = FreePlay())
 			{
-				object human = Human(game), bot = Bot(game);
+				object bot = Bot(game);
 				Behind(game, bot, 500);
 				string log = game.Run("touch 1200 650 down", "touch 1200 650 up");
 				Assert.Contains("Ads: banner shown", log);
@@ -266,7 +269,7 @@ namespace Tests
 		{
 			using (Session game = FreePlay())
 			{
-				object human = Human(game), bot = Bot(game);
+				object bot = Bot(game);
 				Behind(game, bot, 500);
 				string screen = game.Run("touch 640 650 down", "touch 640 650 up", "show");
 				// Sorted by kills: the player's kill puts the player first.

@@ -12,7 +12,7 @@ namespace Tests
 			object human = BattleTests.Human(game);
 			if ((bool)Session.Call(victim, "IsAI"))
 			{
-				Session.Call(Session.Call(victim, "GetPlayerController"), "EnableAi", false);
+				BattleTests.StopBrain(victim);
 				game.Run("wait 1");
 			}
 			BattleTests.Behind(game, victim, 500);
