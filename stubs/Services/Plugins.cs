@@ -4,24 +4,26 @@
 using System;
 using UnityEngine;
 
+/// <summary>The one instance of a plug-in component, made on first use and kept across scenes.</summary>
+static class PluginInstance<T> where T : MonoBehaviour
+{
+	static T instance;
+	public static T Get()
+	{
+		if (instance == null)
+		{
+			GameObject go = new GameObject(typeof(T).Name);
+			UnityEngine.Object.DontDestroyOnLoad(go);
+			instance = go.AddComponent<T>();
+		}
+		return instance;
+	}
+}
+
 public class InternetReachabilityVerifier : MonoBehaviour
 {
 	public enum Status { Offline, PendingVerification, Error, Mismatch, NetVerified }
-	static InternetReachabilityVerifier instance;
-	public static InternetReachabilityVerifier Instance
-	{
-		get
-		{
-			if (instance == null)
-			{
-				GameObject go = new GameObject("InternetReachabilityVerifier");
-				DontDestroyOnLoad(go);
-				instance = go.AddComponent<InternetReachabilityVerifier>();
-			}
-			return instance;
-		}
-	}
-	void Awake() { if (instance == null) instance = this; }
+	public static InternetReachabilityVerifier Instance { get { return PluginInstance<InternetReachabilityVerifier>.Get(); } }
 	public Status status
 	{
 		get { return Environment.GetEnvironmentVariable("GAME_OFFLINE") == "1" ? Status.Offline : Status.NetVerified; }
@@ -30,21 +32,7 @@ public class InternetReachabilityVerifier : MonoBehaviour
 
 public class UnbiasedTime : MonoBehaviour
 {
-	static UnbiasedTime instance;
-	public static UnbiasedTime Instance
-	{
-		get
-		{
-			if (instance == null)
-			{
-				GameObject go = new GameObject("UnbiasedTime");
-				DontDestroyOnLoad(go);
-				instance = go.AddComponent<UnbiasedTime>();
-			}
-			return instance;
-		}
-	}
-	void Awake() { if (instance == null) instance = this; }
+	public static UnbiasedTime Instance { get { return PluginInstance<UnbiasedTime>.Get(); } }
 	public DateTime Now() { return DateTime.Now; }
 }
 
