@@ -55,7 +55,7 @@ namespace Tests
 		/// <summary>A test's own call into the game or a stand-in: a static method or property by type and name.</summary>
 		public object Static(string typeName, string member, params object[] args)
 		{
-			Type t = context.LoadFromAssemblyName(new AssemblyName("Game")).GetType(typeName, true);
+			Type t = Type(typeName);
 			PropertyInfo p = t.GetProperty(member, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
 			if (p != null && args.Length == 0) return p.GetValue(null);
 			FieldInfo f = t.GetField(member, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
@@ -78,8 +78,7 @@ namespace Tests
 		/// <summary>The i-th active component of a type, in hierarchy order, and a field or property of an object.</summary>
 		public object Find(string typeName, int index = 0)
 		{
-			Type t = context.LoadFromAssemblyName(new AssemblyName("Game")).GetType(typeName, true);
-			System.Collections.IList list = (System.Collections.IList)host.GetType().GetMethod("Active").Invoke(null, new object[] { t });
+			System.Collections.IList list = FindAll(typeName);
 			return index < list.Count ? list[index] : null;
 		}
 
@@ -110,7 +109,7 @@ namespace Tests
 		/// <summary>A Vector3 of the game's engine.</summary>
 		public object Vec(float x, float y, float z)
 		{
-			return Activator.CreateInstance(context.LoadFromAssemblyName(new AssemblyName("Game")).GetType("UnityEngine.Vector3", true), x, y, z);
+			return Activator.CreateInstance(Type("UnityEngine.Vector3"), x, y, z);
 		}
 
 		public static float[] Xyz(object vector)
@@ -121,8 +120,7 @@ namespace Tests
 		/// <summary>Every active component of a type, in hierarchy order.</summary>
 		public System.Collections.IList FindAll(string typeName)
 		{
-			Type t = context.LoadFromAssemblyName(new AssemblyName("Game")).GetType(typeName, true);
-			return (System.Collections.IList)host.GetType().GetMethod("Active").Invoke(null, new object[] { t });
+			return (System.Collections.IList)host.GetType().GetMethod("Active").Invoke(null, new object[] { Type(typeName) });
 		}
 
 		public static object Get(object target, string member)
