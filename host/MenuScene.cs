@@ -32,85 +32,86 @@ namespace Host
 
 			UIPanelController panels = UI("Panels", root).gameObject.AddComponent<UIPanelController>();
 			panels.menu = menu;
-			panels.mainMenu = Panel<UITabMainMenu>("mainMenu", root, snap, "MainMenu.Profile", "MainMenu.Market", "Singleplayer.Header", "Fights.Header", "Top.Players", "MainMenu.Settings").transform as RectTransform;
-			panels.profile = Panel<UITabProfile>("profile", root, snap, "Profile.PersonalData.Header", "Profile.PersonalData.ChangeNickName", "Profile.PersonalData.SelectCharacter", "Chest").transform as RectTransform;
-			UITabMarket market = Panel<UITabMarket>("market", root, snap, "MainMenu.Market");
+			panels.mainMenu = Panel<UITabMainMenu>("mainMenu", root, snap, null, "MainMenu.Profile", "MainMenu.Market", "Singleplayer.Header", "Fights.Header", "Top.Players", "MainMenu.Settings").transform as RectTransform;
+			panels.profile = Panel<UITabProfile>("profile", root, snap, SetUpProfile, "Profile.PersonalData.Header", "Profile.PersonalData.ChangeNickName", "Profile.PersonalData.SelectCharacter", "Chest").transform as RectTransform;
+			UITabMarket market = Panel<UITabMarket>("market", root, snap, SetUpMarket, "MainMenu.Market");
 			panels.market = (RectTransform)market.transform;
-			panels.multiplayer = Panel<UITabMultiplayer>("multiplayer", root, snap, "Fights.Header").transform as RectTransform;
-			panels.singleplayer = Panel<UITabSingleplayer>("singleplayer", root, snap, "Singleplayer.Header").transform as RectTransform;
-			panels.settings = Panel<UITabSettings>("settings", root, snap, "Settings.Header", "Settings.ChangeLanguage").transform as RectTransform;
-			panels.rating = Panel<UITop>("rating", root, snap, "Top.Players").transform as RectTransform;
+			panels.multiplayer = Panel<UITabMultiplayer>("multiplayer", root, snap, SetUpMultiplayer, "Fights.Header").transform as RectTransform;
+			panels.singleplayer = Panel<UITabSingleplayer>("singleplayer", root, snap, SetUpSingleplayer, "Singleplayer.Header").transform as RectTransform;
+			panels.settings = Panel<UITabSettings>("settings", root, snap, SetUpSettings, "Settings.Header", "Settings.ChangeLanguage").transform as RectTransform;
+			panels.rating = Panel<UITop>("rating", root, snap, SetUpTop, "Top.Players").transform as RectTransform;
 			panels.marketScrollView = UI("marketScrollView", market.transform);
 			panels.marketScrollView.sizeDelta = new Vector2(1000, 600);
 			panels.marketButtonGrid = UI("marketButtonGrid", market.transform).gameObject;
 			panels.marketButtonGrid.AddComponent<GridLayoutGroup>();
 		}
 
-		static T Panel<T>(string name, Transform root, ScrollSnap snap, params string[] labels) where T : UIBaseTab
+		static T Panel<T>(string name, Transform root, ScrollSnap snap, System.Action<T> setUp, params string[] labels) where T : UIBaseTab
 		{
 			RectTransform rt = UI(name, root);
 			foreach (string key in labels) Label(rt, key);
 			T tab = rt.gameObject.AddComponent<T>();
 			tab.snap = snap;
-			if (tab is UITabProfile)
-			{
-				UITabProfile profile = tab as UITabProfile;
-				Fill(profile, "cells", 9, "cellsExpired", 9);
-				Label(profile.vipImage.transform, "MainMenu.Vip");
-				profile.nickName.onEndEdit.AddPersistentListener(profile, "OnNickChanged");
-			}
-			else if (tab is UITabMarket)
-			{
-				UITabMarket market = tab as UITabMarket;
-				market.rowPrefab = Row<UIMarketRow>("MarketRow");
-				market.vipButtonText = ButtonText(market.transform, "vipButton");
-				Fill(market, "buttons", 6);
-			}
-			else if (tab is UITabMultiplayer)
-			{
-				UITabMultiplayer mp = tab as UITabMultiplayer;
-				mp.rowPrefab = Row<UIBattleRow>("BattleRow");
-				Fill(mp, "tabButtons", 2, "tab1Elements", 2, "tab2Elements", 2);
-				Options(mp.gameModeDropdown, "GameMode.0", "GameMode.1", "GameMode.2");
-				Options(mp.maxPlayersDropdown, "2", "3", "4", "5", "6", "7", "8");
-				Options(mp.maxBotsDropdown, "0", "1", "2", "3", "4", "5");
-				mp.gameModeDropdown.onValueChanged.AddPersistentListener(mp, "OnGameModeChanged");
-				mp.maxPlayersDropdown.onValueChanged.AddPersistentListener(mp, "OnMaxPlayersChanged");
-				mp.maxBotsDropdown.onValueChanged.AddPersistentListener(mp, "OnMaxBotsChanged");
-				mp.levelToggle.onValueChanged.AddPersistentListener(mp, "OnLevelLimitChanged");
-				InputField nameInput = Add<InputField>("battleNameInput", mp.transform);
-				mp.battleName = nameInput.textComponent = Add<Text>("Text", nameInput.transform);
-				nameInput.onEndEdit.AddPersistentListener(mp, "OnBattleNameChanged");
-			}
-			else if (tab is UITabSingleplayer)
-			{
-				UITabSingleplayer sp = tab as UITabSingleplayer;
-				sp.questRowPrefab = Row<UIQuestRow>("QuestRow");
-				Fill(sp, "tabButtons", 2, "tab1Elements", 2, "tab2Elements", 2);
-				Options(sp.gameModeDropdown, "GameMode.0", "GameMode.1", "GameMode.2");
-				Options(sp.maxBotsDropdown, "1", "2", "3", "4", "5", "6");
-				sp.gameModeDropdown.onValueChanged.AddPersistentListener(sp, "OnGameModeChanged");
-				sp.maxBotsDropdown.onValueChanged.AddPersistentListener(sp, "OnMaxBotsChanged");
-			}
-			else if (tab is UITabSettings)
-			{
-				UITabSettings settings = tab as UITabSettings;
-				Fill(settings, "tabButtons", 3, "tab1Elements", 2, "tab2Elements", 2, "tab3Elements", 2);
-				Options(settings.regionDropdown, "Region.0", "Region.1", "Region.2", "Region.3", "Region.4", "Region.5");
-				settings.highQualityToggle.onValueChanged.AddPersistentListener(settings, "OnHighQualityChanged");
-				settings.soundToggle.onValueChanged.AddPersistentListener(settings, "OnSoundChanged");
-				settings.autoAimToggle.onValueChanged.AddPersistentListener(settings, "OnAutoAimChanged");
-				settings.showPlayerNamesToggle.onValueChanged.AddPersistentListener(settings, "OnShowNamesChanged");
-				settings.regionDropdown.onValueChanged.AddPersistentListener(settings, "OnRegionChanged");
-			}
-			else if (tab is UITop)
-			{
-				UITop top = tab as UITop;
-				top.rowPrefab = Row<UIRatingRow>("RatingRow");
-				Fill(top, "tabButtons", 3);
-			}
+			if (setUp != null) setUp(tab);
 			Fill(tab);
 			return tab;
+		}
+
+		static void SetUpProfile(UITabProfile profile)
+		{
+			Fill(profile, "cells", 9, "cellsExpired", 9);
+			Label(profile.vipImage.transform, "MainMenu.Vip");
+			profile.nickName.onEndEdit.AddPersistentListener(profile, "OnNickChanged");
+		}
+
+		static void SetUpMarket(UITabMarket market)
+		{
+			market.rowPrefab = Row<UIMarketRow>("MarketRow");
+			market.vipButtonText = ButtonText(market.transform, "vipButton");
+			Fill(market, "buttons", 6);
+		}
+
+		static void SetUpMultiplayer(UITabMultiplayer mp)
+		{
+			mp.rowPrefab = Row<UIBattleRow>("BattleRow");
+			Fill(mp, "tabButtons", 2, "tab1Elements", 2, "tab2Elements", 2);
+			Options(mp.gameModeDropdown, "GameMode.0", "GameMode.1", "GameMode.2");
+			Options(mp.maxPlayersDropdown, "2", "3", "4", "5", "6", "7", "8");
+			Options(mp.maxBotsDropdown, "0", "1", "2", "3", "4", "5");
+			mp.gameModeDropdown.onValueChanged.AddPersistentListener(mp, "OnGameModeChanged");
+			mp.maxPlayersDropdown.onValueChanged.AddPersistentListener(mp, "OnMaxPlayersChanged");
+			mp.maxBotsDropdown.onValueChanged.AddPersistentListener(mp, "OnMaxBotsChanged");
+			mp.levelToggle.onValueChanged.AddPersistentListener(mp, "OnLevelLimitChanged");
+			InputField nameInput = Add<InputField>("battleNameInput", mp.transform);
+			mp.battleName = nameInput.textComponent = Add<Text>("Text", nameInput.transform);
+			nameInput.onEndEdit.AddPersistentListener(mp, "OnBattleNameChanged");
+		}
+
+		static void SetUpSingleplayer(UITabSingleplayer sp)
+		{
+			sp.questRowPrefab = Row<UIQuestRow>("QuestRow");
+			Fill(sp, "tabButtons", 2, "tab1Elements", 2, "tab2Elements", 2);
+			Options(sp.gameModeDropdown, "GameMode.0", "GameMode.1", "GameMode.2");
+			Options(sp.maxBotsDropdown, "1", "2", "3", "4", "5", "6");
+			sp.gameModeDropdown.onValueChanged.AddPersistentListener(sp, "OnGameModeChanged");
+			sp.maxBotsDropdown.onValueChanged.AddPersistentListener(sp, "OnMaxBotsChanged");
+		}
+
+		static void SetUpSettings(UITabSettings settings)
+		{
+			Fill(settings, "tabButtons", 3, "tab1Elements", 2, "tab2Elements", 2, "tab3Elements", 2);
+			Options(settings.regionDropdown, "Region.0", "Region.1", "Region.2", "Region.3", "Region.4", "Region.5");
+			settings.highQualityToggle.onValueChanged.AddPersistentListener(settings, "OnHighQualityChanged");
+			settings.soundToggle.onValueChanged.AddPersistentListener(settings, "OnSoundChanged");
+			settings.autoAimToggle.onValueChanged.AddPersistentListener(settings, "OnAutoAimChanged");
+			settings.showPlayerNamesToggle.onValueChanged.AddPersistentListener(settings, "OnShowNamesChanged");
+			settings.regionDropdown.onValueChanged.AddPersistentListener(settings, "OnRegionChanged");
+		}
+
+		static void SetUpTop(UITop top)
+		{
+			top.rowPrefab = Row<UIRatingRow>("RatingRow");
+			Fill(top, "tabButtons", 3);
 		}
 
 		/// <summary>The Text of a button: a Button with its label as a child.</summary>
