@@ -85,8 +85,6 @@ namespace Host
 			services.AddComponent<Warehouse>();
 			services.AddComponent<NetworkController>();
 			services.AddComponent<ParseInit>();
-			services.AddComponent<InternetReachabilityVerifier>();
-			services.AddComponent<UnbiasedTime>();
 
 			Bundles();
 		}
