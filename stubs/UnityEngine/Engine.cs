@@ -419,30 +419,30 @@ namespace UnityEngine
 			foreach (FieldInfo f in Fields(from.GetType()))
 			{
 				bool ok;
-				object v = CopyValue(f.GetValue(from), f.FieldType, map, out ok);
+				object v = CopyValue(f.GetValue(from), map, out ok);
 				if (ok) f.SetValue(to, v);
 			}
 		}
 
-		static object CopyValue(object v, Type type, Dictionary<Object, Object> map, out bool ok)
+		static object CopyValue(object v, Dictionary<Object, Object> map, out bool ok)
 		{
 			ok = true;
 			if (v == null) return null;
 			Object uo = v as Object;
 			if (!ReferenceEquals(uo, null)) { Object m; return map.TryGetValue(uo, out m) ? m : uo; }
 			Type vt = v.GetType();
-			if (vt.IsPrimitive || vt.IsEnum || v is string || vt.IsValueType) return v;
+			if (vt.IsValueType || v is string) return v;
 			if (v is Array)
 			{
 				Array a = (Array)v;
 				Array n = Array.CreateInstance(vt.GetElementType(), a.Length);
-				for (int i = 0; i < a.Length; i++) { bool e; object x = CopyValue(a.GetValue(i), vt.GetElementType(), map, out e); if (e) n.SetValue(x, i); }
+				for (int i = 0; i < a.Length; i++) { bool e; object x = CopyValue(a.GetValue(i), map, out e); if (e) n.SetValue(x, i); }
 				return n;
 			}
 			if (vt.IsGenericType && vt.GetGenericTypeDefinition() == typeof(List<>))
 			{
 				IList l = (IList)v, n = (IList)Activator.CreateInstance(vt);
-				foreach (object x in l) { bool e; n.Add(CopyValue(x, vt.GetGenericArguments()[0], map, out e)); }
+				foreach (object x in l) { bool e; n.Add(CopyValue(x, map, out e)); }
 				return n;
 			}
 			if (vt.IsSerializable && !(v is IDictionary) && !(v is Delegate))
