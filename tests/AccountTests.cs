@@ -25,9 +25,10 @@ namespace Tests
 		static void Offline(bool on) { Environment.SetEnvironmentVariable("GAME_OFFLINE", on ? "1" : null); }
 
 		[Fact]
-		public void SignUpCreatesTheUserLogsInAndUploadsTheProfile()
+		public void SignUpCreatesTheUserLogsInAndUploadsTheProfileAndTheNextStartIsStillLoggedIn()
 		{
-			using (Session game = new Session())
+			Session game;
+			using (game = new Session())
 			{
 				SignUp(game, "alice", "secret1", "secret1", "alice@example.com");
 				Assert.Contains("[standart] You are signed up.", game.Screen());
@@ -35,7 +36,10 @@ namespace Tests
 				Assert.Equal("Player", game.Static(Parse, "Field", "_User", id, "nickname"));
 				Assert.Equal(true, game.Static(Parse, "Field", "_User", id, "firstDataLoaded"));
 				Assert.Equal("tag1", game.Static(Parse, "Field", "_User", id, "highscoreTag"));
-				Assert.NotNull(game.Static("Parse.ParseUser", "CurrentUser"));
+			}
+			using (Session again = new Session(game.PrefsFile, parseFile: game.ParseFile))
+			{
+				Assert.Contains("[userAccount] alice", again.Run("call UITabMainMenu.OnUserAccountPressed", "show"));
 			}
 		}
 
@@ -159,21 +163,44 @@ namespace Tests
 			}
 		}
 
+		/// <summary>A field of a user's row in the server's data file.</summary>
+		static string UserField(string dataFile, string username, string key)
+		{
+			foreach (LitJson.JsonData row in LitJson.JsonMapper.ToObject(System.IO.File.ReadAllText(dataFile))["_User"])
+				if ((string)row["username"] == username) return row[key].ToString();
+			return null;
+		}
+
 		[Fact]
 		public void TheMenuSavesOnItsTimerButNotWhileAnAccountDialogIsOpen()
 		{
 			using (Session game = new Session())
 			{
 				SignUp(game, "ivan", "pw", "pw", "");
-				string id = (string)game.Static(Parse, "UserId", "ivan");
 				game.Run("call UIMessageBox.OnButonClose", "call UITabMainMenu.OnOpenCharacter", "set UITabProfile.nickName Ivo", "call UIPanelController.OpenMainMenu");
 				// The last save was just now: the game waits an hour (of the machine's clock) before the next.
 				game.Static("CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs", "SetString", "SaveGameTime", DateTime.Now.AddHours(-2).ToString());
 				game.Run("call UITabMainMenu.OnUserAccountPressed", "wait 601");
-				Assert.Equal("Player", game.Static(Parse, "Field", "_User", id, "nickname"));
+				Assert.Equal("Player", UserField(game.ParseFile, "ivan", "nickname"));
 				game.Run("call UIMessageBox.OnButonClose", "wait 61");
-				Assert.Equal("Ivo", game.Static(Parse, "Field", "_User", id, "nickname"));
+				Assert.Equal("Ivo", UserField(game.ParseFile, "ivan", "nickname"));
 			}
+		}
+
+		[Fact]
+		public void TheNextStartUploadsTheProfileOnceTheLastSaveIsAnHourOld()
+		{
+			Session game;
+			using (game = new Session())
+			{
+				SignUp(game, "ivan", "pw", "pw", "");
+				game.Run("call UIMessageBox.OnButonClose", "call UITabMainMenu.OnOpenCharacter", "set UITabProfile.nickName Ivo", "call UIPanelController.OpenMainMenu");
+			}
+			using (new Session(game.PrefsFile, parseFile: game.ParseFile)) { }
+			Assert.Equal("Player", UserField(game.ParseFile, "ivan", "nickname"));
+			Session.EditPrefs(game.PrefsFile, "SaveGameTime", DateTime.Now.AddHours(-2).ToString());
+			using (new Session(game.PrefsFile, parseFile: game.ParseFile)) { }
+			Assert.Equal("Ivo", UserField(game.ParseFile, "ivan", "nickname"));
 		}
 
 		[Fact]
@@ -201,35 +228,40 @@ namespace Tests
 		[Fact]
 		public void ServerSettingsAboveTheBuildsVersionForceAnUpdateThatEscapeDoesNotClose()
 		{
-			string prefs = Session.Prefs("HeroCreated", "1", "HeroInventory", "1-1-all&150-2-all", "GSUpdateTime", DateTime.Now.AddDays(-2).ToString());
-			using (Session game = new Session(prefs, boot: 0))
+			foreach (bool newer in new[] { true, false })
 			{
-				game.Static(Parse, "AddObject", "ServerSettings", new object[0]);
-				object settings = game.Static(Parse, "Settings");
-				settings.GetType().GetProperty("Item").SetValue(settings, true, new object[] { "androidForceUpdate" });
-				settings.GetType().GetProperty("Item").SetValue(settings, 70, new object[] { "androidGameVersion" });
-				game.Run("wait 12");
-				Assert.Equal("70", game.Pref("HeroServerGameVersion"));
-			}
-			using (Session again = new Session(prefs))
-			{
-				Assert.Contains("[forceAppUpdate] A new version is out.", again.Screen());
-				again.Run("key Escape down", "key Escape up");
-				Assert.Contains("[forceAppUpdate]", again.Screen());
+				string prefs = Session.Prefs("HeroCreated", "1", "HeroInventory", "1-1-all&150-2-all", "GSUpdateTime", DateTime.Now.AddDays(-2).ToString());
+				string data = Session.Data(newer ? "{'ServerSettings': [{'androidForceUpdate': true, 'androidGameVersion': 70}]}" : "{}");
+				using (Session game = new Session(prefs, 12, data)) { Assert.Equal(newer ? "70" : "63", game.Pref("HeroServerGameVersion")); }
+				using (Session again = new Session(prefs, parseFile: data))
+				{
+					if (!newer) { Assert.DoesNotContain("[forceAppUpdate]", again.Screen()); continue; }
+					Assert.Contains("[forceAppUpdate] A new version is out.", again.Screen());
+					again.Run("key Escape down", "key Escape up");
+					Assert.Contains("[forceAppUpdate]", again.Screen());
+				}
 			}
 		}
 
 		[Fact]
-		public void AUserInTheUserListIsBlockedFromOnlineRooms()
+		public void ADeviceInTheUserListIsBlockedFromOnlineRooms()
 		{
-			using (Session game = new Session())
+			string data = Session.Data("{'UserList': [{'userDeviceId': 'listed-device'}]}");
+			foreach (string device in new[] { "listed-device", "other-device" })
 			{
-				SignUp(game, "olga", "pw", "pw", "");
-				game.Static(Parse, "AddObject", "UserList", new object[] { "userObjectId", game.Static(Parse, "UserId", "olga") });
-				game.Run("call UIMessageBox.OnButonClose", "call UITabMainMenu.OnOpenMultiplayer", "wait 2");
-				Assert.Equal("10", game.Pref("HeroBlocked"));
-				game.Run("call NetworkController.CreateRoom", "wait 1");
-				Assert.Null(game.Static("PhotonNetwork", "room"));
+				Environment.SetEnvironmentVariable("GAME_DEVICE_ID", device);
+				try
+				{
+					using (Session game = new Session(parseFile: data))
+					{
+						SignUp(game, device, "pw", "pw", "");
+						game.Run("call UIMessageBox.OnButonClose", "call UITabMainMenu.OnOpenMultiplayer", "wait 2");
+						Assert.Equal(device == "listed-device" ? "10" : "0", game.Pref("HeroBlocked"));
+						game.Run("call NetworkController.CreateRoom", "wait 1");
+						Assert.Equal(device == "listed-device", game.Static("PhotonNetwork", "room") == null);
+					}
+				}
+				finally { Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null); }
 			}
 		}
 	}

@@ -29,12 +29,15 @@ namespace Tests
 		readonly StringWriter output = new StringWriter();
 		readonly TextWriter console = Console.Out;
 		public readonly string PrefsFile;
+		public readonly string ParseFile;
 
-		/// <summary>Starts the game with the prefs file given (a new one when null) and runs the boot to the menu.</summary>
-		public Session(string prefsFile = null, float boot = 10)
+		/// <summary>Starts the game with the prefs and Parse data files given (new ones when null) and runs the boot to the menu.</summary>
+		public Session(string prefsFile = null, float boot = 10, string parseFile = null)
 		{
-			PrefsFile = prefsFile ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N") + ".txt");
+			PrefsFile = prefsFile ?? TempFile();
+			ParseFile = parseFile ?? TempFile();
 			Environment.SetEnvironmentVariable("GAME_PREFS", PrefsFile);
+			Environment.SetEnvironmentVariable("GAME_PARSE_DATA", ParseFile);
 			Console.SetOut(output);
 			Type hostType = context.LoadFromAssemblyName(new AssemblyName("Host")).GetType("Host.GameHost");
 			host = hostType.GetMethod("Start").Invoke(null, null);
@@ -65,13 +68,23 @@ namespace Tests
 			throw new MissingMemberException(typeName, member);
 		}
 
-		/// <summary>Writes a prefs file as a earlier run would have left it (key, value pairs).</summary>
-		public static string Prefs(params string[] pairs)
+		static string TempFile() { return Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N") + ".txt"); }
+
+		/// <summary>Writes a prefs file as a earlier run would have left it (key, value pairs), or adds them to one.</summary>
+		public static string Prefs(params string[] pairs) { return EditPrefs(TempFile(), pairs); }
+		public static string EditPrefs(string file, params string[] pairs)
 		{
-			string file = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N") + ".txt");
 			System.Text.StringBuilder b = new System.Text.StringBuilder();
 			for (int i = 0; i + 1 < pairs.Length; i += 2) b.Append(pairs[i]).Append('\t').Append(pairs[i + 1]).Append('\n');
-			File.WriteAllText(file, b.ToString());
+			File.AppendAllText(file, b.ToString());
+			return file;
+		}
+
+		/// <summary>Writes a Parse data file as the server's admin would (JSON, ' for ").</summary>
+		public static string Data(string json)
+		{
+			string file = TempFile();
+			File.WriteAllText(file, json.Replace('\'', '"'));
 			return file;
 		}
 

@@ -1,13 +1,18 @@
-// Stand-in for the Parse SDK and its server: a plain server in the same process that holds objects in
-// memory (users with name, password, e-mail and session; other classes by name), answers queries, and runs
-// the two cloud functions the game calls, SignUp and GetServerSettings. Highscores rows are computed from
-// the saved users of each tag. Tasks complete on another thread, as the SDK's do.
+// Stand-in for the Parse SDK and its server: a plain server in the same process whose objects (users with
+// name, password, e-mail and session; other classes by name, ServerSettings among them) live in a JSON file
+// that outlives a start and that an admin may edit (GAME_PARSE_DATA, else parse.txt in the working folder).
+// It answers queries and runs the two cloud functions the game calls, SignUp and GetServerSettings.
+// Highscores rows are computed from the saved users of each tag. Tasks complete on another thread, as the
+// SDK's do. The SDK keeps the logged-in user on the device, with the game's prefs (ObscuredPrefs).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using CodeStage.AntiCheat.ObscuredTypes;
+using LitJson;
 
 namespace Parse
 {
@@ -58,22 +63,44 @@ namespace Parse
 		public string Password { set { data["password"] = value; } }
 		public bool IsAuthenticated { get { return sessionToken != null && CurrentUser == this; } }
 
+		const string deviceKey = "Parse.CurrentUser";
 		static ParseUser current;
-		public static ParseUser CurrentUser { get { return current; } }
+		static bool restored;
+		/// <summary>The logged-in user, as the device kept it since the last log-in (null after a log-out).</summary>
+		public static ParseUser CurrentUser
+		{
+			get
+			{
+				if (!restored)
+				{
+					restored = true;
+					string saved = ObscuredPrefs.GetString(deviceKey);
+					if (saved != "") current = (ParseUser)ParseServer.FromJson("_User", JsonMapper.ToObject(saved));
+				}
+				return current;
+			}
+		}
+		static void Remember(ParseUser user)
+		{
+			restored = true;
+			current = user;
+			ObscuredPrefs.SetString(deviceKey, user == null ? "" : JsonMapper.ToJson(ParseServer.Fields(user)));
+			ObscuredPrefs.Save();
+		}
 		public static ParseQuery<ParseUser> Query { get { return new ParseQuery<ParseUser>("_User"); } }
 
 		public override Task SaveAsync()
 		{
 			ParseObject copy = Snapshot();
 			string token = sessionToken;
-			return ParseServer.Run(() => ParseServer.SaveUser((ParseUser)copy, token));
+			return ParseServer.Run(() => { ParseServer.SaveUser((ParseUser)copy, token); return this; }, u => { if (u == current) Remember(u); });
 		}
 
 		public static Task<ParseUser> LogInAsync(string username, string password)
 		{
-			return ParseServer.Run(() => { ParseUser u = ParseServer.LogIn(username, password); current = u; return u; });
+			return ParseServer.Run(() => ParseServer.LogIn(username, password), Remember);
 		}
-		public static Task LogOutAsync() { current = null; return ParseServer.Run(() => { }); }
+		public static Task LogOutAsync() { Remember(null); return ParseServer.Run(() => { }); }
 		public static Task RequestPasswordResetAsync(string email) { return ParseServer.Run(() => ParseServer.ResetPassword(email)); }
 	}
 
@@ -142,16 +169,14 @@ namespace Parse
 		public virtual void Awake() { ParseServer.Initialized = true; }
 	}
 
-	/// <summary>The stand-in server: its stored objects and what it answers.</summary>
+	/// <summary>The stand-in server: its stored objects, kept in its data file, and what it answers.</summary>
 	public static class ParseServer
 	{
 		static readonly object gate = new object();
-		static readonly List<ParseObject> rows = new List<ParseObject>();
+		static List<ParseObject> rows;
 		static readonly List<Task> running = new List<Task>();
 		static int nextId;
 		public static bool Initialized;
-		/// <summary>The settings object GetServerSettings returns (keys such as androidGameVersion).</summary>
-		public static readonly ParseObject Settings = new ParseObject("ServerSettings");
 		/// <summary>The e-mails a password reset was sent to.</summary>
 		public static readonly List<string> ResetMails = new List<string>();
 
@@ -172,12 +197,70 @@ namespace Parse
 			lock (gate) return Save(o);
 		}
 
+		/// <summary>The data file: GAME_PARSE_DATA, else parse.txt in the working folder.</summary>
+		public static string DataPath { get { return Environment.GetEnvironmentVariable("GAME_PARSE_DATA") ?? "parse.txt"; } }
+
+		/// <summary>The stored objects, read from the data file on first use: {"ClassName": [{"objectId": …, field: value …}, …], …}.</summary>
+		static List<ParseObject> Rows
+		{
+			get
+			{
+				if (rows != null) return rows;
+				rows = new List<ParseObject>();
+				if (!File.Exists(DataPath)) return rows;
+				JsonData data = JsonMapper.ToObject(File.ReadAllText(DataPath));
+				foreach (string className in data.Keys)
+					foreach (JsonData row in data[className]) rows.Add(FromJson(className, row));
+				foreach (ParseObject row in rows) if (row.ObjectId == null) row.ObjectId = NewId();
+				return rows;
+			}
+		}
+
+		static void Write()
+		{
+			JsonWriter w = new JsonWriter { PrettyPrint = true };
+			w.WriteObjectStart();
+			foreach (var group in rows.GroupBy(r => r.ClassName))
+			{
+				w.WritePropertyName(group.Key);
+				w.WriteArrayStart();
+				foreach (ParseObject row in group) JsonMapper.ToJson(Fields(row), w);
+				w.WriteArrayEnd();
+			}
+			w.WriteObjectEnd();
+			File.WriteAllText(DataPath, w.ToString());
+		}
+
+		/// <summary>An object as the data file and the device keep it: its id, a user's session, its fields.</summary>
+		internal static Dictionary<string, object> Fields(ParseObject o)
+		{
+			Dictionary<string, object> d = new Dictionary<string, object> { { "objectId", o.ObjectId } };
+			ParseUser user = o as ParseUser;
+			if (user != null && user.sessionToken != null) d["sessionToken"] = user.sessionToken;
+			foreach (var p in o.data) d[p.Key] = p.Value;
+			return d;
+		}
+
+		internal static ParseObject FromJson(string className, JsonData json)
+		{
+			ParseObject o = className == "_User" ? new ParseUser() : new ParseObject(className);
+			foreach (string key in json.Keys)
+			{
+				JsonData v = json[key];
+				object value = v == null ? null : v.IsString ? (string)v : v.IsBoolean ? (bool)v : v.IsInt ? (int)v : v.IsLong ? (long)v : v.IsDouble ? (object)(double)v : v.ToJson();
+				if (key == "objectId") o.ObjectId = (string)value;
+				else if (key == "sessionToken" && o is ParseUser) ((ParseUser)o).sessionToken = (string)value;
+				else o.data[key] = value;
+			}
+			return o;
+		}
+
 		/// <summary>A field of a stored object, as the server holds it (null when absent).</summary>
 		public static object Field(string className, string objectId, string key)
 		{
 			lock (gate)
 			{
-				ParseObject row = rows.Find(r => r.ClassName == className && r.ObjectId == objectId);
+				ParseObject row = Rows.Find(r => r.ClassName == className && r.ObjectId == objectId);
 				return row != null && row.data.ContainsKey(key) ? row.data[key] : null;
 			}
 		}
@@ -192,20 +275,19 @@ namespace Parse
 		/// <summary>
 		/// The request runs on another thread; the task the caller gets is completed by the caller's task
 		/// scheduler (the host's main loop, where the game runs), so what the game continues with runs there in
-		/// a repeatable order.
+		/// a repeatable order. What the SDK does with an answer on the device (then) runs there first.
 		/// </summary>
-		internal static Task<T> Run<T>(Func<T> work)
+		internal static Task<T> Run<T>(Func<T> work, Action<T> then = null)
 		{
 			TaskScheduler caller = TaskScheduler.Current;
 			Task<T> t = Task.Run(() => { lock (gate) return work(); });
 			lock (running) running.Add(t);
-			if (caller == TaskScheduler.Default) return t;
 			TaskCompletionSource<T> answer = new TaskCompletionSource<T>();
 			t.ContinueWith(x =>
 			{
 				if (x.IsFaulted) answer.SetException(x.Exception.InnerExceptions);
 				else if (x.IsCanceled) answer.SetCanceled();
-				else answer.SetResult(x.Result);
+				else { if (then != null) then(x.Result); answer.SetResult(x.Result); }
 			}, CancellationToken.None, TaskContinuationOptions.None, caller);
 			return answer.Task;
 		}
@@ -220,23 +302,29 @@ namespace Parse
 			return true;
 		}
 
-		static string NewId() { return "obj" + (++nextId).ToString("D6"); }
+		static string NewId()
+		{
+			string id;
+			do id = "obj" + (++nextId).ToString("D6"); while (Rows.Exists(r => r.ObjectId == id));
+			return id;
+		}
 
 		internal static IEnumerable<ParseObject> Find(string className, Func<ParseObject, bool> match)
 		{
-			IEnumerable<ParseObject> source = className == "Highscores" ? Highscores() : rows.Where(r => r.ClassName == className);
+			IEnumerable<ParseObject> source = className == "Highscores" ? Highscores() : Rows.Where(r => r.ClassName == className);
 			return source.Where(match).Select(r => r.Snapshot()).ToList();
 		}
 
 		internal static string Save(ParseObject o)
 		{
-			ParseObject row = o.ObjectId == null ? null : rows.Find(r => r.ObjectId == o.ObjectId && r.ClassName == o.ClassName);
-			if (row == null) { row = o is ParseUser ? new ParseUser() : new ParseObject(o.ClassName); row.ObjectId = o.ObjectId ?? NewId(); rows.Add(row); }
+			ParseObject row = o.ObjectId == null ? null : Rows.Find(r => r.ObjectId == o.ObjectId && r.ClassName == o.ClassName);
+			if (row == null) { row = o is ParseUser ? new ParseUser() : new ParseObject(o.ClassName); row.ObjectId = o.ObjectId ?? NewId(); Rows.Add(row); }
 			foreach (var p in o.data) row.data[p.Key] = p.Value;
+			Write();
 			return row.ObjectId;
 		}
 
-		static ParseUser UserRow(Func<ParseUser, bool> match) { return rows.OfType<ParseUser>().FirstOrDefault(match); }
+		static ParseUser UserRow(Func<ParseUser, bool> match) { return Rows.OfType<ParseUser>().FirstOrDefault(match); }
 
 		internal static void SaveUser(ParseUser copy, string token)
 		{
@@ -247,6 +335,7 @@ namespace Parse
 			if (email != null && email != row.Email && UserRow(u => u != row && u.Email == email) != null)
 				throw new ParseException(ParseException.ErrorCode.EmailTaken, "the email address " + email + " has already been taken");
 			foreach (var p in copy.data) if (p.Key != "password") row.data[p.Key] = p.Value;
+			Write();
 		}
 
 		internal static ParseUser LogIn(string username, string password)
@@ -255,6 +344,7 @@ namespace Parse
 			if (row == null || !row.data.ContainsKey("password") || (string)row.data["password"] != password)
 				throw new ParseException(ParseException.ErrorCode.ObjectNotFound, "invalid login parameters");
 			row.sessionToken = "r:" + Guid.NewGuid().ToString("N");
+			Write();
 			ParseUser user = (ParseUser)row.Snapshot();
 			user.data.Remove("password");
 			user.sessionToken = row.sessionToken;
@@ -277,7 +367,10 @@ namespace Parse
 		internal static Dictionary<string, object> Call(string name, Dictionary<string, object> args)
 		{
 			if (name == "GetServerSettings")
-				return new Dictionary<string, object> { { "ServerTime", DateTime.Now.ToString(CultureInfo.CurrentCulture) }, { "ServerSettings", Settings.Snapshot() } };
+			{
+				ParseObject settings = Rows.FirstOrDefault(r => r.ClassName == "ServerSettings") ?? new ParseObject("ServerSettings");
+				return new Dictionary<string, object> { { "ServerTime", DateTime.Now.ToString(CultureInfo.CurrentCulture) }, { "ServerSettings", settings.Snapshot() } };
+			}
 			if (name == "SignUp")
 			{
 				string user = args.ContainsKey("username") ? args["username"] as string : null;
@@ -294,6 +387,7 @@ namespace Parse
 					ParseUser row = new ParseUser { ObjectId = NewId(), Username = user, Password = password };
 					if (!string.IsNullOrEmpty(email)) row.Email = email;
 					rows.Add(row);
+					Write();
 				}
 				return result;
 			}
@@ -306,7 +400,7 @@ namespace Parse
 		/// <summary>One Highscores row per tag, computed from the saved users that carry it.</summary>
 		static IEnumerable<ParseObject> Highscores()
 		{
-			foreach (var group in rows.OfType<ParseUser>().Where(u => u.data.ContainsKey("highscoreTag")).GroupBy(u => Convert.ToString(u.data["highscoreTag"])))
+			foreach (var group in Rows.OfType<ParseUser>().Where(u => u.data.ContainsKey("highscoreTag")).GroupBy(u => Convert.ToString(u.data["highscoreTag"])))
 			{
 				ParseObject row = new ParseObject("Highscores") { ObjectId = "highscores-" + group.Key };
 				row.data["tag"] = group.Key;
