@@ -94,6 +94,7 @@ namespace Host
 					case "call": scheduler.Run(() => Call(words[1], Slice(words, 2))); break;
 					case "set": scheduler.Run(() => Set(words[1], words[2])); break;
 					case "key": Input.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true), words[2] == "down"); break;
+					case "room": Room(Slice(words, 1)); break;
 					case "touch":
 						Input.SetTouch(0, new Vector2(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture)),
 							words[3] == "down" ? TouchPhase.Began : words[3] == "move" ? TouchPhase.Moved : TouchPhase.Ended);
@@ -129,6 +130,32 @@ namespace Host
 			}
 			if (any) words.Add(b.ToString());
 			return words.ToArray();
+		}
+
+		// Other players -------------------------------------------------------------------------------
+
+		/// <summary>Room properties the game sends as numbers (NetworkController.CreateRoom); the others are text.</summary>
+		static readonly string[] NumberProperties = { "botCount", "gameMode", "levelLimit", "hidden" };
+
+		/// <summary>
+		/// What other players do on the game server: "room NAME MAX PLAYERS [key=value …]" makes a room;
+		/// "room NAME PLAYERS" sets how many are in a room that is there (with none, the room is gone).
+		/// </summary>
+		static void Room(string[] args)
+		{
+			if (args.Length == 2)
+			{
+				if (!PhotonServer.SetPlayers(args[0], int.Parse(args[1], CultureInfo.InvariantCulture))) throw new ArgumentException("No room " + args[0]);
+				return;
+			}
+			ExitGames.Client.Photon.Hashtable props = new ExitGames.Client.Photon.Hashtable();
+			foreach (string pair in Slice(args, 3))
+			{
+				string key = pair.Substring(0, pair.IndexOf('='));
+				string value = pair.Substring(key.Length + 1);
+				props[key] = Array.IndexOf(NumberProperties, key) >= 0 ? (object)int.Parse(value, CultureInfo.InvariantCulture) : value;
+			}
+			PhotonServer.AddRoom(args[0], int.Parse(args[1], CultureInfo.InvariantCulture), int.Parse(args[2], CultureInfo.InvariantCulture), props);
 		}
 
 		// Finding components ---------------------------------------------------------------------------

@@ -22,21 +22,10 @@ namespace Tests
 			return game;
 		}
 
-		/// <summary>A room of the stand-in server, as if other players had made it.</summary>
-		static void Room(Session game, string name, int max, int players, params object[] props)
+		/// <summary>A room on the stand-in server, made by other players as a run types it.</summary>
+		static void Room(Session game, string name, int max, int players, string roomName, string more = "", int mode = 0, string version = "63")
 		{
-			object table = Activator.CreateInstance(game.Type("ExitGames.Client.Photon.Hashtable"));
-			for (int i = 0; i + 1 < props.Length; i += 2) ((IDictionary)table)[props[i]] = props[i + 1];
-			game.Static("PhotonServer", "AddRoom", name, max, players, table);
-		}
-
-		static object[] Props(string roomName, string arena = "Castle", int mode = 0, string version = "63", params object[] more)
-		{
-			object[] basic = { "arena", arena, "gameMode", mode, "roomName", roomName, "version", version, "password", "", "botCount", 0 };
-			object[] all = new object[basic.Length + more.Length];
-			basic.CopyTo(all, 0);
-			more.CopyTo(all, basic.Length);
-			return all;
+			game.Run(string.Format("room {0} {1} {2} arena=Castle gameMode={3} \"roomName={4}\" version={5} password= botCount=0 {6}", name, max, players, mode, roomName, version, more));
 		}
 
 		[Fact]
@@ -46,12 +35,12 @@ namespace Tests
 				Assert.Contains("[multiplayer] Welcome", game.Screen());
 			using (Session game = Online(before: g =>
 			{
-				Room(g, "a", 8, 2, Props("Older fight", more: new object[] { "fightUpTime", DateTime.Now.AddHours(-1).ToString() }));
-				Room(g, "b", 8, 3, Props("Newer fight", more: new object[] { "fightUpTime", DateTime.Now.ToString() }));
-				Room(g, "c", 8, 1, Props("Training", more: new object[] { "hidden", 1 }));
-				Room(g, "d", 8, 1, Props("Odd mode", mode: 3));
-				Room(g, "e", 8, 0, Props("Empty"));
-				Room(g, "f", 2, 2, Props("Full fight"));
+				Room(g, "a", 8, 2, "Older fight", "\"fightUpTime=" + DateTime.Now.AddHours(-1) + "\"");
+				Room(g, "b", 8, 3, "Newer fight", "\"fightUpTime=" + DateTime.Now + "\"");
+				Room(g, "c", 8, 1, "Training", "hidden=1");
+				Room(g, "d", 8, 1, "Odd mode", mode: 3);
+				Room(g, "e", 8, 0, "Empty");
+				Room(g, "f", 2, 2, "Full fight");
 			}))
 			{
 				string screen = game.Screen();
@@ -67,10 +56,10 @@ namespace Tests
 		{
 			using (Session game = Online(before: g =>
 			{
-				Room(g, "limit", 8, 1, Props("High level", more: new object[] { "levelLimit", 5 }));
-				Room(g, "newer", 8, 1, Props("Newer version", version: "70"));
-				Room(g, "older", 8, 1, Props("Older version", version: "50"));
-				Room(g, "open", 8, 1, Props("Open fight"));
+				Room(g, "limit", 8, 1, "High level", "levelLimit=5");
+				Room(g, "newer", 8, 1, "Newer version", version: "70");
+				Room(g, "older", 8, 1, "Older version", version: "50");
+				Room(g, "open", 8, 1, "Open fight");
 			}))
 			{
 				Func<string, int> row = name =>
@@ -94,12 +83,6 @@ namespace Tests
 				Assert.Equal("Castle_1", game.Static("UnityEngine.Application", "loadedLevelName"));
 				Assert.True((bool)Session.Call(BattleTests.Human(game), "IsSpawned"));
 			}
-		}
-
-		static object FindRoom(Session game, string name)
-		{
-			foreach (object r in (IEnumerable)game.Static("PhotonServer", "rooms")) if ((string)Session.Get(r, "name") == name) return r;
-			return null;
 		}
 
 		[Fact]
@@ -158,12 +141,10 @@ namespace Tests
 		[Fact]
 		public void AFailedJoinReturnsToTheMenuWithTheNetworkErrorPopUp()
 		{
-			using (Session game = Online(before: g => Room(g, "full", 2, 1, Props("Almost full"))))
+			using (Session game = Online(before: g => Room(g, "full", 2, 1, "Almost full")))
 			{
-				game.Run("call UIBattleRow.OnBattleSelect");
 				// Another player takes the last place before the player gets in.
-				Session.Set(FindRoom(game, "full"), "playerCount", 2);
-				game.Run("call UITabMultiplayer.OnJoinBattle", "wait 15");
+				game.Run("call UIBattleRow.OnBattleSelect", "room full 2", "call UITabMultiplayer.OnJoinBattle", "wait 15");
 				Assert.Equal("MainMenu", game.Static("UnityEngine.Application", "loadedLevelName"));
 				Assert.Contains("could not join the battle", game.Screen());
 			}

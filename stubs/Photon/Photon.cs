@@ -1,6 +1,6 @@
 // Stand-in for Photon PUN and its game server: a plain one-client server in the same process. It connects,
-// joins the lobby, lists the rooms its server holds (a test's own call may add rooms as if other players
-// made them), creates, joins and leaves rooms, keeps room and player properties, hands out view ids and
+// joins the lobby, lists the rooms its server holds (the host's typed command adds rooms and changes their
+// player counts as other players would), creates, joins and leaves rooms, keeps room and player properties, hands out view ids and
 // dispatches RPCs locally by name and argument types to [RPC] methods when the target includes this
 // client (buffered ones kept per room). Callbacks go by name to every active script, as PUN sends them.
 using System;
@@ -123,13 +123,22 @@ public class Room : RoomInfo
 public static class PhotonServer
 {
 	internal static readonly List<Room> rooms = new List<Room>();
-	/// <summary>Adds a room as if another player had made it (for tests and tries).</summary>
+	/// <summary>Adds a room as if another player had made it.</summary>
 	public static Room AddRoom(string name, int maxPlayers, int players, Hashtable props)
 	{
 		Room r = new Room(name, props) { maxPlayers = maxPlayers, playerCount = players };
 		if (players > 0) r.masterClient = new PhotonPlayer(false, "host");
 		rooms.Add(r);
 		return r;
+	}
+	/// <summary>Other players join or leave a room that is there; a room that all have left is gone. False when there is none.</summary>
+	public static bool SetPlayers(string name, int players)
+	{
+		Room r = rooms.Find(x => x.name == name);
+		if (r == null) return false;
+		r.playerCount = players;
+		if (r.players.Count == 0 && players == 0) rooms.Remove(r);
+		return true;
 	}
 	public static void Clear() { rooms.Clear(); }
 }
