@@ -52,7 +52,7 @@ namespace Host
 			gc.levelMenuName = "MainMenu";
 			gc.defaultArenaName = Arenas[0];
 			gc.levelsName = Array.ConvertAll(Arenas, a => a + "_1");
-			gc.isMobile = true;
+			gc.isMobile = Environment.GetEnvironmentVariable("GAME_DESKTOP") != "1";
 			gc.isVK = false;
 			gc.version = "63";
 			gc.characterBundleVersion = "1";
@@ -114,7 +114,7 @@ namespace Host
 			if (extra == "amulet") { p.healthBoost = 20; p.autoActivated = true; }
 			if (extra == "ring") { p.damageBoost = 3; p.autoActivated = true; }
 			if (Utils.IsShield(id)) p.bodySegment = BODY_SEGMENT.LEFT_HAND;
-			if (Utils.IsHelmet(id)) p.bodySegment = BODY_SEGMENT.HEAD;
+			if (Utils.IsHelmet(id)) { p.bodySegment = BODY_SEGMENT.HEAD; p.autoActivated = true; }
 			if (Utils.IsItem(id)) p.bodySegment = BODY_SEGMENT.BODY;
 			Fill(p);
 		}

@@ -2,10 +2,11 @@ using UnityEngine;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>
-/// The human's controller on a keyboard and mouse: W/S and A/D (or the arrows) move, the mouse turns,
-/// the left button or Space attacks, the right button or Left Control blocks, Left Shift runs, E dodges
-/// and Tab locks the nearest enemy. It spawns the user's active items and names the fighter after the
-/// user's nick. MonoTouchController builds on it.
+/// The human's controller on a keyboard and mouse: W/S and A/D (or the arrows) move and turn, the left
+/// button or Space attacks, the right button or Left Control blocks, Left Shift runs, E dodges and Tab
+/// locks the nearest enemy; as the touch screen's buttons, M opens the battle menu (a dead player's too),
+/// K the scoreboard and I the battle inventory. It spawns the user's active items and names the fighter
+/// after the profile's current nick. MonoTouchController builds on it.
 /// </summary>
 public class MonoKeyboardController : MonoPlayerController
 {
@@ -63,7 +64,7 @@ public class MonoKeyboardController : MonoPlayerController
 
 	public override string GetName()
 	{
-		return @global.gameController.GetNickName();
+		return @global.gameController.GetDBUser().GetName();
 	}
 
 	bool IsInputEnabled()
@@ -74,10 +75,33 @@ public class MonoKeyboardController : MonoPlayerController
 
 	public override void Think()
 	{
+		if (player != null && player.IsMine() && player.IsDead() && Input.GetKeyDown(KeyCode.M))
+		{
+			@global.messageBoxController.ShowBattleExitToMenu();
+		}
 		if (!IsInputEnabled())
+		{
 			return;
+		}
 		if (Input.GetKeyDown(KeyCode.Tab))
+		{
 			SetLookTarget(keyboardLookTarget == null ? FindNearestEnemy() : null);
+		}
+		if (Input.GetKeyDown(KeyCode.M))
+		{
+			levelController.PlayButtonClickSound();
+			@global.messageBoxController.ShowBattleExitToMenu();
+		}
+		else if (Input.GetKeyDown(KeyCode.K))
+		{
+			levelController.PlayButtonClickSound();
+			levelController.ShowRoundStats();
+		}
+		else if (Input.GetKeyDown(KeyCode.I))
+		{
+			levelController.PlayInventoryOpenSound();
+			@global.messageBoxController.ShowBattleInventory();
+		}
 	}
 
 	MonoPlayer FindNearestEnemy()
@@ -123,13 +147,6 @@ public class MonoKeyboardController : MonoPlayerController
 	{
 		float vertical = GetVerticalAxis();
 		return vertical == 0 ? 0 : Mathf.Sign(vertical);
-	}
-
-	public override float GetTurnValue()
-	{
-		if (!IsInputEnabled())
-			return 0;
-		return Input.GetAxis("Mouse X") * @global.gameController.GetPlayerMouseScrollSpeed();
 	}
 
 	public override Vector3 GetMoveDirectory()

@@ -742,7 +742,9 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 			return;
 		if (!spawned || IsDead())
 		{
-			if (respawnAt < Time.time)
+			// In team deathmatch the human waits for the choice of a team.
+			bool waitsForTeam = !IsAI() && stats.team == TEAM.NONE && @global.networkController.GetRoomGameMode() == GAME_MODE.TEAM_DEATHMATCH;
+			if (respawnAt < Time.time && !waitsForTeam)
 				Respawn();
 			if (IsDead() || !spawned)
 			{

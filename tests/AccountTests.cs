@@ -8,7 +8,7 @@ namespace Tests
 	{
 		const string Parse = "Parse.ParseServer";
 
-		static void SignUp(Session game, string name, string password, string confirm, string email, bool privacy = true)
+		internal static void SignUp(Session game, string name, string password, string confirm, string email, bool privacy = true)
 		{
 			game.Run("call UITabMainMenu.OnUserAccountPressed", "call UILoginMessageBox.OnSignUp", "set UISignUpMessageBox.loginText \"" + name + "\"",
 				"set UISignUpMessageBox.passwordField \"" + password + "\"", "set UISignUpMessageBox.passwordConfirmField \"" + confirm + "\"",

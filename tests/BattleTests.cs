@@ -8,10 +8,13 @@ namespace Tests
 	public class BattleTests
 	{
 		/// <summary>Single player, free-play tab, game mode and bot count, Start; the fighters have spawned.</summary>
-		internal static Session FreePlay(int bots = 1, int mode = 0, string prefs = null, bool keyboard = false)
+		internal static Session FreePlay(int bots = 1, int mode = 0, string prefs = null, bool keyboard = false, Action<Session> before = null)
 		{
-			Session game = new Session(prefs);
-			if (keyboard) Session.Set(game.Find("GameController"), "isMobile", false);
+			Environment.SetEnvironmentVariable("GAME_DESKTOP", keyboard ? "1" : null);
+			Session game;
+			try { game = new Session(prefs); }
+			finally { Environment.SetEnvironmentVariable("GAME_DESKTOP", null); }
+			if (before != null) before(game);
 			game.Run("call UITabMainMenu.OnOpenSingleplayer", "call UITabSingleplayer.OnOpenFreeplayTab", "set UITabSingleplayer.gameModeDropdown " + mode,
 				"set UITabSingleplayer.maxBotsDropdown " + (bots - 1), "call UITabSingleplayer.OnFreeplayStart", "wait " + (9 + 2 * bots));
 			return game;
@@ -122,6 +125,15 @@ namespace Tests
 				Assert.True((bool)Session.Call(human, "IsShieldOn"));
 				game.Run("key LeftControl up", "wait 1", "key E down");
 				Assert.True((bool)Session.Call(human, "IsDodgeAnimationPlaying"));
+				// The touch screen's buttons: I the battle inventory, K the scoreboard, M the battle menu.
+				game.Run("key E up", "wait 1", "key I down", "key I up");
+				Assert.NotNull(game.Find("UIBattleInventoryMessageBox"));
+				game.Run("call UIMessageBox.OnButonClose", "key K down", "key K up");
+				Assert.Contains("[Canvas] > 1. Player", game.Screen());
+				game.Run("key M down", "key M up");
+				Assert.Contains("[battleExitToMenu] Battle menu", game.Screen());
+				game.Run("call LevelController.OnExitToMainMenu", "wait 3");
+				Assert.Equal("MainMenu", game.Static("UnityEngine.Application", "loadedLevelName"));
 			}
 		}
 
@@ -203,6 +215,34 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AgainstBotsTheBotsStrikeAndKillThePlayer()
+		{
+			using (Session game = FreePlay(bots: 3, mode: 2))
+			{
+				game.Run("wait 60");
+				Assert.True((int)Session.Get(Stats(Human(game)), "deaths") > 0);
+			}
+		}
+
+		[Fact]
+		public void AWornHelmetLowersABlowByItsDefenceAndBotsWearHelmets()
+		{
+			string prefs = Session.Prefs("HeroCreated", "1", "HeroExp", "5000", "HeroInventory", "1-1-all&150-2-all&207-3-all");
+			using (Session game = FreePlay(prefs: prefs))
+			{
+				object human = Human(game), bot = Bot(game);
+				StopBrain(bot);
+				Assert.Equal(207, Session.Call(human, "GetCurrentHelmetId"));
+				Assert.True((int)Session.Call(bot, "GetCurrentHelmetId") > 0);
+				Session.Set(human, "health", game.Static("CodeStage.AntiCheat.ObscuredTypes.ObscuredInt", "op_Implicit", 100));
+				Session.Call(human, "TakeDamage", 24, Session.Get(Session.Get(human, "transform"), "forward"), game.Vec(0, 0, 0), game.Vec(0, 0, 0), false, false, 1,
+					(int)Session.Get(Session.Call(bot, "GetPhotonView"), "viewID"));
+				Assert.Equal(100 - (24 - Defense(game, human)), Health(human));
+				Assert.True(Defense(game, human) >= 9);
+			}
+		}
+
+		[Fact]
 		public void CoinsArePlacedDroppedOnDeathAndPickedUp()
 		{
 			using (Session game = FreePlay())
@@ -279,6 +319,20 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TheFighterIsNamedAfterTheProfilesCurrentNick()
+		{
+			using (Session game = FreePlay(before: g =>
+			{
+				g.Run("call UITabMainMenu.OnOpenCharacter", "set UITabProfile.nickName Alfa", "call UIPanelController.OpenMainMenu");
+				AccountTests.SignUp(g, "ann", "pw", "pw", "");
+				g.Run("call UIMessageBox.OnButonClose", "call UITabMainMenu.OnUserAccountPressed", "call UIUserAccountMessageBox.OnLogout", "wait 1");
+			}))
+			{
+				Assert.Equal("Player", Session.Call(Human(game), "GetName"));
+			}
+		}
+
+		[Fact]
 		public void InTeamDeathmatchThePlayerPicksATeamAndTheBotsTakeTheirs()
 		{
 			using (Session game = FreePlay(bots: 2, mode: 1))
@@ -286,9 +340,13 @@ namespace Tests
 				object human = Human(game);
 				Assert.Equal("NONE", Session.Get(Stats(human), "team").ToString());
 				Assert.Contains("[Canvas] Red team", game.Screen());
+				// The player waits for the choice of a team before spawning.
+				Assert.False((bool)Session.Call(human, "IsSpawned"));
 				game.Run("call LevelController.OnSelectBlueTeam");
 				Assert.Equal("BLUE", Session.Get(Stats(human), "team").ToString());
 				Assert.DoesNotContain("[Canvas] Red team", game.Screen());
+				game.Run("wait 1");
+				Assert.True((bool)Session.Call(human, "IsSpawned"));
 				for (int i = 0; i < 2; i++) Assert.NotEqual("NONE", Session.Get(Stats(Bot(game, i)), "team").ToString());
 			}
 		}

@@ -177,8 +177,10 @@ namespace UnityEngine
 				if (t2 < tmax) tmax = t2;
 				if (tmin > tmax) return false;
 			}
+			// A ray that starts inside the box enters no face: it does not hit it, as in Unity.
+			if (axis < 0) return false;
 			dist = tmin;
-			if (axis >= 0) normal = axis == 0 ? new Vector3(sign, 0, 0) : axis == 1 ? new Vector3(0, sign, 0) : new Vector3(0, 0, sign);
+			normal = axis == 0 ? new Vector3(sign, 0, 0) : axis == 1 ? new Vector3(0, sign, 0) : new Vector3(0, 0, sign);
 			return true;
 		}
 	}
