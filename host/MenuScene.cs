@@ -78,6 +78,12 @@ namespace Host
 			Options(mp.gameModeDropdown, "GameMode.0", "GameMode.1", "GameMode.2");
 			Options(mp.maxPlayersDropdown, "2", "3", "4", "5", "6", "7", "8");
 			Options(mp.maxBotsDropdown, "0", "1", "2", "3", "4", "5");
+			Caption(mp.gameModeDropdown, mp.gameModeDropdownText, mp.tab2Elements[0]);
+			Caption(mp.maxPlayersDropdown, mp.maxPlayersDropdownText, mp.tab2Elements[0]);
+			Caption(mp.maxBotsDropdown, mp.maxBotsDropdownText, mp.tab2Elements[0]);
+			// The battle list belongs to the first tab, the new battle's choices to the second.
+			mp.scrollview.SetParent(mp.tab1Elements[0], false);
+			mp.content.SetParent(mp.scrollview, false);
 			mp.gameModeDropdown.onValueChanged.AddPersistentListener(mp, "OnGameModeChanged");
 			mp.maxPlayersDropdown.onValueChanged.AddPersistentListener(mp, "OnMaxPlayersChanged");
 			mp.maxBotsDropdown.onValueChanged.AddPersistentListener(mp, "OnMaxBotsChanged");
@@ -93,6 +99,10 @@ namespace Host
 			Fill(sp, "tabButtons", 2, "tab1Elements", 2, "tab2Elements", 2);
 			Options(sp.gameModeDropdown, "GameMode.0", "GameMode.1", "GameMode.2");
 			Options(sp.maxBotsDropdown, "1", "2", "3", "4", "5", "6");
+			Caption(sp.gameModeDropdown, sp.gameModeDropdownText, sp.tab2Elements[0]);
+			Caption(sp.maxBotsDropdown, sp.maxBotsDropdownText, sp.tab2Elements[0]);
+			// The quest list belongs to the first tab, the free play's choices to the second.
+			sp.questContent.SetParent(sp.tab1Elements[0], false);
 			sp.gameModeDropdown.onValueChanged.AddPersistentListener(sp, "OnGameModeChanged");
 			sp.maxBotsDropdown.onValueChanged.AddPersistentListener(sp, "OnMaxBotsChanged");
 		}
@@ -101,6 +111,7 @@ namespace Host
 		{
 			Fill(settings, "tabButtons", 3, "tab1Elements", 2, "tab2Elements", 2, "tab3Elements", 2);
 			Options(settings.regionDropdown, "Region.0", "Region.1", "Region.2", "Region.3", "Region.4", "Region.5");
+			Caption(settings.regionDropdown, settings.regionDropdownText, settings.tab1Elements[0]);
 			settings.highQualityToggle.onValueChanged.AddPersistentListener(settings, "OnHighQualityChanged");
 			settings.soundToggle.onValueChanged.AddPersistentListener(settings, "OnSoundChanged");
 			settings.autoAimToggle.onValueChanged.AddPersistentListener(settings, "OnAutoAimChanged");
@@ -112,6 +123,14 @@ namespace Host
 		{
 			top.rowPrefab = Row<UIRatingRow>("RatingRow");
 			Fill(top, "tabButtons", 3);
+		}
+
+		/// <summary>A dropdown on its tab, with its caption (the Text that shows the chosen option) as a child.</summary>
+		static void Caption(Dropdown dropdown, Text caption, Transform tab)
+		{
+			dropdown.transform.SetParent(tab, false);
+			caption.transform.SetParent(dropdown.transform, false);
+			dropdown.captionText = caption;
 		}
 
 		/// <summary>The Text of a button: a Button with its label as a child.</summary>
@@ -165,6 +184,7 @@ namespace Host
 			c.inventoryItem = Box<UIInventoryItemMessageBox>("inventoryItem", p, "Item.Description");
 			c.activeInventoryFull = Box<UIMessageBox>("activeInventoryFull", p);
 			UISelectCharacterMessageBox select = Dialog<UISelectCharacterMessageBox>("selectCharacter", p, "Profile.PersonalData.SelectCharacter");
+			select.expNeeded = Label(select.transform, "Profile.PersonalData.SelectCharacter.ExpNeedHelp");
 			Fill(select);
 			c.selectCharacter = (RectTransform)select.transform;
 			UICreateBattleMessageBox create = Dialog<UICreateBattleMessageBox>("createBattle", p, "CreateBattle.Header");

@@ -122,7 +122,9 @@ namespace Tests
 			using (Session game = new Session(prefs))
 			{
 				game.Run("call UITabMainMenu.OnOpenCharacter", "call UITabProfile.SelectCharacter", "call UISelectCharacterMessageBox.SetSkin 9");
-				Assert.Contains("[selectCharacter] Guard", game.Screen());
+				string screen = game.Screen();
+				Assert.Contains("[selectCharacter] Guard", screen);
+				Assert.Contains("[selectCharacter] Reach the level to unlock this character.", screen);
 				game.Run("call UISelectCharacterMessageBox.OnButonClose");
 				Assert.NotEqual("9", game.Pref("HeroSkin"));
 				game.Run("call UITabProfile.SelectCharacter", "call UISelectCharacterMessageBox.SetSkin 2", "call UISelectCharacterMessageBox.OnButonClose");

@@ -46,6 +46,7 @@ namespace Tests
 				string screen = game.Screen();
 				Assert.True(screen.IndexOf("[multiplayer] Newer fight") < screen.IndexOf("[multiplayer] Older fight"));
 				foreach (string hidden in new[] { "Training", "Odd mode", "Empty", "Full fight", "Welcome" }) Assert.DoesNotContain(hidden, screen);
+				Assert.Contains("[multiplayer] Any level", screen);
 				// The full room and the one of an unknown mode are counted but not listed.
 				Assert.Contains("Active battles: 4   Full battles: 1", screen);
 			}

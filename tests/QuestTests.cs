@@ -40,6 +40,8 @@ namespace Tests
 					{
 						Assert.Contains("[singleplayer] Hunter", list);
 						Assert.DoesNotContain("Brothers in arms", list);
+						Assert.DoesNotContain("Hunter", game.Run("call UITabSingleplayer.OnOpenFreeplayTab", "show"));
+						game.Run("call UITabSingleplayer.OnOpenQuestsTab");
 					}
 					game.Run("call UIQuestRow[0].OnQuestStart");
 					Assert.Contains(c[3], game.Screen());
