@@ -6,7 +6,6 @@ using UnityEngine;
 /// </summary>
 public class CharacterMotor : MonoBehaviour
 {
-	public bool canControl = true;
 	public float maxForwardSpeed = Utils.MAX_FORWARD_SPEED;
 	public float maxSidewaysSpeed = 4f;
 	public float maxBackwardsSpeed = 3f;
@@ -22,10 +21,6 @@ public class CharacterMotor : MonoBehaviour
 	public bool grounded = true;
 	[System.NonSerialized]
 	public Vector3 velocity = Vector3.zero;
-
-	internal CharacterMotorJumping jumping = new CharacterMotorJumping();
-	internal CharacterMotorSliding sliding = new CharacterMotorSliding();
-	internal MovementTransferOnJump movingPlatform = MovementTransferOnJump.None;
 
 	private CharacterController controller;
 
@@ -50,8 +45,20 @@ public class CharacterMotor : MonoBehaviour
 	float MaxSpeedInDirection(Vector3 localDir)
 	{
 		if (localDir == Vector3.zero)
+		{
 			return 0;
-		float z = localDir.z > 0 ? GetMaxForwardSpeed() * (inputRun ? runMultiplier : 1f) : maxBackwardsSpeed;
+		}
+
+		float z = maxBackwardsSpeed;
+		if (localDir.z > 0)
+		{
+			z = GetMaxForwardSpeed();
+			if (inputRun)
+			{
+				z *= runMultiplier;
+			}
+		}
+
 		Vector3 scaled = new Vector3(localDir.x / maxSidewaysSpeed, 0, localDir.z / z).normalized;
 		return new Vector3(scaled.x * maxSidewaysSpeed, 0, scaled.z * z).magnitude;
 	}
@@ -59,17 +66,25 @@ public class CharacterMotor : MonoBehaviour
 	void FixedUpdate()
 	{
 		if (controller == null || !controller.enabled)
+		{
 			return;
-		Vector3 dir = canControl ? inputMoveDirection : Vector3.zero;
+		}
+
+		Vector3 dir = inputMoveDirection;
 		dir.y = 0;
 		if (dir.magnitude > 1)
+		{
 			dir.Normalize();
+		}
+
 		Vector3 horizontal = dir * MaxSpeedInDirection(transform.InverseTransformPoint(transform.position + dir));
 		float fall = grounded ? -1f : Mathf.Max(velocity.y - gravity * Time.deltaTime, -maxFallSpeed);
 		velocity = new Vector3(horizontal.x, fall, horizontal.z);
 		CollisionFlags flags = controller.Move(velocity * Time.deltaTime);
 		grounded = (flags & CollisionFlags.Below) != 0;
 		if (grounded)
+		{
 			velocity.y = 0;
+		}
 	}
 }

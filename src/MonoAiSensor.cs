@@ -16,7 +16,9 @@ public class MonoAiSensor : MonoBehaviour
 		collisions = 0;
 		sensorCollider = GetComponent<Collider>();
 		if (sensorCollider != null)
+		{
 			sensorCollider.isTrigger = true;
+		}
 	}
 
 	public CHARACTER_SENSOR GetSensorType()
@@ -42,12 +44,16 @@ public class MonoAiSensor : MonoBehaviour
 	void OnTriggerEnter(Collider other)
 	{
 		if (IsOther(other))
+		{
 			collisions++;
+		}
 	}
 
 	void OnTriggerExit(Collider other)
 	{
 		if (IsOther(other) && collisions > 0)
+		{
 			collisions--;
+		}
 	}
 }

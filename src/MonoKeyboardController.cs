@@ -21,10 +21,10 @@ public class MonoKeyboardController : MonoPlayerController
 		if (cameraObject != null)
 		{
 			playerCamera = cameraObject.GetComponent<MonoPlayerCamera>();
-			if (playerCamera == null)
-				playerCamera = cameraObject.AddComponent<MonoPlayerCamera>();
 			if (player != null && player.IsMine())
+			{
 				playerCamera.target = transform;
+			}
 		}
 	}
 
@@ -38,28 +38,34 @@ public class MonoKeyboardController : MonoPlayerController
 		{
 			Item item = gameController.GetUserItemBySlot(slot);
 			if (item != null)
+			{
 				player.SpawnPlayerItemById(item.GetId());
+			}
 		}
 	}
 
 	public override void SwicthToFirstWeapon(BaseUserItem[] userItems)
 	{
 		foreach (BaseUserItem item in userItems)
+		{
 			if (Utils.IsWeapon(item.DBid))
 			{
 				player.SwitchToWeapon(item.DBid);
 				return;
 			}
+		}
 	}
 
 	public override void SwicthToFirstShield(BaseUserItem[] userItems)
 	{
 		foreach (BaseUserItem item in userItems)
+		{
 			if (Utils.IsShield(item.DBid))
 			{
 				player.SwitchToShield(item.DBid);
 				return;
 			}
+		}
 	}
 
 	public override string GetName()
@@ -79,14 +85,17 @@ public class MonoKeyboardController : MonoPlayerController
 		{
 			@global.messageBoxController.ShowBattleExitToMenu();
 		}
+
 		if (!IsInputEnabled())
 		{
 			return;
 		}
+
 		if (Input.GetKeyDown(KeyCode.Tab))
 		{
 			SetLookTarget(keyboardLookTarget == null ? FindNearestEnemy() : null);
 		}
+
 		if (Input.GetKeyDown(KeyCode.M))
 		{
 			levelController.PlayButtonClickSound();
@@ -111,7 +120,10 @@ public class MonoKeyboardController : MonoPlayerController
 		foreach (MonoPlayer other in (MonoPlayer[])FindObjectsOfType(typeof(MonoPlayer)))
 		{
 			if (other == player || other.IsDead() || player.IsTeammate(other))
+			{
 				continue;
+			}
+
 			float d = Vector3.Distance(other.transform.position, transform.position);
 			if (d < best)
 			{
@@ -119,34 +131,40 @@ public class MonoKeyboardController : MonoPlayerController
 				nearest = other;
 			}
 		}
+
 		return nearest;
 	}
 
-	/// <summary>The input axis plus the keys of its positive and negative ends, within -1 and 1.</summary>
-	float Axis(string name, KeyCode positive, KeyCode positiveArrow, KeyCode negative, KeyCode negativeArrow)
+	/// <summary>The axis of the keys of its positive and negative ends: 1, -1, or 0 with neither or both.</summary>
+	float Axis(KeyCode positive, KeyCode positiveArrow, KeyCode negative, KeyCode negativeArrow)
 	{
 		if (!IsInputEnabled())
+		{
 			return 0;
-		float value = Input.GetAxis(name);
-		if (Input.GetKey(positive) || Input.GetKey(positiveArrow)) value += 1;
-		if (Input.GetKey(negative) || Input.GetKey(negativeArrow)) value -= 1;
-		return Mathf.Clamp(value, -1, 1);
+		}
+
+		float value = 0;
+		if (Input.GetKey(positive) || Input.GetKey(positiveArrow))
+		{
+			value += 1;
+		}
+
+		if (Input.GetKey(negative) || Input.GetKey(negativeArrow))
+		{
+			value -= 1;
+		}
+
+		return value;
 	}
 
 	public override float GetVerticalAxis()
 	{
-		return Axis("Vertical", KeyCode.W, KeyCode.UpArrow, KeyCode.S, KeyCode.DownArrow);
+		return Axis(KeyCode.W, KeyCode.UpArrow, KeyCode.S, KeyCode.DownArrow);
 	}
 
 	public override float GetHorizontalAxis()
 	{
-		return Axis("Horizontal", KeyCode.D, KeyCode.RightArrow, KeyCode.A, KeyCode.LeftArrow);
-	}
-
-	public override float GetMoveAxisDir()
-	{
-		float vertical = GetVerticalAxis();
-		return vertical == 0 ? 0 : Mathf.Sign(vertical);
+		return Axis(KeyCode.D, KeyCode.RightArrow, KeyCode.A, KeyCode.LeftArrow);
 	}
 
 	public override Vector3 GetMoveDirectory()
@@ -154,7 +172,10 @@ public class MonoKeyboardController : MonoPlayerController
 		float vertical = GetVerticalAxis();
 		float horizontal = GetHorizontalAxis();
 		if (vertical == 0 && horizontal == 0)
+		{
 			return Vector3.zero;
+		}
+
 		Vector3 forward = playerCamera != null ? playerCamera.GetLookDir() : transform.forward;
 		forward.y = 0;
 		Vector3 right = new Vector3(forward.z, 0, -forward.x);
@@ -194,7 +215,9 @@ public class MonoKeyboardController : MonoPlayerController
 	public override void ClearDataFrom(MonoPlayer target)
 	{
 		if (keyboardLookTarget == target)
+		{
 			keyboardLookTarget = null;
+		}
 	}
 
 	public override void Death()

@@ -110,11 +110,25 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 		controller = null;
 		foreach (MonoPlayerController c in GetComponents<MonoPlayerController>())
 		{
-			bool chosen = botIndex >= 0 ? c is MonoAiController
-				: (@global.gameController.isMobile ? c is MonoTouchController : c.GetType() == typeof(MonoKeyboardController));
+			bool chosen;
+			if (botIndex >= 0)
+			{
+				chosen = c is MonoAiController;
+			}
+			else if (@global.gameController.isMobile)
+			{
+				chosen = c is MonoTouchController;
+			}
+			else
+			{
+				chosen = c.GetType() == typeof(MonoKeyboardController);
+			}
+
 			c.enabled = chosen;
 			if (chosen)
+			{
 				controller = c;
+			}
 		}
 
 		stats.team = TEAM.NONE;
@@ -149,21 +163,55 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 			levelController.SetMainCameraEnabled(false);
 			levelController.CreateCoins();
 		}
+
 		// Each new fighter lets the balance add the next bot, one at a time, up to the room's count.
 		if (IsMine())
+		{
 			levelController.ProceedBotAutoBalance();
+		}
 	}
 
 	// Identity and parts -----------------------------------------------------------------------------
 
-	public float GetRespawnDelay() { return respawnTime; }
-	public CHARACTER GetSkin() { return (CHARACTER)(int)skin; }
-	public QuestBot GetQuestBot() { return botIndex >= 0 ? @global.gameController.GetQuestBotByIndex(botIndex) : null; }
-	public Character GetCharacter() { return character; }
-	public MonoPlayerController GetPlayerController() { return controller; }
-	public CharacterMotor GetMotor() { return motor; }
-	public Animator GetAnimator() { return animator; }
-	public CharacterController GetCharacterController() { return characterController; }
+	public float GetRespawnDelay()
+	{
+		return respawnTime;
+	}
+
+	public CHARACTER GetSkin()
+	{
+		return (CHARACTER)(int)skin;
+	}
+
+	public QuestBot GetQuestBot()
+	{
+		return botIndex >= 0 ? @global.gameController.GetQuestBotByIndex(botIndex) : null;
+	}
+
+	public Character GetCharacter()
+	{
+		return character;
+	}
+
+	public MonoPlayerController GetPlayerController()
+	{
+		return controller;
+	}
+
+	public CharacterMotor GetMotor()
+	{
+		return motor;
+	}
+
+	public Animator GetAnimator()
+	{
+		return animator;
+	}
+
+	public CharacterController GetCharacterController()
+	{
+		return characterController;
+	}
 
 	public Camera GetPlayerCamera()
 	{
@@ -177,22 +225,38 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 		return view == null || view.isMine;
 	}
 
-	public bool IsAI() { return controller != null && controller.IsAI(); }
-	public PhotonView GetPhotonView() { return photonView; }
-	int ViewId() { return GetPhotonView() != null ? GetPhotonView().viewID : -1; }
+	public bool IsAI()
+	{
+		return controller != null && controller.IsAI();
+	}
+
+	public PhotonView GetPhotonView()
+	{
+		return photonView;
+	}
+
+	int ViewId()
+	{
+		return GetPhotonView() != null ? GetPhotonView().viewID : -1;
+	}
 
 	public string GetName()
 	{
 		return controller != null ? controller.GetName() : string.Empty;
 	}
 
-	public STATS_DATA GetStats() { return stats; }
+	public STATS_DATA GetStats()
+	{
+		return stats;
+	}
 
 	public void SetTeam(TEAM team)
 	{
 		stats.team = team;
 		if (GetPhotonView() != null)
+		{
 			GetPhotonView().RPC("CallSetTeam", PhotonTargets.Others, (int)team);
+		}
 	}
 
 	/// <summary>
@@ -201,12 +265,21 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 	public bool IsTeammate(MonoPlayer other)
 	{
 		if (other == null || other == this)
+		{
 			return false;
+		}
+
 		GAME_MODE mode = @global.networkController.GetRoomGameMode();
 		if (mode == GAME_MODE.TEAM_DEATHMATCH)
+		{
 			return stats.team != TEAM.NONE && stats.team == other.stats.team;
+		}
+
 		if (mode == GAME_MODE.AGAINST_BOTS)
+		{
 			return IsAI() && other.IsAI();
+		}
+
 		return false;
 	}
 
@@ -224,73 +297,104 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 
 	// Life -------------------------------------------------------------------------------------------
 
-	public bool IsDead() { return lifeState == Utils.STATE_DEAD; }
-	public bool IsSpawned() { return spawned; }
-	public int GetLifeState() { return lifeState; }
-	public int GetHealth() { return health; }
+	public bool IsDead()
+	{
+		return lifeState == Utils.STATE_DEAD;
+	}
+
+	public bool IsSpawned()
+	{
+		return spawned;
+	}
+
+	public int GetLifeState()
+	{
+		return lifeState;
+	}
+
+	public int GetHealth()
+	{
+		return health;
+	}
 
 	/// <summary>The skin's health plus the health boost of the active items.</summary>
 	public int GetStartHealth()
 	{
-		return @global.gameController.GetStartHealthForSkin(GetSkin()) + ActiveItemsSum(d => d.healthBoost);
+		int startHealth = @global.gameController.GetStartHealthForSkin(GetSkin());
+		foreach (BaseUserItem item in items)
+		{
+			if (IsActive(item))
+			{
+				startHealth += Data(item).healthBoost;
+			}
+		}
+
+		return startHealth;
 	}
 
 	int GetDefense()
 	{
-		return @global.gameController.GetStartDefenseForSkin(GetSkin()) + ActiveItemsSum(d => d.defense);
-	}
-
-	int ActiveItemsSum(System.Func<UserItemPrefab, int> value)
-	{
-		int sum = 0;
+		int defense = @global.gameController.GetStartDefenseForSkin(GetSkin());
 		foreach (BaseUserItem item in items)
+		{
 			if (IsActive(item))
-				sum += value(Data(item));
-		return sum;
+			{
+				defense += Data(item).defense;
+			}
+		}
+
+		return defense;
 	}
 
-	int ItemsBoost(System.Func<UserItemPrefab, int> boost)
+	static UserItemPrefab Data(BaseUserItem item)
 	{
-		int sum = 0;
-		foreach (BaseUserItem item in items)
-			if (IsActive(item) && !Utils.IsWeapon(item.DBid) && !Utils.IsShield(item.DBid))
-				sum += boost(Data(item));
-		return sum;
+		return @global.gameController.GetUserItemDataById(item.DBid);
 	}
 
-	bool HasItemWith(System.Func<UserItemPrefab, bool> what)
+	bool IsActive(BaseUserItem item)
 	{
-		foreach (BaseUserItem item in items)
-			if (IsActive(item) && what(Data(item)))
-				return true;
-		return false;
+		return item == currentHelmet || Data(item).IsAutoActivated();
 	}
 
-	static UserItemPrefab Data(BaseUserItem item) { return @global.gameController.GetUserItemDataById(item.DBid); }
-	bool IsActive(BaseUserItem item) { return item == currentHelmet || Data(item).IsAutoActivated(); }
-
-	public bool IsPoisoned() { return poisoned; }
+	public bool IsPoisoned()
+	{
+		return poisoned;
+	}
 
 	public void UsePotion(int healthUp)
 	{
 		health = Mathf.Min(GetStartHealth(), health + healthUp);
 		UserItemPrefab potion = currentWeapon != null ? Data(currentWeapon) : null;
 		if (potion != null && potion.poisonHeal)
+		{
 			poisoned = false;
+		}
 	}
 
-	public float GetNoTriggerDamageTime() { return noTriggerDamageTime; }
-	public bool IsOnRagdoll() { return onRagdoll; }
+	public float GetNoTriggerDamageTime()
+	{
+		return noTriggerDamageTime;
+	}
+
+	public bool IsOnRagdoll()
+	{
+		return onRagdoll;
+	}
 
 	/// <summary>A coin picked up: the match's money, and a coin for the local player's account.</summary>
 	public void AddMoney(bool ownCoin)
 	{
 		stats.money++;
 		if (IsLocalHuman())
+		{
 			@global.gameController.UpdateUserStats(false, false, false, true, false);
+		}
 	}
 
-	bool IsLocalHuman() { return botIndex < 0 && IsMine(); }
+	bool IsLocalHuman()
+	{
+		return botIndex < 0 && IsMine();
+	}
 
 	/// <summary>
 	/// A hit from the attacker with that view id: a dodge avoids it, a raised shield facing it takes it
@@ -303,14 +407,19 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 			GetPhotonView().RPC("CallTakeDamage", GetPhotonView().owner, damage, hitDirection, weaponId, attackerViewId, ranged, critical);
 			return;
 		}
+
 		if (IsDead() || !spawned || noTriggerDamageTime > Time.time || IsDodgeAnimationPlaying())
+		{
 			return;
+		}
 
 		MonoPlayer attacker = levelController.GetPlayerByViewId(attackerViewId);
 		UserItemPrefab weapon = weaponId > 0 ? @global.gameController.GetUserItemDataById(weaponId) : null;
 		lastAttackerViewId = attackerViewId;
 		if (controller != null)
+		{
 			controller.TakeDamageAlert(hitDirection);
+		}
 
 		if (IsBlocking(hitDirection))
 		{
@@ -318,37 +427,70 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 			bool broken = currentShield.TakeDamage(shieldDamage);
 			currentShield.PlayShieldHitEffect(audioSource, this, broken);
 			if (broken)
+			{
 				BreakShield();
+			}
 			else
+			{
 				StartAction(FindActionDataById(ANIM.HIT_SHIELD));
+			}
+
 			if (attacker != null && !ranged)
+			{
 				attacker.Rewind();
+			}
+
 			if (weapon == null || !weapon.penetratingBlow)
+			{
 				return;
+			}
+
 			damage = damage / 2;
 		}
 		else if (Vector3.Dot(transform.forward, hitDirection) < 0)
+		{
 			StartAction(FindActionDataById(ANIM.HIT_BACKWARD));
+		}
 		else
+		{
 			StartAction(FindActionDataById(ANIM.HIT_FORWARD));
+		}
 
 		health = Mathf.Max(0, health - Mathf.Max(1, damage - GetDefense()));
-		if (weapon != null && weapon.poisoned && !HasItemWith(d => d.poisonHeal))
+		bool poisonHeal = false;
+		foreach (BaseUserItem item in items)
+		{
+			if (IsActive(item) && Data(item).poisonHeal)
+			{
+				poisonHeal = true;
+			}
+		}
+
+		if (weapon != null && weapon.poisoned && !poisonHeal)
 		{
 			poisoned = true;
 			poisonEnd = Time.time + poisonDuration;
 			poisonNextTick = Time.time + poisonTickTime;
 		}
+
 		if (attacker != null && weapon != null && weapon.vampire && !attacker.IsDead())
+		{
 			attacker.health = Mathf.Min(attacker.GetStartHealth(), attacker.health + Utils.VAMPIRE_HEALTH_BONUS_VALUE);
+		}
+
 		if (health <= 0)
+		{
 			Die(attacker, weapon);
+		}
 	}
 
 	bool IsBlocking(Vector3 hitDirection)
 	{
 		if (!shieldOn || currentShield == null || !currentShield.IsCanUse())
+		{
 			return false;
+		}
+
 		return Vector3.Angle(transform.forward, -hitDirection) <= currentShield.GetShieldRange() / 2f;
 	}
 
@@ -358,7 +500,9 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 		currentShield.gameObject.SetActive(false);
 		shieldOn = false;
 		if (GetPhotonView() != null)
+		{
 			GetPhotonView().RPC("CallSwitchToShield", PhotonTargets.Others, currentShield.DBid, 0, false);
+		}
 	}
 
 	/// <summary>
@@ -379,15 +523,27 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 		{
 			killer.stats.kills++;
 			if (weapon != null && weapon.killHealthRegeneration && !killer.IsDead())
+			{
 				killer.health = Mathf.Min(killer.GetStartHealth(), killer.health + Utils.KILLER_HEALTH_REGENERATION_VALUE);
+			}
+
 			if (killer.IsLocalHuman())
+			{
 				@global.gameController.UpdateUserStats(true, !IsAI(), false, false, false);
+			}
+
 			levelController.AddStatusText(string.Format("{0} > {1}", killer.GetName(), GetName()), killer.stats.GetTeamColor());
 		}
 		else
+		{
 			levelController.AddStatusText(GetName(), stats.GetTeamColor());
+		}
+
 		if (IsLocalHuman())
+		{
 			@global.gameController.UpdateUserStats(false, false, true, false, selfKill);
+		}
+
 		levelController.DropMoney(transform.position + Vector3.up * 0.5f, ViewId());
 
 		if (IsAI() && @global.gameController.GetCurrentQuest() != null)
@@ -397,6 +553,7 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 			Destroy(gameObject, 2f);
 			return;
 		}
+
 		respawnAt = Time.time + respawnTime;
 	}
 
@@ -406,16 +563,41 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 		Vector3 direction;
 		Vector3 position = levelController.GetRandomSpawnerPosition(out direction);
 		if (position == Vector3.zero && direction == Vector3.zero)
+		{
 			return;
+		}
+
 		transform.position = position;
 		if (direction != Vector3.zero)
+		{
 			transform.forward = direction;
+		}
+
+		// The shield health boost of the active items that are neither weapons nor shields.
+		int shieldHealthBoost = 0;
 		foreach (BaseUserItem item in items)
-			item.Reset(ItemsBoost(d => d.shieldHealthBoost));
+		{
+			if (IsActive(item) && !Utils.IsWeapon(item.DBid) && !Utils.IsShield(item.DBid))
+			{
+				shieldHealthBoost += Data(item).shieldHealthBoost;
+			}
+		}
+
+		foreach (BaseUserItem item in items)
+		{
+			item.Reset(shieldHealthBoost);
+		}
+
 		if (currentShield != null)
+		{
 			currentShield.SetOn();
+		}
+
 		if (currentWeapon != lastWeapon && lastWeapon != null)
+		{
 			SwitchToWeapon(lastWeapon.DBid);
+		}
+
 		health = GetStartHealth();
 		stamina = maxStamina;
 		poisoned = false;
@@ -423,9 +605,15 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 		lifeState = Utils.STATE_ALIVE;
 		noTriggerDamageTime = Time.time + spawnProtectionTime;
 		if (motor != null)
+		{
 			motor.velocity = Vector3.zero;
+		}
+
 		if (IsAI())
+		{
 			SetSensorsState(true);
+		}
+
 		spawned = true;
 		controller.RespawnToPosition(position);
 	}
@@ -442,36 +630,80 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 		UserItemsPrefabs model = @global.gameController.GetUserItemModelById(dbId);
 		UserItemPrefab data = @global.gameController.GetUserItemDataById(dbId);
 		if (model == null || model.prefab == null || data == null || FindItem(dbId) != null)
+		{
 			return;
+		}
+
 		if (Utils.IsHelmet(dbId) && !@global.gameController.IsAllowHelmetForSkin(GetSkin()))
+		{
 			return;
+		}
 
 		Transform go = (Transform)Instantiate(model.prefab, transform.position, transform.rotation);
 		Transform hilt = transform;
 		if (ragdoll != null)
 		{
-			if (data.bodySegment == BODY_SEGMENT.RIGHT_HAND) hilt = ragdoll.rightHandWeaponHilt;
-			else if (data.bodySegment == BODY_SEGMENT.LEFT_HAND) hilt = ragdoll.leftHandWeaponHilt;
-			else if (data.bodySegment == BODY_SEGMENT.HEAD) hilt = ragdoll.headHilt;
+			if (data.bodySegment == BODY_SEGMENT.RIGHT_HAND)
+			{
+				hilt = ragdoll.rightHandWeaponHilt;
+			}
+			else if (data.bodySegment == BODY_SEGMENT.LEFT_HAND)
+			{
+				hilt = ragdoll.leftHandWeaponHilt;
+			}
+			else if (data.bodySegment == BODY_SEGMENT.HEAD)
+			{
+				hilt = ragdoll.headHilt;
+			}
 		}
+
 		go.SetParent(hilt, false);
 		go.localPosition = Vector3.zero;
 		go.localRotation = Quaternion.identity;
 		if (Utils.IsHelmet(dbId))
+		{
 			go.localScale = Vector3.one * character.GetHelmetScaleFactor();
+		}
 
 		BaseUserItem item = go.GetComponent<BaseUserItem>();
 		item.DBid = dbId;
 		item.segmentIndex = data.bodySegment;
 		// A potion is used like a weapon (with the attack key), so its uses are counted as a weapon's.
-		item.type = Utils.IsShield(dbId) ? USER_ITEM_TYPE.SHIELD : Utils.IsWeapon(dbId) || Utils.IsPotion(dbId) ? USER_ITEM_TYPE.WEAPON : USER_ITEM_TYPE.ITEM;
+		if (Utils.IsShield(dbId))
+		{
+			item.type = USER_ITEM_TYPE.SHIELD;
+		}
+		else if (Utils.IsWeapon(dbId) || Utils.IsPotion(dbId))
+		{
+			item.type = USER_ITEM_TYPE.WEAPON;
+		}
+		else
+		{
+			item.type = USER_ITEM_TYPE.ITEM;
+		}
+
 		if (Utils.IsPotion(dbId) && item.useMaxCount == 0)
+		{
 			item.useMaxCount = 1;
+		}
+
 		items.Add(item);
-		item.Init(data, ItemsBoost(d => d.shieldHealthBoost));
+		int shieldHealthBoost = 0;
+		foreach (BaseUserItem other in items)
+		{
+			if (IsActive(other) && !Utils.IsWeapon(other.DBid) && !Utils.IsShield(other.DBid))
+			{
+				shieldHealthBoost += Data(other).shieldHealthBoost;
+			}
+		}
+
+		item.Init(data, shieldHealthBoost);
 		BodyPart part = item.GetBodyPart();
 		if (part != null)
+		{
 			part.Init(item.type == USER_ITEM_TYPE.SHIELD ? Utils.SHIELD_LAYER : Utils.BODY_PART_LAYER);
+		}
+
 		if (data.poisoned)
 		{
 			Transform effect = levelController.SpawnWeaponEffect(WEAPON_EFFECT_TYPE.POISONED);
@@ -485,20 +717,32 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 		if (item.IsAutoActivated())
 		{
 			if (Utils.IsHelmet(dbId))
+			{
 				currentHelmet = item;
+			}
+
 			item.SetOn();
 			if (GetPhotonView() != null)
+			{
 				GetPhotonView().RPC("CallAutoActivateItem", PhotonTargets.Others, dbId);
+			}
 		}
 		else
+		{
 			go.gameObject.SetActive(false);
+		}
 	}
 
 	BaseUserItem FindItem(int dbId)
 	{
 		foreach (BaseUserItem item in items)
+		{
 			if (item != null && item.DBid == dbId)
+			{
 				return item;
+			}
+		}
+
 		return null;
 	}
 
@@ -507,24 +751,38 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 	{
 		BaseUserItem item = FindItem(dbId);
 		if (item == null || item.IsShield() || item.IsAutoActivated())
+		{
 			return;
+		}
+
 		foreach (BaseUserItem other in items)
+		{
 			if (other != item && !other.IsShield() && !other.IsAutoActivated())
 			{
 				other.EnableEffect(false);
 				other.gameObject.SetActive(false);
 			}
+		}
+
 		if (currentWeapon != null && Utils.IsWeapon(currentWeapon.DBid))
+		{
 			lastWeapon = currentWeapon;
+		}
+
 		currentWeapon = item;
 		if (Utils.IsWeapon(dbId))
+		{
 			lastWeapon = item;
+		}
+
 		potionUsed = false;
 		item.SetOn();
 		item.EnableEffect(true);
 		@global.audioController.PlayWeaponDrawingSoundByItemId(dbId);
 		if (GetPhotonView() != null && IsMine())
+		{
 			GetPhotonView().RPC("CallSwitchToWeapon", PhotonTargets.Others, dbId);
+		}
 	}
 
 	/// <summary>Arms the spawned shield with that id.</summary>
@@ -532,29 +790,44 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 	{
 		BaseUserItem item = FindItem(dbId);
 		if (item == null || !item.IsShield())
+		{
 			return;
+		}
+
 		if (currentShield != null && currentShield != item)
+		{
 			currentShield.gameObject.SetActive(false);
+		}
+
 		currentShield = item;
 		shieldOn = false;
 		if (item.IsCanUse())
+		{
 			item.SetOn();
+		}
+
 		if (GetPhotonView() != null && IsMine())
+		{
 			GetPhotonView().RPC("CallSwitchToShield", PhotonTargets.Others, dbId, (int)item.GetShieldHealth(), false);
+		}
 	}
 
 	public void SwitchToWeaponSlot(int slot)
 	{
 		Item item = @global.gameController.GetUserItemBySlot(slot);
 		if (item != null && IsCanSelectItemWithId(item.GetId()))
+		{
 			SwitchToWeapon(item.GetId());
+		}
 	}
 
 	public void SwitchToShieldSlot(int slot)
 	{
 		Item item = @global.gameController.GetUserItemBySlot(slot);
 		if (item != null && IsCanSelectItemWithId(item.GetId()))
+		{
 			SwitchToShield(item.GetId());
+		}
 	}
 
 	/// <summary>The item was spawned on this fighter, can still be used and is not always on.</summary>
@@ -564,55 +837,152 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 		return item != null && item.IsCanUse() && !item.IsAutoActivated() && !IsDead();
 	}
 
-	public int GetCurrentWeaponId() { return currentWeapon != null ? currentWeapon.DBid : -1; }
-	public int GetCurrentShieldId() { return currentShield != null ? currentShield.DBid : -1; }
-	public int GetCurrentHelmetId() { return currentHelmet != null ? currentHelmet.DBid : -1; }
-	public BaseUserItem GetCurrentShield() { return currentShield; }
-	public int GetCurrentShieldHealth() { return currentShield != null ? (int)currentShield.GetShieldHealth() : 0; }
-	public int GetShieldHealth() { return GetCurrentShieldHealth(); }
-	public bool IsShieldOn() { return shieldOn; }
-	public bool IsShieldArmed() { return currentShield != null && currentShield.IsCanUse(); }
+	public int GetCurrentWeaponId()
+	{
+		return currentWeapon != null ? currentWeapon.DBid : -1;
+	}
+
+	public int GetCurrentShieldId()
+	{
+		return currentShield != null ? currentShield.DBid : -1;
+	}
+
+	public int GetCurrentHelmetId()
+	{
+		return currentHelmet != null ? currentHelmet.DBid : -1;
+	}
+
+	public BaseUserItem GetCurrentShield()
+	{
+		return currentShield;
+	}
+
+	public int GetCurrentShieldHealth()
+	{
+		return currentShield != null ? (int)currentShield.GetShieldHealth() : 0;
+	}
+
+	public int GetShieldHealth()
+	{
+		return GetCurrentShieldHealth();
+	}
+
+	public bool IsShieldOn()
+	{
+		return shieldOn;
+	}
+
+	public bool IsShieldArmed()
+	{
+		return currentShield != null && currentShield.IsCanUse();
+	}
 
 	// Actions ----------------------------------------------------------------------------------------
 
-	static bool Between(ANIM id, ANIM first, ANIM last) { return (int)id >= (int)first && (int)id <= (int)last; }
-	ANIM CurrentId() { return currentAction != null && currentAction.animation != null ? currentAction.animation.id : ANIM.IDLE; }
-	float ActionTime() { return actionLength > 0 ? (Time.time - actionStart) / actionLength : 1; }
+	static bool Between(ANIM id, ANIM first, ANIM last)
+	{
+		return (int)id >= (int)first && (int)id <= (int)last;
+	}
 
-	public bool IsActionAnimationPlaying() { return currentAction != null && currentAction.takeDamage; }
-	public bool IsActionPlayingBackward() { return animator != null && animator.GetFloat("AnimSpeed") < 0; }
-	public bool IsDangerActionRunning() { return IsActionAnimationPlaying() && ActionTime() < HIT_END; }
-	public bool IsDangerAttackStarted() { return IsActionAnimationPlaying() && ActionTime() < HIT_START; }
-	public bool IsDodgeAnimationPlaying() { return currentAction != null && Between(CurrentId(), ANIM.DODGE_BACKWARD, ANIM.DODGE_RIGHT); }
-	public bool IsRolling() { return IsDodgeAnimationPlaying(); }
+	ANIM CurrentId()
+	{
+		return currentAction != null && currentAction.animation != null ? currentAction.animation.id : ANIM.IDLE;
+	}
+
+	float ActionTime()
+	{
+		return actionLength > 0 ? (Time.time - actionStart) / actionLength : 1;
+	}
+
+	public bool IsActionAnimationPlaying()
+	{
+		return currentAction != null && currentAction.takeDamage;
+	}
+
+	public bool IsActionPlayingBackward()
+	{
+		return animator != null && animator.GetFloat("AnimSpeed") < 0;
+	}
+
+	public bool IsDangerActionRunning()
+	{
+		return IsActionAnimationPlaying() && ActionTime() < HIT_END;
+	}
+
+	public bool IsDangerAttackStarted()
+	{
+		return IsActionAnimationPlaying() && ActionTime() < HIT_START;
+	}
+
+	public bool IsDodgeAnimationPlaying()
+	{
+		return currentAction != null && Between(CurrentId(), ANIM.DODGE_BACKWARD, ANIM.DODGE_RIGHT);
+	}
+
+	public bool IsRolling()
+	{
+		return IsDodgeAnimationPlaying();
+	}
+
 	public bool IsHitAnimationPlaying()
 	{
 		ANIM id = CurrentId();
 		return currentAction != null && (id == ANIM.HIT_FORWARD || id == ANIM.HIT_BACKWARD || id == ANIM.HIT_SHIELD);
 	}
-	public bool IsPlayingAnimationCrossFade() { return animator != null && animator.IsInTransition(0); }
+
+	public bool IsPlayingAnimationCrossFade()
+	{
+		return animator != null && animator.IsInTransition(0);
+	}
+
 	public bool IsHitEventRunning()
 	{
 		float t = ActionTime();
 		return IsActionAnimationPlaying() && !IsActionPlayingBackward() && t >= HIT_START && t <= HIT_END;
 	}
-	public ACTION_DATA FindActionDataById(ANIM id) { return character.FindActionDataById(id); }
-	public Hashtable GetActionMap() { return character.GetActionMap(); }
+
+	public ACTION_DATA FindActionDataById(ANIM id)
+	{
+		return character.FindActionDataById(id);
+	}
+
+	public Hashtable GetActionMap()
+	{
+		return character.GetActionMap();
+	}
 
 	float LengthOf(ANIM id)
 	{
-		if (Between(id, ANIM.DODGE_BACKWARD, ANIM.DODGE_RIGHT)) return 0.5f;
-		if (id == ANIM.HIT_FORWARD || id == ANIM.HIT_BACKWARD || id == ANIM.HIT_SHIELD) return 0.4f;
-		if (id == ANIM.DEATH1 || id == ANIM.DEATH2) return 2f;
+		if (Between(id, ANIM.DODGE_BACKWARD, ANIM.DODGE_RIGHT))
+		{
+			return 0.5f;
+		}
+
+		if (id == ANIM.HIT_FORWARD || id == ANIM.HIT_BACKWARD || id == ANIM.HIT_SHIELD)
+		{
+			return 0.4f;
+		}
+
+		if (id == ANIM.DEATH1 || id == ANIM.DEATH2)
+		{
+			return 2f;
+		}
+
 		return 0.8f;
 	}
 
 	bool StartAction(ACTION_DATA action)
 	{
 		if (action == null || action.animation == null)
+		{
 			return false;
+		}
+
 		if (action.spendsStamina > stamina)
+		{
 			return false;
+		}
+
 		stamina -= action.spendsStamina;
 		currentAction = action;
 		actionStart = Time.time;
@@ -620,13 +990,21 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 		comboEventSent = false;
 		hitThisAction.Clear();
 		foreach (BaseUserItem item in items)
+		{
 			if (item.GetBodyPart() != null)
+			{
 				item.GetBodyPart().Clear();
+			}
+		}
+
 		animator.SetFloat("AnimSpeed", action.speedMultiplier);
 		animator.SetInteger("Action", (int)action.animation.id);
 		animator.CrossFade(action.animation.name, 0.1f);
 		if (action.takeDamage && currentWeapon != null && Utils.IsWeapon(currentWeapon.DBid))
+		{
 			currentWeapon.PlaySwooshSound(this);
+		}
+
 		return true;
 	}
 
@@ -642,7 +1020,10 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 	void Rewind()
 	{
 		if (!IsActionAnimationPlaying())
+		{
 			return;
+		}
+
 		animator.SetFloat("AnimSpeed", -1);
 		actionLength = Time.time - actionStart + 0.3f;
 	}
@@ -655,21 +1036,60 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 	{
 		ANIM id = action.animation.id;
 		if (currentWeapon == null)
+		{
 			return false;
+		}
+
 		if (Utils.IsPotion(currentWeapon.DBid) || Utils.IsItem(currentWeapon.DBid))
+		{
 			return id == ANIM.POTION;
+		}
+
 		if (id == ANIM.POTION)
+		{
 			return false;
+		}
+
 		if (action.whenRun)
+		{
 			return true;
+		}
+
 		if (Utils.IsTwoHandedWeapon(currentWeapon.DBid))
+		{
 			return Between(id, ANIM.TWO_HANDED_ATTACK, ANIM.TWO_HANDED_ATTACK_LEFT);
+		}
+
 		if (Between(id, ANIM.TWO_HANDED_ATTACK, ANIM.TWO_HANDED_ATTACK_LEFT))
+		{
 			return false;
-		int set = Utils.IsOneHandedSword(currentWeapon.DBid) ? 1 : Utils.IsAxe(currentWeapon.DBid) ? 2 : 3;
-		if (id == ANIM.ATTACK || id == ANIM.ATTACK_COMBO || id == ANIM.ATTACK_LEFT || id == ANIM.ATTACK_RIGHT) return set == 1;
-		if (Between(id, ANIM.ATTACK2, ANIM.ATTACK_RIGHT2)) return set == 2;
-		if (Between(id, ANIM.ATTACK3, ANIM.ATTACK_RIGHT3)) return set == 3;
+		}
+
+		int set = 3;
+		if (Utils.IsOneHandedSword(currentWeapon.DBid))
+		{
+			set = 1;
+		}
+		else if (Utils.IsAxe(currentWeapon.DBid))
+		{
+			set = 2;
+		}
+
+		if (id == ANIM.ATTACK || id == ANIM.ATTACK_COMBO || id == ANIM.ATTACK_LEFT || id == ANIM.ATTACK_RIGHT)
+		{
+			return set == 1;
+		}
+
+		if (Between(id, ANIM.ATTACK2, ANIM.ATTACK_RIGHT2))
+		{
+			return set == 2;
+		}
+
+		if (Between(id, ANIM.ATTACK3, ANIM.ATTACK_RIGHT3))
+		{
+			return set == 3;
+		}
+
 		return false;
 	}
 
@@ -683,18 +1103,30 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 		{
 			ACTION_DATA next = FindActionDataById(currentAction.nextAttackId);
 			if (next != null && next != currentAction && next.combo && IsForWeapon(next))
+			{
 				return next;
+			}
 		}
+
 		if (currentAction != null)
+		{
 			return null;
+		}
+
 		ACTION_DATA best = null;
 		int bestLength = 0;
 		foreach (ACTION_DATA action in GetActionMap().Values)
 		{
 			if (action.keyList == null || action.animation == null || action.combo || !IsForWeapon(action))
+			{
 				continue;
+			}
+
 			if (action.whenRun != running && !(running && !HasRunAttack()))
+			{
 				continue;
+			}
+
 			int length = MatchLength(action.keyList);
 			if (length > bestLength)
 			{
@@ -702,14 +1134,20 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 				bestLength = length;
 			}
 		}
+
 		return best;
 	}
 
 	bool HasRunAttack()
 	{
 		foreach (ACTION_DATA action in GetActionMap().Values)
+		{
 			if (action.whenRun && IsForWeapon(action))
+			{
 				return true;
+			}
+		}
+
 		return false;
 	}
 
@@ -718,20 +1156,39 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 	{
 		List<int> wanted = new List<int>();
 		foreach (int k in keyList)
+		{
 			if (k != 0)
+			{
 				wanted.Add(k);
+			}
+		}
+
 		if (wanted.Count == 0 || wanted.Count > keys.Count)
+		{
 			return 0;
+		}
+
 		for (int i = 0; i < wanted.Count; i++)
+		{
 			if (keys[keys.Count - wanted.Count + i].Key != wanted[i])
+			{
 				return 0;
+			}
+		}
+
 		return wanted.Count;
 	}
 
 	void PressKey(int key)
 	{
 		keys.Add(new KeyValuePair<int, float>(key, Time.time));
-		keys.RemoveAll(k => k.Value < Time.time - KEY_SEQUENCE_TIME);
+		for (int i = keys.Count - 1; i >= 0; i--)
+		{
+			if (keys[i].Value < Time.time - KEY_SEQUENCE_TIME)
+			{
+				keys.RemoveAt(i);
+			}
+		}
 	}
 
 	// The frame ---------------------------------------------------------------------------------------
@@ -739,13 +1196,19 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 	void Update()
 	{
 		if (controller == null || !IsMine())
+		{
 			return;
+		}
+
 		if (!spawned || IsDead())
 		{
 			// In team deathmatch the human waits for the choice of a team.
 			bool waitsForTeam = !IsAI() && stats.team == TEAM.NONE && @global.networkController.GetRoomGameMode() == GAME_MODE.TEAM_DEATHMATCH;
 			if (respawnAt < Time.time && !waitsForTeam)
+			{
 				Respawn();
+			}
+
 			if (IsDead() || !spawned)
 			{
 				controller.Think();
@@ -758,7 +1221,9 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 		if (poisoned)
 		{
 			if (Time.time > poisonEnd)
+			{
 				poisoned = false;
+			}
 			else if (Time.time >= poisonNextTick)
 			{
 				poisonNextTick = Time.time + poisonTickTime;
@@ -773,21 +1238,42 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 
 		controller.Think();
 		if (IsDead())
+		{
 			return;
+		}
 
 		float vertical = controller.GetVerticalAxis();
 		float horizontal = controller.GetHorizontalAxis();
 		bool running = controller.IsRunButtonPressed() && vertical > 0;
 		if (horizontal != 0 && (lastHorizontal == 0 || Mathf.Sign(horizontal) != Mathf.Sign(lastHorizontal)))
+		{
 			PressKey(horizontal < 0 ? Utils.KEY_LEFT : Utils.KEY_RIGHT);
+		}
+
 		lastHorizontal = horizontal;
 
 		if (controller.IsDodgeButtonPressed() && !IsDodgeAnimationPlaying() && (currentAction == null || !currentAction.takeDamage))
 		{
-			ANIM dodge = vertical > 0 ? ANIM.DODGE_FORWARD : horizontal < 0 ? ANIM.DODGE_LEFT : horizontal > 0 ? ANIM.DODGE_RIGHT : ANIM.DODGE_BACKWARD;
+			ANIM dodge = ANIM.DODGE_BACKWARD;
+			Vector3 local = Vector3.back;
+			if (vertical > 0)
+			{
+				dodge = ANIM.DODGE_FORWARD;
+				local = Vector3.forward;
+			}
+			else if (horizontal < 0)
+			{
+				dodge = ANIM.DODGE_LEFT;
+				local = Vector3.left;
+			}
+			else if (horizontal > 0)
+			{
+				dodge = ANIM.DODGE_RIGHT;
+				local = Vector3.right;
+			}
+
 			if (StartAction(FindActionDataById(dodge)))
 			{
-				Vector3 local = dodge == ANIM.DODGE_FORWARD ? Vector3.forward : dodge == ANIM.DODGE_LEFT ? Vector3.left : dodge == ANIM.DODGE_RIGHT ? Vector3.right : Vector3.back;
 				dodgeDirection = transform.rotation * local;
 			}
 		}
@@ -816,59 +1302,114 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 	void ActionThink()
 	{
 		if (currentAction == null)
+		{
 			return;
+		}
+
 		float t = ActionTime();
 		if (currentAction.takeDamage && !comboEventSent && t >= COMBO_START && FindActionDataById(currentAction.nextAttackId) != null)
 		{
 			comboEventSent = true;
 			controller.PlayingComboEvent();
 		}
+
 		if (CurrentId() == ANIM.POTION && !potionUsed && t >= 0.5f && currentWeapon != null)
 		{
 			potionUsed = true;
 			currentWeapon.Use(this);
 			if (!currentWeapon.IsCanUse() && lastWeapon != null)
+			{
 				SwitchToWeapon(lastWeapon.DBid);
+			}
 		}
+
 		if (IsHitEventRunning())
 		{
 			if (currentWeapon != null && currentWeapon.IsArchery())
+			{
 				Shoot();
+			}
 			else
+			{
 				FindHits();
+			}
 		}
+
 		if (t >= 1)
+		{
 			EndAction();
+		}
 	}
 
 	/// <summary>Victims the armed weapon's BodyPart touched in the hit window, each hit once an action.</summary>
 	void FindHits()
 	{
 		if (currentWeapon == null || currentWeapon.GetBodyPart() == null || !Utils.IsWeapon(currentWeapon.DBid))
+		{
 			return;
+		}
+
 		BodyPart part = currentWeapon.GetBodyPart();
-		Collider target = part.GetTargetMainColliderHit() ?? part.GetTargetColliderHit();
+		Collider target = part.GetTargetMainColliderHit();
+		if (target == null)
+		{
+			target = part.GetTargetColliderHit();
+		}
+
 		part.Clear();
 		if (target == null)
+		{
 			return;
+		}
+
 		MonoPlayer victim = target.transform.root.GetComponent<MonoPlayer>();
 		if (victim == null || victim == this || victim.IsDead() || hitThisAction.Contains(victim))
+		{
 			return;
+		}
+
 		if (IsTeammate(victim) && !@global.networkController.friendlyFire)
+		{
 			return;
+		}
+
 		hitThisAction.Add(victim);
 
-		int damage = currentWeapon.GetDamage() + ItemsBoost(d => d.damageBoost);
-		bool critical = Random.Range(0, 100) < currentWeapon.GetCriticalChance() + ItemsBoost(d => d.criticalHitChanceBoost);
+		// The boosts of the active items that are neither weapons nor shields.
+		int damageBoost = 0;
+		int criticalHitChanceBoost = 0;
+		int criticalHitDamageBoost = 0;
+		int poisonDamageBoost = 0;
+		foreach (BaseUserItem item in items)
+		{
+			if (IsActive(item) && !Utils.IsWeapon(item.DBid) && !Utils.IsShield(item.DBid))
+			{
+				UserItemPrefab data = Data(item);
+				damageBoost += data.damageBoost;
+				criticalHitChanceBoost += data.criticalHitChanceBoost;
+				criticalHitDamageBoost += data.criticalHitDamageBoost;
+				poisonDamageBoost += data.poisonDamageBoost;
+			}
+		}
+
+		int damage = currentWeapon.GetDamage() + damageBoost;
+		bool critical = Random.Range(0, 100) < currentWeapon.GetCriticalChance() + criticalHitChanceBoost;
 		if (critical)
 		{
-			damage = damage * (200 + ItemsBoost(d => d.criticalHitDamageBoost)) / 100;
+			damage = damage * (200 + criticalHitDamageBoost) / 100;
 			currentWeapon.EnableCriticalHitTrail();
 		}
+
 		if (currentWeapon.IsPoisoned())
-			damage += ItemsBoost(d => d.poisonDamageBoost);
+		{
+			damage += poisonDamageBoost;
+		}
+
 		if (currentAction.hardHit)
+		{
 			damage += damage / 4;
+		}
+
 		Vector3 direction = victim.transform.position - transform.position;
 		direction.y = 0;
 		currentWeapon.PlayHitSound(this, victim.GetHealth() <= damage);
@@ -880,20 +1421,35 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 	{
 		ArcheryArrow arrow = currentWeapon.GetComponentInChildren<ArcheryArrow>(true);
 		if (arrow == null || hitThisAction.Contains(this))
+		{
 			return;
+		}
+
 		hitThisAction.Add(this);
 		Vector3 from = transform.position + Vector3.up * 1.4f + transform.forward * 0.6f;
 		ArcheryArrow shot = (ArcheryArrow)Instantiate(arrow, from, transform.rotation);
 		shot.gameObject.SetActive(true);
 		shot.transform.forward = transform.forward;
 		shot.owner = this;
-		shot.StartFly(currentWeapon.GetDamage() + ItemsBoost(d => d.damageBoost), currentWeapon.DBid);
+		int damageBoost = 0;
+		foreach (BaseUserItem item in items)
+		{
+			if (IsActive(item) && !Utils.IsWeapon(item.DBid) && !Utils.IsShield(item.DBid))
+			{
+				damageBoost += Data(item).damageBoost;
+			}
+		}
+
+		shot.StartFly(currentWeapon.GetDamage() + damageBoost, currentWeapon.DBid);
 	}
 
 	void Move(Vector3 direction, bool running)
 	{
 		if (characterController == null)
+		{
 			return;
+		}
+
 		direction.y = 0;
 		bool free = IsDead() || !spawned;
 		if (!free && (controller.IsUseCharacterMotor() || IsDodgeAnimationPlaying()) && motor != null)
@@ -901,18 +1457,29 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 			motor.inputRun = running;
 			motor.inputMoveDirection = IsDodgeAnimationPlaying() ? Vector3.zero : direction;
 			if (IsDodgeAnimationPlaying())
+			{
 				characterController.Move(direction * Time.deltaTime);
+			}
 		}
 		else
 		{
 			if (motor != null)
+			{
 				motor.inputMoveDirection = Vector3.zero;
+			}
+
 			if (!free)
+			{
 				characterController.Move(direction * Time.deltaTime);
+			}
 		}
+
 		float speed = new Vector3(characterController.velocity.x, 0, characterController.velocity.z).magnitude;
 		if (motor != null && motor.inputMoveDirection != Vector3.zero)
+		{
 			speed = motor.inputMoveDirection.magnitude * motor.GetMaxForwardSpeed() * (running ? motor.runMultiplier : 1);
+		}
+
 		animator.SetFloat("Speed", free ? 0 : speed);
 		animator.SetFloat("Z", free ? 0 : Vector3.Dot(direction, transform.forward) * speed);
 	}
@@ -928,67 +1495,113 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 			Quaternion wanted = Quaternion.LookRotation(look);
 			transform.rotation = Quaternion.RotateTowards(transform.rotation, wanted, turnSpeed * Time.deltaTime);
 		}
+
 		float turn = controller.GetTurnValue();
 		if (turn != 0)
+		{
 			transform.Rotate(Vector3.up, turn);
+		}
 	}
 
 	void LateUpdate()
 	{
 		if (nickText == null)
+		{
 			return;
+		}
+
 		bool visible = spawned && !IsDead() && !(botIndex < 0 && IsMine());
 		if (nickText.gameObject.activeSelf != visible)
+		{
 			nickText.gameObject.SetActive(visible);
+		}
 	}
 
 	void OnDestroy()
 	{
 		foreach (BaseUserItem item in items)
+		{
 			if (item != null)
+			{
 				item.Clear();
+			}
+		}
+
 		if (levelController != null)
+		{
 			levelController.RemoveMeFromData(this);
+		}
 	}
 
 	// Sight --------------------------------------------------------------------------------------------
 
-	public bool IsInSight(MonoPlayer other) { return FVisible(other) != Vector3.zero; }
+	public bool IsInSight(MonoPlayer other)
+	{
+		return FVisible(other) != Vector3.zero;
+	}
 
 	/// <summary>A point of the other fighter that this one sees (in its view cone, no wall between), or zero.</summary>
 	public Vector3 FVisible(MonoPlayer other)
 	{
 		if (other == null || !other.spawned)
+		{
 			return Vector3.zero;
+		}
+
 		Vector3 eye = transform.position + Vector3.up * 1.5f;
 		Vector3 target = other.transform.position + Vector3.up * 1.5f;
 		RaycastHit hit;
 		if (!Utils.FInViewCone(eye, transform.forward, target, 90f) || Physics.Linecast(eye, target, out hit, ~Utils.SIGHT_IGNORE_LAYERS))
+		{
 			return Vector3.zero;
+		}
+
 		return target;
 	}
 
 	public void ClearDataFrom(MonoPlayer other)
 	{
 		if (controller != null)
+		{
 			controller.ClearDataFrom(other);
+		}
 	}
 
 	public void SetSensorsState(bool state)
 	{
 		foreach (MonoAiSensor sensor in GetComponentsInChildren<MonoAiSensor>(true))
+		{
 			sensor.gameObject.SetActive(state);
+		}
 	}
 
-	public void SetNickText(Text text) { nickText = text; }
-	public Text GetNickText() { return nickText; }
-	public string GetUserIconName() { return botIndex < 0 ? @global.gameController.GetDBUser().GetUserIcon() : string.Empty; }
-	public Texture2D GetUserIconTexture() { return null; }
+	public void SetNickText(Text text)
+	{
+		nickText = text;
+	}
+
+	public Text GetNickText()
+	{
+		return nickText;
+	}
+
+	public string GetUserIconName()
+	{
+		return botIndex < 0 ? @global.gameController.GetDBUser().GetUserIcon() : string.Empty;
+	}
+
+	public Texture2D GetUserIconTexture()
+	{
+		return null;
+	}
 
 	// Network --------------------------------------------------------------------------------------------
 
 	[RPC]
-	void CallSwitchToWeapon(int weaponId) { SwitchToWeapon(weaponId); }
+	void CallSwitchToWeapon(int weaponId)
+	{
+		SwitchToWeapon(weaponId);
+	}
 
 	[RPC]
 	void CallSwitchToShield(int shieldId, int shieldHealth, bool on)
@@ -1005,14 +1618,22 @@ public class MonoPlayer : Photon.MonoBehaviour, IPunObservable
 	void CallAutoActivateItem(int itemId)
 	{
 		if (FindItem(itemId) == null)
+		{
 			SpawnPlayerItemById(itemId);
+		}
 	}
 
 	[RPC]
-	void CallDestroy() { Destroy(gameObject); }
+	void CallDestroy()
+	{
+		Destroy(gameObject);
+	}
 
 	[RPC]
-	void CallSetTeam(int team) { stats.team = (TEAM)team; }
+	void CallSetTeam(int team)
+	{
+		stats.team = (TEAM)team;
+	}
 
 	[RPC]
 	void CallSetStats(int kills, int deaths, int money, int team)

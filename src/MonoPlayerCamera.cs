@@ -25,7 +25,10 @@ public class MonoPlayerCamera : MonoBehaviour
 	void LateUpdate()
 	{
 		if (target == null)
+		{
 			return;
+		}
+
 		Vector3 back = target.forward;
 		back.y = 0;
 		transform.position = target.position - back.normalized * distance + Vector3.up * height;

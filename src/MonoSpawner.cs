@@ -15,26 +15,35 @@ public class MonoSpawner : MonoBehaviour
 		{
 			MonoPlayer player = victimCollider.GetComponent<MonoPlayer>();
 			if (!victimCollider.gameObject.activeInHierarchy || (player != null && player.IsDead()))
+			{
 				victimCollider = null;
+			}
 		}
+
 		return victimCollider;
 	}
 
 	void OnTriggerEnter(Collider other)
 	{
 		if (other.gameObject.layer == Utils.PLAYER_LAYER)
+		{
 			victimCollider = other;
+		}
 	}
 
 	void OnTriggerStay(Collider other)
 	{
 		if (victimCollider == null && other.gameObject.layer == Utils.PLAYER_LAYER)
+		{
 			victimCollider = other;
+		}
 	}
 
 	void OnTriggerExit(Collider other)
 	{
 		if (other == victimCollider)
+		{
 			victimCollider = null;
+		}
 	}
 }

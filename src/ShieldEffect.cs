@@ -11,6 +11,8 @@ public class ShieldEffect : MonoBehaviour
 	public void Enable(bool state)
 	{
 		if (effect != null)
+		{
 			effect.SetActive(state);
+		}
 	}
 }

@@ -78,19 +78,53 @@ public static class Utils
 		public const EMAIL_VALIDATION_STATE None = EMAIL_VALIDATION_STATE.VALID;
 	}
 
-	public static bool IsOneHandedSword(int dbId) { return dbId >= 1 && dbId < 50; }
-	public static bool IsAxe(int dbId) { return dbId >= 50 && dbId < 100; }
-	public static bool IsTwoHandedWeapon(int dbId) { return dbId >= 100 && dbId < 150; }
-	public static bool IsWeapon(int dbId) { return (dbId >= 1 && dbId < 150) || (dbId >= 1000 && dbId < 1100); }
-	public static bool IsShield(int dbId) { return dbId >= 150 && dbId < 200; }
-	public static bool IsHelmet(int dbId) { return dbId >= 200 && dbId < 300; }
-	public static bool IsPotion(int dbId) { return dbId >= 300 && dbId < 350; }
-	public static bool IsItem(int dbId) { return dbId >= 300 && dbId < 500; }
+	public static bool IsOneHandedSword(int dbId)
+	{
+		return dbId >= 1 && dbId < 50;
+	}
+
+	public static bool IsAxe(int dbId)
+	{
+		return dbId >= 50 && dbId < 100;
+	}
+
+	public static bool IsTwoHandedWeapon(int dbId)
+	{
+		return dbId >= 100 && dbId < 150;
+	}
+
+	public static bool IsWeapon(int dbId)
+	{
+		return (dbId >= 1 && dbId < 150) || (dbId >= 1000 && dbId < 1100);
+	}
+
+	public static bool IsShield(int dbId)
+	{
+		return dbId >= 150 && dbId < 200;
+	}
+
+	public static bool IsHelmet(int dbId)
+	{
+		return dbId >= 200 && dbId < 300;
+	}
+
+	public static bool IsPotion(int dbId)
+	{
+		return dbId >= 300 && dbId < 350;
+	}
+
+	public static bool IsItem(int dbId)
+	{
+		return dbId >= 300 && dbId < 500;
+	}
 
 	public static EMAIL_VALIDATION_STATE IsValidEmail(string email)
 	{
 		if (string.IsNullOrEmpty(email) || email.Trim().Length == 0)
+		{
 			return EMAIL_VALIDATION_STATE.EMPTY;
+		}
+
 		return Regex.IsMatch(email.Trim(), @"^[^@\s]+@[^@\s]+\.[^@\s\.]+$") ? EMAIL_VALIDATION_STATE.VALID : EMAIL_VALIDATION_STATE.INVALID;
 	}
 
@@ -129,7 +163,10 @@ public static class Utils
 	public static Vector2 ScrollUpdate(Vector2 scrollPos)
 	{
 		if (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Moved)
+		{
 			scrollPos.y += Input.GetTouch(0).deltaPosition.y;
+		}
+
 		return scrollPos;
 	}
 
