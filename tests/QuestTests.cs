@@ -136,8 +136,9 @@ namespace Tests
 				game.Run("call UITabMainMenu.OnUserAccountPressed", "set UILoginMessageBox.loginField tom", "set UILoginMessageBox.passwordField pw", "call UILoginMessageBox.OnLogIn", "wait 1",
 					"call UIMessageBox.OnButonClose", "call UITabMainMenu.OnOpenMultiplayer");
 				Assert.Contains("[blocked]", game.Screen());
-				game.Run("call UIMessageBoxController.HideAll", "call UITabMultiplayer.OnStartTraning");
-				Training(game);
+				game.Run("call UIMessageBoxController.HideAll", "call UITabMultiplayer.OnStartTraning", "wait 12");
+				Assert.Contains("[traning] Movement", game.Screen());
+				Assert.Equal("True", Session.Get(game.Find("NetworkController"), "isTraning").ToString());
 				Assert.Contains("Traning-1", game.Pref("HeroSettings"));
 			}
 		}

@@ -146,12 +146,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 			string v; int r;
 			return Values.TryGetValue(key, out v) && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out r) ? r : defaultValue;
 		}
-		public static void SetFloat(string key, float value) { Values[key] = value.ToString("R", CultureInfo.InvariantCulture); }
-		public static float GetFloat(string key, float defaultValue = 0)
-		{
-			string v; float r;
-			return Values.TryGetValue(key, out v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out r) ? r : defaultValue;
-		}
 		public static void SetString(string key, string value) { Values[key] = value ?? ""; }
 		public static string GetString(string key, string defaultValue = "") { string v; return Values.TryGetValue(key, out v) ? v : defaultValue; }
 		public static void SetBool(string key, bool value) { Values[key] = value ? "1" : "0"; }

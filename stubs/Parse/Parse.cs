@@ -166,7 +166,7 @@ namespace Parse
 	{
 		public string applicationID;
 		public string dotnetKey;
-		public virtual void Awake() { ParseServer.Initialized = true; }
+		public virtual void Awake() { }
 	}
 
 	/// <summary>The stand-in server: its stored objects, kept in its data file, and what it answers.</summary>
@@ -176,7 +176,6 @@ namespace Parse
 		static List<ParseObject> rows;
 		static readonly List<Task> running = new List<Task>();
 		static int nextId;
-		public static bool Initialized;
 		/// <summary>The e-mails a password reset was sent to.</summary>
 		public static readonly List<string> ResetMails = new List<string>();
 

@@ -1,8 +1,8 @@
 // Stand-in for Photon PUN and its game server: a plain one-client server in the same process. It connects,
 // joins the lobby, lists the rooms its server holds (the host's typed command adds rooms and changes their
-// player counts as other players would), creates, joins and leaves rooms, keeps room and player properties, hands out view ids and
-// dispatches RPCs locally by name and argument types to [RPC] methods when the target includes this
-// client (buffered ones kept per room). Callbacks go by name to every active script, as PUN sends them.
+// player counts as other players would), creates, joins and leaves rooms, keeps room and player
+// properties, hands out view ids and dispatches RPCs locally by name and argument types to [RPC] methods
+// when the target includes this client. Callbacks go by name to every active script, as PUN sends them.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -75,7 +75,6 @@ public class PhotonStream
 	public bool isWriting { get; private set; }
 	public void SendNext(object o) { data.Add(o); }
 	public object ReceiveNext() { return read < data.Count ? data[read++] : null; }
-	public int Count { get { return data.Count; } }
 }
 
 public class PhotonPlayer
@@ -109,7 +108,6 @@ public class RoomInfo
 public class Room : RoomInfo
 {
 	internal readonly List<PhotonPlayer> players = new List<PhotonPlayer>();
-	internal readonly List<KeyValuePair<int, KeyValuePair<string, object[]>>> buffer = new List<KeyValuePair<int, KeyValuePair<string, object[]>>>();
 	internal PhotonPlayer masterClient;
 	internal string[] lobbyProperties;
 	public Room(string roomName, Hashtable props) : base(roomName, props) { }
@@ -140,14 +138,11 @@ public static class PhotonServer
 		if (r.players.Count == 0 && players == 0) rooms.Remove(r);
 		return true;
 	}
-	public static void Clear() { rooms.Clear(); }
 }
 
 public class PhotonView : UnityEngine.MonoBehaviour
 {
 	[SerializeField] int viewIdField;
-	public PhotonPlayer ownerPlayer;
-	public UnityEngine.Component observed;
 	public int viewID { get { return viewIdField; } set { viewIdField = value; } }
 	/// <summary>As in PUN, a view id's thousands are its owner's player id; 0 is a scene view, owned by the master client.</summary>
 	public int ownerId { get { return viewIdField / 1000; } }
@@ -156,7 +151,6 @@ public class PhotonView : UnityEngine.MonoBehaviour
 	{
 		get
 		{
-			if (ownerPlayer != null) return ownerPlayer;
 			if (ownerId == PhotonNetwork.player.ID) return PhotonNetwork.player;
 			if (isSceneView && PhotonNetwork.room != null && PhotonNetwork.room.masterClient != null) return PhotonNetwork.room.masterClient;
 			return isSceneView ? PhotonNetwork.player : null;
@@ -167,8 +161,6 @@ public class PhotonView : UnityEngine.MonoBehaviour
 	public void RPC(string methodName, PhotonTargets target, params object[] parameters)
 	{
 		parameters = parameters ?? new object[0];
-		if (PhotonNetwork.room != null && (target == PhotonTargets.AllBuffered || target == PhotonTargets.OthersBuffered || target == PhotonTargets.AllBufferedViaServer))
-			PhotonNetwork.room.buffer.Add(new KeyValuePair<int, KeyValuePair<string, object[]>>(viewID, new KeyValuePair<string, object[]>(methodName, parameters)));
 		bool local = target == PhotonTargets.All || target == PhotonTargets.AllBuffered || target == PhotonTargets.AllViaServer || target == PhotonTargets.AllBufferedViaServer
 			|| (target == PhotonTargets.MasterClient && PhotonNetwork.isMasterClient);
 		if (local) Dispatch(methodName, parameters, PhotonNetwork.player);
@@ -225,9 +217,7 @@ public static class PhotonNetwork
 	public static NetworkingPeer networkingPeer { get; } = new NetworkingPeer();
 	public static bool isMessageQueueRunning { get; set; } = true;
 	public static bool autoJoinLobby { get; set; } = true;
-	public static string gameVersion { get; private set; }
 	public static double time { get { return Time.time; } }
-	public static string playerName { get { return player.name; } set { player.name = value; } }
 
 	public static bool offlineMode
 	{
@@ -265,7 +255,6 @@ public static class PhotonNetwork
 	public static bool ConnectUsingSettings(string version, ServerSettings.HostingOption hosting, CloudRegionCode region)
 	{
 		if (offline) return false;
-		gameVersion = version;
 		networkingPeer.CloudRegion = region;
 		state = PeerState.Connecting;
 		Later(() =>

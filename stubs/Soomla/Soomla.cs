@@ -123,8 +123,7 @@ namespace Soomla.Store
 	{
 		/// <summary>What the market answers to a real-money purchase: unpaid unless a test sets this.</summary>
 		public static bool MarketAnswersPaid;
-		public static bool Initialized { get; private set; }
-		public static void Initialize(IStoreAssets storeAssets) { StoreInfo.assets = storeAssets; Initialized = true; }
+		public static void Initialize(IStoreAssets storeAssets) { StoreInfo.assets = storeAssets; }
 		public static void StartIabServiceInBg() { }
 		public static void StopIabServiceInBg() { }
 	}

@@ -43,8 +43,6 @@ namespace UnityEngine
 	{
 		public float radius = 0.5f, height = 2, stepOffset = 0.3f;
 		public Vector3 velocity { get; private set; }
-		public bool isGrounded { get; private set; }
-		public CollisionFlags collisionFlags { get; private set; }
 		public override Vector3 Extents { get { return new Vector3(radius, height / 2, radius); } }
 		/// <summary>Moves by motion; the ground is the plane y = 0 unless a collider below is met.</summary>
 		public CollisionFlags Move(Vector3 motion)
@@ -56,8 +54,6 @@ namespace UnityEngine
 			if (to.y <= floor) { to.y = floor; flags |= CollisionFlags.Below; }
 			transform.position = to;
 			velocity = Time.deltaTime > 0 ? (to - from) / Time.deltaTime : Vector3.zero;
-			isGrounded = (flags & CollisionFlags.Below) != 0;
-			collisionFlags = flags;
 			return flags;
 		}
 	}

@@ -41,7 +41,6 @@ namespace UnityEngine
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 		public static int targetFrameRate { get; set; }
 		public static string loadedLevelName { get { return Engine.loadedLevelName; } }
-		public static int loadedLevel { get { return Engine.loadedLevel; } }
 		public static void LoadLevel(string name) { Engine.RequestLoad(name); }
 		public static void Quit() { Engine.quitRequested = true; }
 		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
@@ -120,9 +119,7 @@ namespace UnityEngine
 	public static class Input
 	{
 		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		static readonly List<Touch> touches = new List<Touch>();
-		public static Vector3 mousePosition { get; set; }
 
 		/// <summary>Host input: a key goes down or up (seen by GetKeyDown/GetKeyUp for one frame).</summary>
 		public static void SetKey(KeyCode key, bool pressed)
@@ -130,7 +127,6 @@ namespace UnityEngine
 			if (pressed) { if (held.Add(key)) down.Add(key); }
 			else if (held.Remove(key)) up.Add(key);
 		}
-		/// <summary>Host input: sets a virtual axis ("Horizontal", "Vertical", "Mouse X" ...).</summary>
 		/// <summary>Host input: a touch of one finger; Ended and Canceled touches last one frame.</summary>
 		static float lastTapTime = -1;
 		static Vector2 lastTapPosition;
@@ -150,14 +146,13 @@ namespace UnityEngine
 			for (int i = 0; i < touches.Count; i++)
 				if (touches[i].phase == TouchPhase.Began || touches[i].phase == TouchPhase.Moved) { Touch t = touches[i]; t.phase = TouchPhase.Stationary; t.deltaPosition = Vector2.zero; touches[i] = t; }
 		}
-		internal static void Reset() { held.Clear(); down.Clear(); up.Clear(); axes.Clear(); touches.Clear(); }
+		internal static void Reset() { held.Clear(); down.Clear(); up.Clear(); touches.Clear(); }
 
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 		public static bool GetMouseButton(int button) { return held.Contains(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return down.Contains(KeyCode.Mouse0 + button); }
-		public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0; }
 		public static int touchCount { get { return touches.Count; } }
 		public static Touch GetTouch(int index) { return touches[index]; }
 	}
@@ -220,20 +215,16 @@ namespace UnityEngine
 		public void Unload(bool unloadAllLoadedObjects) { }
 	}
 
-	public class WWW : IDisposable
+	public class WWW
 	{
 		readonly string address;
 		readonly int readyFrame;
 		public WWW(string url) { address = url; readyFrame = Time.frameCount + 1; }
 		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
-		public string url { get { return address; } }
 		public bool isDone { get { return Time.frameCount >= readyFrame; } }
-		public float progress { get { return isDone ? 1 : 0; } }
 		public string error { get { return isDone && Bundle == null ? "Couldn't open " + address : null; } }
 		AssetBundle Bundle { get { return AssetBundle.Find(Path.GetFileName(address)); } }
 		public AssetBundle assetBundle { get { return isDone ? Bundle : null; } }
-		public string text { get { return ""; } }
-		public void Dispose() { }
 	}
 
 	// Art and audio: blank placeholders ------------------------------------------------------------------
@@ -263,7 +254,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public RenderingPath renderingPath { get; set; }
-		public static Camera main { get { GameObject g = GameObject.FindGameObjectWithTag("MainCamera"); return g != null ? g.GetComponent<Camera>() : null; } }
 		public Ray ScreenPointToRay(Vector3 p)
 		{
 			Vector3 dir = transform.rotation * new Vector3((p.x / Screen.width - 0.5f) * 1.6f, (p.y / Screen.height - 0.5f) * 0.9f, 1f);
@@ -310,12 +300,10 @@ namespace UnityEngine
 		public float volume { get; set; } = 1;
 		public bool playOnAwake { get; set; }
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 		public float maxDistance { get; set; }
 		public float spatialBlend { get; set; }
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = clip != null && !mute; }
-		public void Stop() { isPlaying = false; }
+		public void Play() { }
+		public void Stop() { }
 		public void PlayOneShot(AudioClip c, float volumeScale) { }
 		public void PlayOneShot(AudioClip c) { }
 	}
