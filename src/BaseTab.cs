@@ -252,5 +252,7 @@ public class BaseTab : MonoBehaviour
         DrawOrangeButtons();
 
         GUILayout.EndHorizontal();
+
+        GUI.skin = mainMenu.defaultSkin;
     }
 }

@@ -935,9 +935,9 @@ public class GameController : MonoBehaviour
 		float speed = Utils.DEFAULT_MOUSE_SENSITIVE;
 		string s = dbUser.GetSettingsValue(SETTINGS.MOUSE_SENSITIVE);
 		// An empty setting keeps the default sensitivity; other text must parse as a number in the
-		// current culture.
+		// invariant culture, as the settings tab writes it.
 		if(s != string.Empty)
-			speed = (float)(Convert.ToDouble(s));
+			speed = (float)(Convert.ToDouble(s, System.Globalization.CultureInfo.InvariantCulture));
 		return speed;
 	}
 	

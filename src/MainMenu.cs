@@ -102,7 +102,7 @@ public class MainMenu : UIMenuBase
 		// A user who already saw the welcome popup ("1") opens on the profile tab; a first-time
 		// user opens on the market, where the welcome box appears.
 		string showWelcomeText = gameController.GetDBUser().GetSettingsValue(POPUP.WELCOME);
-		if (showWelcomeText != "1")
+		if (showWelcomeText == "1")
 		{
 			currentTab = tabProfile;
 		}
@@ -684,7 +684,7 @@ public class MainMenu : UIMenuBase
 			}
 			else
 			{
-				ShowMessageBox(LocalizationController.GetText("MessageBox.LevelUp.Header"), levelUpText, 340, 240);
+				ShowMessageBox(LocalizationController.GetText("MessageBox.LevelUp.Header"), levelUpText, 340, 240, POPUP.LEVEL_UP);
 			}
 
 			return true;
@@ -845,6 +845,7 @@ public class MainMenu : UIMenuBase
 
 		messageBox = new LevelUpMessageBox();
 		messageBox.Init();
+		messageBox.id = POPUP.LEVEL_UP;
 		messageBox.Show(headerText, messageText, w, h, string.Empty);
 		showMessageBox = true;
 	}

@@ -243,7 +243,7 @@ public class NetworkController : Photon.MonoBehaviour
         if (roomFightUpEnabled)
         {
             System.DateTime dateTimeNowLocal = System.DateTime.Now;
-            props.Add("fightUpTime", dateTimeNowLocal.ToString());
+            props.Add("fightUpTime", dateTimeNowLocal.ToString(System.Globalization.CultureInfo.InvariantCulture));
         }
         
         if (roomLevelLimitEnabled)

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections;
+using System.Globalization;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 public class TabFights : BaseTab {
@@ -182,7 +183,7 @@ public class TabFights : BaseTab {
 					{
 						GUILayout.BeginHorizontal("Box");
                         GUILayout.Label(hostData.version, GUILayout.Width(40));
-						if (hostData.dateTime.ToString() != minTime)
+						if (hostData.dateTime != DateTime.Parse(minTime, CultureInfo.InvariantCulture))
 						{
 							GUI.skin = gameController.buttonFullSkin;
 							GUILayout.Box(favoriteTexture);
@@ -314,7 +315,7 @@ public class TabFights : BaseTab {
 			if (room.playerCount < room.maxPlayers)
 			{
 				UserHostData hostData = new UserHostData();
-				hostData.dateTime = DateTime.Parse(minTime);
+				hostData.dateTime = DateTime.Parse(minTime, CultureInfo.InvariantCulture);
 				localizatedText = LocalizationController.GetText("Arena." + room.customProperties["arena"]);
 				if (room.customProperties["gameMode"] != null)
 				{
@@ -341,16 +342,16 @@ public class TabFights : BaseTab {
 				hostData.password = password;
 				hostData.abilitiesEnabled = abilitiesEnabled;
 				
-				if (room.customProperties["fightUpTime"] != null)
+				DateTime fightTime;
+				if (room.customProperties["fightUpTime"] != null && DateTime.TryParse((string)room.customProperties["fightUpTime"], CultureInfo.InvariantCulture, DateTimeStyles.None, out fightTime))
 				{
-					DateTime fightTime = DateTime.Parse((string)room.customProperties["fightUpTime"]);
 					hostData.dateTime = fightTime;
 					if (fightTime.Day != now.Day)
 					{
 						TimeSpan ts = now.Subtract(fightTime);
 						Double totalHours = ts.TotalHours; 
 						if (totalHours > 24)
-							hostData.dateTime = DateTime.Parse(minTime);
+							hostData.dateTime = DateTime.Parse(minTime, CultureInfo.InvariantCulture);
 					}
 				}
 				hostData.room = room;
@@ -366,7 +367,7 @@ public class TabFights : BaseTab {
 		if (fightsList.Count <= 0) {
 			Arena arena = gameController.GetDefaultArena();
 			UserHostData hostData = new UserHostData();
-			hostData.dateTime = DateTime.Parse(minTime);
+			hostData.dateTime = DateTime.Parse(minTime, CultureInfo.InvariantCulture);
 			hostData.isFake = true;
 			hostData.room = new RoomInfo(string.Empty, null);
 			localizatedText = arena.GetLocalizedName();

@@ -164,7 +164,7 @@ public class TabMarket : BaseTab
                 GUILayout.Button(string.Format("{0}: {1}", LocalizationController.GetText("Level"), userLevelReqierment));
             }
 
-            GUI.enabled = !@global.gameController.GetDBUser().IsBlocked();
+            GUI.enabled = !mainMenu.IsShowMessageBox() && !@global.gameController.GetDBUser().IsBlocked();
             GUI.skin = buySkin;
             if (GUILayout.Button(GetBuyItemText(curentItem)))
             {
@@ -415,8 +415,8 @@ public class TabMarket : BaseTab
         }
  
         /// <summary>
-        /// Items are ordered by required level, ascending, not by id. If either item has no level
-        /// data, the pair counts as equal.
+        /// Items are ordered by required level, ascending, not by id. Items without level data come
+        /// first.
         /// </summary>
         int IComparer.Compare(System.Object obj1, System.Object obj2)
         {
@@ -425,7 +425,7 @@ public class TabMarket : BaseTab
             UserItemPrefab prefab1 = @global.gameController.GetUserItemDataById(item1);
             UserItemPrefab prefab2 = @global.gameController.GetUserItemDataById(item2);
             if (prefab1 == null || prefab2 == null)
-                return 0;
+                return (prefab1 == null ? 0 : 1) - (prefab2 == null ? 0 : 1);
             if (prefab1.level < prefab2.level)
             {
                 return (-1);

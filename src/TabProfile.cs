@@ -101,10 +101,9 @@ public class TabProfile : BaseTab
             item = (Item)characterToItem[(int)currentCharacter.type];
         }
         // Resets to the default character if the player's level is too low, or if a paid character
-        // is not owned. In the paid case, item is null whenever the map has no entry, so GetId
-        // would throw.
+        // is not owned. A paid character with no mapped item counts as not owned.
         if (gameController.GetUserLevel() < gameController.GetLevelForSkin(currentCharacter.type) ||
-             (currentCharacter.IsPaid() && gameController.GetWareItemById(item.GetId()) == null))
+             (currentCharacter.IsPaid() && (item == null || gameController.GetWareItemById(item.GetId()) == null)))
         {
             ResetSkin();
         }
@@ -394,9 +393,9 @@ public class TabProfile : BaseTab
 
             GUILayout.BeginHorizontal();
             int inactiveSlotsCount = gameController.GetUserInventoryNotActiveSlotsCount();
-            // The value from the controller is overwritten, so the spare row always draws 10
-            // cells. Cells beyond items.Count draw as empty.
-            inactiveSlotsCount = 10;
+            // The value from the controller is overwritten, so the spare row draws at least 10
+            // cells and one for each spare item. Cells beyond items.Count draw as empty.
+            inactiveSlotsCount = Mathf.Max(10, items.Count);
             for (int i = 0; i < inactiveSlotsCount; i++)
             {
                 if (i < items.Count)

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -176,7 +177,7 @@ public class TabSettings : BaseTab
         }
         else
         {
-            mouseSensitive = (float)Convert.ToDouble(settings);
+            mouseSensitive = (float)Convert.ToDouble(settings, CultureInfo.InvariantCulture);
         }
     }
 
@@ -231,7 +232,7 @@ public class TabSettings : BaseTab
             user.SetSettingsValueForKey(SETTINGS.SOUND, "0");
         }
 
-        user.SetSettingsValueForKey(SETTINGS.MOUSE_SENSITIVE, string.Format("{0}", mouseSensitive));
+        user.SetSettingsValueForKey(SETTINGS.MOUSE_SENSITIVE, string.Format(CultureInfo.InvariantCulture, "{0}", mouseSensitive));
         user.UpdateSettings();
     }
 }

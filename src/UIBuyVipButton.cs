@@ -31,6 +31,11 @@ public class UIBuyVipButton : MonoBehaviour
     {
         User dbUser = @global.gameController.GetDBUser();
         Item item = @global.gameController.GetVipItem();
+        // Without a VIP item there is nothing to buy, as in Start.
+        if (item == null)
+        {
+            return;
+        }
         // The balance and the price are read before the sound plays and the boxes are hidden.
         ObscuredInt oldMoney = dbUser.GetMoney();
         ObscuredInt cost = item.GetPrice();

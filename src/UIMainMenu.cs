@@ -98,11 +98,9 @@ public class UIMainMenu : UIMenuBase {
 			ArrayList list = @global.gameController.GetItemsByLevel(playerLevel);
 			if (list.Count > 0) {
 				@global.panelController.menu.PlayLevelUpSound();
-				// Only this branch passes the close event; the plain box below does not, so the
-				// queue may stall after it.
 				@global.messageBoxController.ShowLevelUp(onCloseMessageBoxEvent);
 			} else {
-				@global.messageBoxController.ShowStandart(LocalizationController.GetText("MessageBox.LevelUp.Header"), LocalizationController.GetText("MessageBox.LevelUp.Text"));
+				@global.messageBoxController.ShowStandart(LocalizationController.GetText("MessageBox.LevelUp.Header"), LocalizationController.GetText("MessageBox.LevelUp.Text"), onCloseMessageBoxEvent);
 			}
 			return true;
 		}

@@ -367,9 +367,8 @@ public class UITabMarket : UIBaseTab
 			{
 				if(prefab.level == (ObscuredInt)lvl)
 				{
-					// targetItemNum is an index into currentList, while SnapToRect indexes the row
-					// list; the two match only when no earlier item was skipped as unavailable.
-					targetItemNum = itemObj;
+					// targetItemNum indexes the row list, which SnapToRect uses.
+					targetItemNum = list.Count - 1;
 					bFinger = true;
 				}
 				else
@@ -377,7 +376,7 @@ public class UITabMarket : UIBaseTab
 					if(smalestLoss != (int)prefab.level && (int)prefab.level < lvl)
 					{
 						smalestLoss = (int)prefab.level;
-						recommendLoss = itemObj;
+						recommendLoss = list.Count - 1;
 					}
 				}
 			}

@@ -3,6 +3,7 @@ using System.Collections;
 using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine.Events;
 
@@ -132,7 +133,7 @@ public class UITabMultiplayer : UIBaseTab
         if (InternetReachabilityVerifier.Instance.status == InternetReachabilityVerifier.Status.NetVerified)
         {
             @global.networkController.GoOnline();
-            LoadUserList();
+            StartCoroutine(LoadUserList());
         }
 
         // If the lobby was already joined, Update will not see a peer state change, so the list is
@@ -366,7 +367,7 @@ public class UITabMultiplayer : UIBaseTab
 
             UserHostData userHostDataClass = new UserHostData();
             // Default sort date; rooms without a valid fightUpTime sort last.
-            userHostDataClass.dateTime = DateTime.Parse(minTime);
+            userHostDataClass.dateTime = DateTime.Parse(minTime, CultureInfo.InvariantCulture);
 
             map = LocalizationController.GetText("Arena." + roomInfo.customProperties["arena"]);
 
@@ -412,9 +413,9 @@ public class UITabMultiplayer : UIBaseTab
             userHostDataClass.version = fightVersion;
 
             //Check room time
-            if (roomInfo.customProperties["fightUpTime"] != null)
+            DateTime updateTime;
+            if (roomInfo.customProperties["fightUpTime"] != null && DateTime.TryParse((string)roomInfo.customProperties["fightUpTime"], CultureInfo.InvariantCulture, DateTimeStyles.None, out updateTime))
             {
-                DateTime updateTime = DateTime.Parse((string)roomInfo.customProperties["fightUpTime"]);
                 userHostDataClass.dateTime = updateTime;
 
                 //If room updated day and current user day is different
@@ -425,7 +426,7 @@ public class UITabMultiplayer : UIBaseTab
 
                     //Set min date for skip rooms
                     if (hours > 24)
-                        userHostDataClass.dateTime = DateTime.Parse(minTime);
+                        userHostDataClass.dateTime = DateTime.Parse(minTime, CultureInfo.InvariantCulture);
                 }
             }
 
@@ -447,7 +448,7 @@ public class UITabMultiplayer : UIBaseTab
 
             //Add fake room
             UserHostData userHostDataClass = new UserHostData();
-            userHostDataClass.dateTime = DateTime.Parse(minTime);
+            userHostDataClass.dateTime = DateTime.Parse(minTime, CultureInfo.InvariantCulture);
             userHostDataClass.isFake = true;
             userHostDataClass.room = new RoomInfo(string.Empty, null);
 

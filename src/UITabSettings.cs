@@ -65,6 +65,13 @@ public class UITabSettings : UIBaseTab {
 		}
 		autoAimToggle.isOn = autoAim;
 
+		bool showNames = false;
+		v = user.GetSettingsValue(SETTINGS.SHOW_NAMES);
+		if(v != "0") {
+			showNames = true;
+		}
+		showPlayerNamesToggle.isOn = showNames;
+
 		UpdateRegionButton();
 	}
 	

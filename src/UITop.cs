@@ -71,12 +71,12 @@ public class UITop : UIBaseTab {
 
 	public void OnOpenTopKills() {
 		@global.panelController.menu.PlayTabClickSound();
-		SetCurrentTab(0);
+		SetCurrentTab(1);
 	}
 
 	public void OnOpenTopExp() {
 		@global.panelController.menu.PlayTabClickSound();
-		SetCurrentTab(1);
+		SetCurrentTab(0);
 	}
 
 	public void OnOpenTopRealKills() {
@@ -91,7 +91,7 @@ public class UITop : UIBaseTab {
 			tabButtons[i].interactable = !(i == tab);
 		}
 		
-		// Tab 0 is reported as Exp and tab 1 as Kills, while OnOpenTopKills opens tab 0.
+		// Tab 0 is reported as Exp and tab 1 as Kills, as OnOpenTopExp and OnOpenTopKills open them.
 		if (currentTab == 0) {
 			@global.gameController.SendScreenMetric("Tab.Rating.Exp");
 		}
@@ -210,9 +210,8 @@ public class UITop : UIBaseTab {
 			}
 
 			if(user.ContainsKey("userId") && IsUserAuthorizated() && Parse.ParseUser.CurrentUser.ObjectId == string.Format ("{0}", user["userId"])) {
-				// The stored position is the index in the list, so skipped entries still count
-				// toward it. It can therefore differ from the rank number shown.
-				playerPos = i + 1;
+				// The stored position is the rank number shown on the row.
+				playerPos = position;
 				row.background.gameObject.SetActive(true);
 			}
 

@@ -93,10 +93,6 @@ public class UIUserAccountMessageBox : UIMessageBox {
             return;
         }
 
-        if (ParseUser.CurrentUser != null) {
-            ParseUser.CurrentUser.Email = userEmail.text;
-        }
-
         // An empty address skips the duplicate search and goes straight to saving.
         if (state == EMAIL_VALIDATION_STATE.EMPTY) {
             UpdateUserEmail();
@@ -198,6 +194,11 @@ public class UIUserAccountMessageBox : UIMessageBox {
     private void UpdateUserEmail() {
         if (@global.messageBoxController.ShowMessageBoxIfInternetIsNotReachable()) {
             return;
+        }
+
+        // The address is set only on the way to the save, so one the search rejects is never kept.
+        if (ParseUser.CurrentUser != null) {
+            ParseUser.CurrentUser.Email = userEmail.text;
         }
 
         // A successful start leaves the result to ApplySaveGameResult; a save that cannot start is

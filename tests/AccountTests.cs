@@ -219,9 +219,9 @@ namespace Tests
 				Assert.Contains("[rating] 2. Lev", exp);
 				Assert.Contains("[rating] 3. Player", exp);
 				Assert.Contains("[rating] Your position: 3", exp);
-				// The first tab shows the experience list, the second the kills list.
-				string kills = game.Run("call UITop.OnOpenTopExp", "show");
-				Assert.Contains("[rating] 1. Lev", kills);
+				// The kills button shows the kills list, the experience button the experience list.
+				Assert.Contains("[rating] 1. Lev", game.Run("call UITop.OnOpenTopKills", "show"));
+				Assert.Contains("[rating] 1. Kim", game.Run("call UITop.OnOpenTopExp", "show"));
 			}
 		}
 

@@ -55,6 +55,7 @@ namespace Tests
 				Assert.False((bool)Session.Get(Session.Get(settings, "soundToggle"), "isOn"));
 				Assert.False((bool)Session.Get(Session.Get(settings, "highQualityToggle"), "isOn"));
 				Assert.Equal(3, Session.Get(Session.Get(settings, "regionDropdown"), "value"));
+				Assert.True((bool)Session.Get(Session.Get(settings, "showPlayerNamesToggle"), "isOn"));
 			}
 		}
 
@@ -273,6 +274,14 @@ namespace Tests
 			}
 			using (Session again = new Session(prefs))
 				Assert.DoesNotContain("[levelUp]", again.Screen());
+			// A level that opens no items shows the plain box; closing it goes on to the next pop-up.
+			prefs = Session.Prefs("HeroCreated", "1", "HeroExp", "5150000", "HeroInventory", "1-1-all&150-2-all", "HeroSettings", "RunCounter-5");
+			using (Session game = new Session(prefs))
+			{
+				Assert.Contains("[standart] You have reached a new level.", game.Screen());
+				game.Run("call UIMessageBox.OnButonClose");
+				Assert.Contains("[rateUs]", game.Screen());
+			}
 		}
 
 		[Fact]

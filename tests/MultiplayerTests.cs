@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using Xunit;
 
 namespace Tests
@@ -35,8 +36,10 @@ namespace Tests
 				Assert.Contains("[multiplayer] Welcome", game.Screen());
 			using (Session game = Online(before: g =>
 			{
-				Room(g, "a", 8, 2, "Older fight", "\"fightUpTime=" + DateTime.Now.AddHours(-1) + "\"");
-				Room(g, "b", 8, 3, "Newer fight", "\"fightUpTime=" + DateTime.Now + "\"");
+				Room(g, "a", 8, 2, "Older fight", "\"fightUpTime=" + DateTime.Now.AddHours(-1).ToString(CultureInfo.InvariantCulture) + "\"");
+				Room(g, "b", 8, 3, "Newer fight", "\"fightUpTime=" + DateTime.Now.ToString(CultureInfo.InvariantCulture) + "\"");
+				// A time the game cannot read: the room is listed last.
+				Room(g, "g", 8, 1, "Odd time", "fightUpTime=yesterday");
 				Room(g, "c", 8, 1, "Training", "hidden=1");
 				Room(g, "d", 8, 1, "Odd mode", mode: 3);
 				Room(g, "e", 8, 0, "Empty");
@@ -45,11 +48,21 @@ namespace Tests
 			{
 				string screen = game.Screen();
 				Assert.True(screen.IndexOf("[multiplayer] Newer fight") < screen.IndexOf("[multiplayer] Older fight"));
+				Assert.True(screen.IndexOf("[multiplayer] Older fight") < screen.IndexOf("[multiplayer] Odd time"));
 				foreach (string hidden in new[] { "Training", "Odd mode", "Empty", "Full fight", "Welcome" }) Assert.DoesNotContain(hidden, screen);
 				Assert.Contains("[multiplayer] Any level", screen);
 				// The full room and the one of an unknown mode are counted but not listed.
-				Assert.Contains("Active battles: 4   Full battles: 1", screen);
+				Assert.Contains("Active battles: 5   Full battles: 1", screen);
 			}
+			// A device of another culture and calendar lists them as well.
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("ar-SA");
+			try
+			{
+				using (Session game = Online(before: g => Room(g, "a", 8, 2, "Evening fight")))
+					Assert.Contains("[multiplayer] Evening fight", game.Screen());
+			}
+			finally { CultureInfo.CurrentCulture = culture; }
 		}
 
 		[Fact]
