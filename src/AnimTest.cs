@@ -12,7 +12,7 @@ public class AnimTest : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 
-        // The animator returns to Idle once the reversed action's normalizedTime reaches 0.9 while
+        // The animator returns to Idle once the reversed action's normalizedTime falls to 0.1 while
         // AnimSpeed is negative.
         if (IsAnimationRewindedToStart() && IsActionPlayingBackward())
         {
@@ -26,7 +26,7 @@ public class AnimTest : MonoBehaviour {
         AnimatorStateInfo animState = GetComponent<Animator>().GetCurrentAnimatorStateInfo(0);
 
         Debug.Log(animState.normalizedTime + " " + animState.length);
-        return animState.normalizedTime >= 0.9f;
+        return animState.normalizedTime <= 0.1f;
     }
 
     public bool IsActionPlayingBackward() {

@@ -33,11 +33,16 @@ public class AutoFadeOut : MonoBehaviour
 	/// </summary>
 	private void PrepareToFade()
 	{
-		// If any skinned mesh renderer is found, no materials are collected, so Update finds
-		// bodyMaterials empty and calls Disable without fading.
+		// A skinned body fades with the object's other meshes.
 		SkinnedMeshRenderer body = GetComponentInChildren<SkinnedMeshRenderer>();
 		if (body != null)
-			return;
+		{
+			Material[] bodyMaterialsOfMesh = body.materials;
+			for (int i = 0; i < bodyMaterialsOfMesh.Length; i++)
+			{
+				SetMaterialTransparent(bodyMaterialsOfMesh[i]);
+			}
+		}
 
 		MeshRenderer[] meshRenderers = GetComponentsInChildren<MeshRenderer>();
 		if (meshRenderers != null)

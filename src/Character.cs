@@ -254,11 +254,10 @@ public class Character : MonoBehaviour
 		actionData.animation = FindAnimationById(ANIM.ATTACK_COMBO);
 		actionData.keyList = new int[1];
 		actionData.keyList[0] = Utils.KEY_ATTACK;
-		// No stamina cost is set here, so this first combo spends 0, unlike the second and third
-		// combos.
 		actionData.combo = true;
 		actionData.range = 2f;
 		actionData.speedMultiplier = 1;
+		actionData.spendsStamina = Utils.ONE_HANDED_WEAPON_STAMINA_SPEND;
 		actionMap[4] = actionData;
 
 		// ATTACK LEFT

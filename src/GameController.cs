@@ -604,12 +604,15 @@ public class GameController : MonoBehaviour
 		mainMenu = FindObjectOfType(typeof(UIMenuBase)) as UIMenuBase;
 		if(mainMenu != null)
 		{
-			// if load main menu then load setting for characters and items
+			// if load main menu then load setting for characters and items, unless a load already runs
 			if(charactersAssetBundle == null)
 			{		
-				StartCoroutine(LoadCharacters());
+				if(charactersDownloadWWW == null)
+				{
+					StartCoroutine(LoadCharacters());
+				}
 			}
-			else if(itemsAssetBundle == null)
+			else if(itemsAssetBundle == null && itemsDownloadWWW == null)
 			{		
 				StartCoroutine(LoadItems());
 			}

@@ -8,6 +8,8 @@ public class GoogleAdsBanner : MonoBehaviour {
 
 	bool loaded = false;
 
+	bool show = false;
+
 	void Start () 
 	{
 		CreateBanner ();
@@ -30,17 +32,26 @@ public class GoogleAdsBanner : MonoBehaviour {
 			Debug.LogError("Can't create ads banner. Error:" + ex.Message);
 		}
 
-		// Loads the banner right away but keeps it hidden until ShowBanner(true) is called.
-		ShowBanner (false);
+		// Loads the banner right away but keeps it hidden until ShowBanner(true) is called; a show
+		// asked for before the load ends follows in OnBannerLoaded.
+		if (!show)
+		{
+			bannerView.Hide();
+		}
 	}
 
 	void OnBannerLoaded (object sender, EventArgs args)
 	{
 		loaded = true;
+		if (show)
+		{
+			bannerView.Show();
+		}
 	}
 
 	public void ShowBanner (bool state)
 	{
+		show = state;
 		if (bannerView != null) 
 		{
 			if (state)

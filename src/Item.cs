@@ -33,10 +33,10 @@ public class Item
 
     public string GetItemText()
     {
-        string text = GetName();
-
         if (prefab == null)
-            return text;
+            return string.Empty;
+
+        string text = GetName();
 
         // For example, "Axe" gives "<i>Axe</i>\n" followed by the prefab's own text.
         string newText = string.Format("<i>{0}</i>\n", text);

@@ -1024,13 +1024,14 @@ public class LevelController : Photon.MonoBehaviour
 		}
 
 		// A skin above the user's level is reported and the character is reset to "0" before
-		// spawning; the skin value read above is still the one sent.
+		// spawning, and skin 0 is the one sent.
 		if (userLevel < @global.gameController.GetLevelForSkin((CHARACTER)(int)currentSkin)) {
 			string skinCheatStr = string.Format ("Lc_sk_{0}_{1}", @global.gameController.GetLevelForSkin((CHARACTER)(int)currentSkin), userLevel);
 
 			@global.gameController.SendMemoryCheatMetric (skinCheatStr);
 
 			@global.gameController.GetDBUser ().SelectCharacter((ObscuredTypes.ObscuredString)"0");
+			currentSkin = 0;
 		}
 
 		int id			= PhotonNetwork.AllocateViewID();
@@ -1585,23 +1586,23 @@ public class LevelController : Photon.MonoBehaviour
 	public class StatsComparer : IComparer
 	{
 		/// <summary>
-		/// Orders by kills descending, then by kill-death difference descending. Both keys are
-		/// zero-padded to five digits so a string compare matches numeric order; 99999 minus the
-		/// difference inverts it, so a larger difference gives a smaller string. Example: kills 3,
-		/// deaths 1 gives "00003.99997"; kills 3, deaths 2 gives "00003.99998", so the first sorts
-		/// ahead. The result is negated so higher keys come first.
+		/// Orders by kills descending, then by kill-death difference descending. The keys are
+		/// zero-padded to five and six digits so a string compare matches numeric order; 99999 plus
+		/// the difference keeps it positive. Example: kills 3, deaths 1 gives "00003.100001"; kills
+		/// 3, deaths 2 gives "00003.100000", so the first sorts ahead. The result is negated so
+		/// higher keys come first.
 		/// </summary>
 		int IComparer.Compare(System.Object obj1, System.Object obj2)
 		{
 			STATS_DATA data = (STATS_DATA)obj1;
 
-			// Padding only holds while kills and the inverted difference stay within 0..99999; a
-			// negative kill count or a difference above 99999 breaks the ordering.
-			string idx1 = string.Format("{0:00000}.{1:00000}", data.kills, 99999 - (data.kills - data.deaths));
+			// Padding only holds while kills stay within 0..99999 and the difference within
+			// -99999..99999.
+			string idx1 = string.Format("{0:00000}.{1:000000}", data.kills, 99999 + (data.kills - data.deaths));
 
 			data = (STATS_DATA)obj2;
 
-			string idx2 = string.Format("{0:00000}.{1:00000}", data.kills, 99999 - (data.kills - data.deaths));
+			string idx2 = string.Format("{0:00000}.{1:000000}", data.kills, 99999 + (data.kills - data.deaths));
 
 			int i = idx1.CompareTo(idx2);
 

@@ -77,11 +77,11 @@ internal static class LocalizationController
                     continue;
                 }
 
-                // Keys must be unique. Add throws on a duplicate after the key is logged.
+                // Keys must be unique. A duplicate is logged and its later text is kept.
                 if (dictText.ContainsKey(key))
                     Debug.Log("ERROR KEY: " + key);
                 // Only the text is trimmed. The key is kept exactly as written.
-                dictText.Add(key, text.Trim());
+                dictText[key] = text.Trim();
             }
         }
 
@@ -136,7 +136,7 @@ internal static class LocalizationController
     {
         message = message.ToLower();
         // стираем знаки препинания
-        message = System.Text.RegularExpressions.Regex.Replace(message, "[.|,|_|-|+|=|?|`|~|:|;|!]", string.Empty);
+        message = System.Text.RegularExpressions.Regex.Replace(message, "[.|,|_|\\-|+|=|?|`|~|:|;|!]", string.Empty);
 
         for (int i = 0; i < badWords.Count; i++)
         {
@@ -162,7 +162,7 @@ internal static class LocalizationController
         for (int i = 0; i < badWords.Count; i++)
         {
             int pos = message.IndexOf(badWords[i]);
-            if (pos >= 0)
+            while (pos >= 0)
             {
                 string s = "*";
                 for (int j = 1; j < badWords[i].Length; j++)
@@ -170,7 +170,9 @@ internal static class LocalizationController
                     s = string.Format("{0}*", s);
                 }
 
-                outMessage = message = message.Remove(pos, badWords[i].Length).Insert(pos, s);
+                message = message.Remove(pos, badWords[i].Length).Insert(pos, s);
+                outMessage = outMessage.Remove(pos, badWords[i].Length).Insert(pos, s);
+                pos = message.IndexOf(badWords[i], pos + s.Length);
             }
         }
 

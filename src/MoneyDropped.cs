@@ -37,7 +37,7 @@ public class MoneyDropped : MonoBehaviour
             transform.position = position;
         }
 
-        photonView.RPC("CallDrop", PhotonTargets.Others, position);
+        photonView.RPC("CallDrop", PhotonTargets.Others, position, newOwnerId);
     }
 
     void Update()
@@ -91,13 +91,14 @@ public class MoneyDropped : MonoBehaviour
 	}
 
 	[RPC]
-	void CallDrop( Vector3 position )
+	void CallDrop( Vector3 position, int newOwnerId )
 	{
         if (photonView == null)
         {
             Init();
         }
 		transform.position = position;
+		ownerId = newOwnerId;
 		Enable(true);
 	}
     

@@ -1145,11 +1145,13 @@ public class MonoAiController : MonoPlayerController
 			if (agent.isPathStale)
 			{							
 				TaskEnd();
+				return;
 			}			
 		
 			if (agent.pathStatus == NavMeshPathStatus.PathInvalid)
 			{
 				TaskEnd();
+				return;
 			}
 
 			float fDistance = Vector3.Distance(transform.position, task.position);			
@@ -1374,9 +1376,7 @@ public class MonoAiController : MonoPlayerController
                 if (!canMove)
                 {
                     dir = Utils.DIR_BACKWARD;
-                    // CheckCircleStrafe accepts only left and right, so the backward fallback
-                    // never succeeds.
-                    canMove = CheckCircleStrafe(Utils.DIR_BACKWARD);
+                    canMove = CheckMoveBackward();
                 }
 
                 if (canMove)

@@ -91,8 +91,8 @@ public class MonoTouchController : MonoKeyboardController
             return;
         }
 
-        // While a message box is shown, only releases of attack and block are handled, so a button
-        // held when the box opened can still let go.
+        // While a message box is shown, only releases are handled, so a finger held when the box
+        // opened can still let go.
         if (@global.messageBoxController.IsMessageBoxShowed())
         {
             TouchEnd();
@@ -296,8 +296,8 @@ public class MonoTouchController : MonoKeyboardController
     }
 
     /// <summary>
-    /// Releases attack and block only; the joystick, look and menu fingers keep their ids while a
-    /// message box is up.
+    /// Releases the fingers lifted while a message box is up, so none stays claimed after it
+    /// closes.
     /// </summary>
     private void TouchEnd()
     {
@@ -325,6 +325,23 @@ public class MonoTouchController : MonoKeyboardController
                                     blockTouchFingerId = -1;
                                     levelController.blockImage.SetHighlighted(false);
                                 }
+                            }
+                            if (moveTouchFingerId == fingerId)
+                            {
+                                moveTouchDoubleTap = false;
+                                moveTouchFingerId = -1;
+                                angle = 0;
+                                ResetJoystickPos();
+                            }
+                            if (lookTouchFingerId == fingerId)
+                            {
+                                touchMoveDirection = Vector2.zero;
+                                lookTouchFingerId = -1;
+                            }
+                            if (menuTouchFingerId == fingerId)
+                            {
+                                menuTouchFingerId = -1;
+                                levelController.exitToMenuImage.SetHighlighted(false);
                             }
                         }
                         break;

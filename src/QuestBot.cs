@@ -197,7 +197,7 @@ public class QuestBot : MonoBehaviour
 					int itemsCount = Random.Range(1, 3);
 					for (int i = 0; i < itemsCount; i++)
 					{
-						if (botItems.Count > 1)
+						if (botItems.Count > 0)
 						{
 							int value = Random.Range(0, botItems.Count);
 							if (value < 0 || value >= botItems.Count) continue;

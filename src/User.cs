@@ -135,6 +135,7 @@ public class User : MonoBehaviour
 		kills			= ObscuredPrefs.GetInt("HeroKills");
 		realkills		= ObscuredPrefs.GetInt("HeroRealKills");
 		deaths			= ObscuredPrefs.GetInt("HeroDeaths");
+		selfkills		= ObscuredPrefs.GetInt("HeroSelfKills");
 
 		nickname		= ObscuredPrefs.GetString("HeroName");
 
@@ -595,7 +596,7 @@ public class User : MonoBehaviour
 				global.messageBoxController.login.LoadGameFailed();
 			}
 			
-			for (int i = 0; i < t.Exception.InnerExceptions.Count; i++)
+			for (int i = 0; t.IsFaulted && i < t.Exception.InnerExceptions.Count; i++)
 			{
 				Debug.Log("Parse[LoadGame] Error(" + i + ")  message " +  t.Exception.InnerExceptions[i].ToString());
 				

@@ -99,6 +99,13 @@ namespace Tests
 				Assert.True((bool)Session.Call(human, "IsShieldOn"));
 				game.Run("touch 1000 150 up", "wait 1", "touch 150 100 down", "touch 150 100 up", "touch 150 100 down");
 				Assert.True((bool)Session.Call(human, "IsDodgeAnimationPlaying"));
+				// The joystick's finger lifts while another finger's box is open: once the box is closed, a drag
+				// elsewhere turns the player and does not walk.
+				game.Run("touch 150 100 up", "wait 1", "touch 150 200 down", "wait 0.5", "call UIMessageBoxController.ShowBattleInventory", "touch 150 200 up",
+					"call UIMessageBox.OnButonClose");
+				float[] still = Position(human);
+				game.Run("touch 700 300 down", "wait 1", "touch 700 300 up");
+				Assert.True(Apart(Position(human), still) < 0.5f);
 			}
 		}
 
@@ -289,7 +296,8 @@ namespace Tests
 		[Fact]
 		public void TheBattleMenuOpensWithTheBannerAndExitShowsTheMatchInTheProfile()
 		{
-			using (Session game = FreePlay())
+			string prefs = Session.Prefs("HeroCreated", "1", "HeroInventory", "1-1-all&150-2-all", "HeroSelfKills", "2");
+			using (Session game = FreePlay(prefs: prefs))
 			{
 				object bot = Bot(game);
 				Behind(game, bot, 500);
@@ -301,20 +309,31 @@ namespace Tests
 				game.Run("touch 1200 650 down", "touch 1200 650 up", "call LevelController.OnExitToMainMenu", "wait 3", "call UITabMainMenu.OnOpenCharacter");
 				Assert.Contains("[profile] Experience: 2/200", game.Screen());
 				Assert.Equal("1", game.Pref("HeroKills"));
+				// The self-kills of earlier starts are kept.
+				Assert.Equal("2", game.Pref("HeroSelfKills"));
 			}
 		}
 
 		[Fact]
 		public void TheScoreboardListsTheFightersWithTheirKills()
 		{
-			using (Session game = FreePlay())
+			using (Session game = FreePlay(bots: 2))
 			{
-				object bot = Bot(game);
+				object bot = Bot(game), other = Bot(game, 1);
+				StopBrain(bot);
+				StopBrain(other);
 				Behind(game, bot, 500);
 				string screen = game.Run("touch 640 650 down", "touch 640 650 up", "show");
 				// Sorted by kills: the player's kill puts the player first.
 				Assert.Contains("[Canvas] > 1. Player", screen);
-				Assert.Contains("[Canvas]  2. " + Session.Call(bot, "GetName"), screen);
+				Assert.Contains("[Canvas]  3. " + Session.Call(bot, "GetName"), screen);
+				// The other bot kills the player: of equal kills, the one with fewer deaths is ahead.
+				object human = Human(game);
+				Session.Call(human, "TakeDamage", 500, Session.Get(Session.Get(human, "transform"), "forward"), game.Vec(0, 0, 0), game.Vec(0, 0, 0), false, false, 1,
+					(int)Session.Get(Session.Call(other, "GetPhotonView"), "viewID"));
+				screen = game.Run("wait 1", "show");
+				Assert.Contains("[Canvas]  1. " + Session.Call(other, "GetName"), screen);
+				Assert.Contains("[Canvas] > 2. Player", screen);
 			}
 		}
 

@@ -142,10 +142,10 @@ namespace Tests
 			using (Session game = Online())
 			{
 				game.Run("call UITabMultiplayer.OnOpenCreateBattle", "call UITabMultiplayer.OnStart", "wait 12", "touch 1200 650 down", "touch 1200 650 up",
-					"call UIBattleMenuMessageBox.OnChat", "set UIChatMessageBox.messageInput \"hello you idiot\"", "call UIChatMessageBox.OnSend");
+					"call UIBattleMenuMessageBox.OnChat", "set UIChatMessageBox.messageInput \"hello idiot you idiot\"", "call UIChatMessageBox.OnSend");
 				string screen = game.Screen();
-				Assert.Contains("[chat] Player: hello you *****", screen);
-				Assert.Contains("[Canvas] Player: hello you *****", screen);
+				Assert.Contains("[chat] Player: hello ***** you *****", screen);
+				Assert.Contains("[Canvas] Player: hello ***** you *****", screen);
 				int lines = screen.Split('\n').Length;
 				game.Run("set UIChatMessageBox.messageInput \"\"", "call UIChatMessageBox.OnSend");
 				Assert.Equal(lines, game.Screen().Split('\n').Length);
