@@ -54,7 +54,7 @@ public class MainMenu : UIMenuBase
 
 	private Queue popupQueue = new Queue();
 
-	private Hashtable loadImageForItems = new System.Collections.Hashtable();
+	private Hashtable loadImageForItems = new Hashtable();
 	private Item itemWithLoadingImage;
 	
 	void Start()
@@ -878,8 +878,8 @@ public class MainMenu : UIMenuBase
 	{
 	    int IComparer.Compare( object obj1, object obj2)
 	    {
-			int newsNumber1 = System.Convert.ToInt32(((News)obj1).number);
-			int newsNumber2 = System.Convert.ToInt32(((News)obj2).number);
+			int newsNumber1 = ((News)obj1).number;
+			int newsNumber2 = ((News)obj2).number;
 		
 			return newsNumber1 < newsNumber2 ? -1 : (newsNumber1 > newsNumber2 ? 1 : 0);
 	    }

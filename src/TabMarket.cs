@@ -15,7 +15,7 @@ public class TabMarket : BaseTab
 
     private int windowId = 9003;
 
-    ArrayList swordList = new System.Collections.ArrayList();
+    ArrayList swordList = new ArrayList();
     ArrayList axeList = new ArrayList();
     ArrayList sword2List = new ArrayList();
     ArrayList defendList = new ArrayList();

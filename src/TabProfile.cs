@@ -183,7 +183,7 @@ public class TabProfile : BaseTab
             GUILayout.Label(string.Format("{0}: {1}", LocalizationController.GetText("Profile.PersonalData.Health"), gameController.GetStartHealthForSkin((CHARACTER)(int)currentSkin)));
             // Speed is shown as (base forward speed + character bonus) * 10, truncated to an int.
             // For example, a base of 1.2 plus a bonus of 0.3 gives 15.
-            GUILayout.Label(string.Format("{0}: {1}", LocalizationController.GetText("Item.Abs.su"), (int)(((float)Utils.MAX_FORWARD_SPEED + (float)gameController.GetSpeedBonusForSkin((CHARACTER)(int)currentSkin)) * 10f)));
+            GUILayout.Label(string.Format("{0}: {1}", LocalizationController.GetText("Item.Abs.su"), (int)((Utils.MAX_FORWARD_SPEED + (float)gameController.GetSpeedBonusForSkin((CHARACTER)(int)currentSkin)) * 10f)));
             GUILayout.Label(string.Format("{0}: {1}", LocalizationController.GetText("Defense"), gameController.GetStartDefenseForSkin((CHARACTER)(int)currentSkin)));
             GUILayout.Label(string.Format("{0}: {1}", LocalizationController.GetText("Level"), gameController.GetLevelForSkin((CHARACTER)(int)currentSkin)));
             GUILayout.EndVertical();

@@ -27,7 +27,7 @@ public class UIBattleInventoryMessageBox : UIMessageBox {
 			
 			Sklad sklad = @global.gameController.GetWareItemBySlot(i);
 			if (sklad != null && sklad.item != null) {
-				int itemId = (int)sklad.GetItemId();
+				int itemId = sklad.GetItemId();
 				
 				if (index < images.Length) {
 					images[index].sprite = sklad.item.prefab.GetImage();
@@ -89,7 +89,7 @@ public class UIBattleInventoryMessageBox : UIMessageBox {
 			int index = i - 1;
 			Sklad sklad = @global.gameController.GetWareItemBySlot(i);
 			if (sklad != null && sklad.item != null) {
-				int itemId = (int)sklad.GetItemId();
+				int itemId = sklad.GetItemId();
 				
 				if (itemId == currentShieldId || itemId == currentWeaponId) {
 					selected[index].gameObject.SetActive(true);

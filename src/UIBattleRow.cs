@@ -16,6 +16,6 @@ public class UIBattleRow : MonoBehaviour {
 	public void OnBattleSelect() {
 		// Passes the hash to the multiplayer panel. The default of -1 is sent unchanged if the
 		// hash was never set.
-		@global.panelController.multiplayer.SendMessage("SelectBattle", (int) battleHash, SendMessageOptions.DontRequireReceiver);
+		@global.panelController.multiplayer.SendMessage("SelectBattle", battleHash, SendMessageOptions.DontRequireReceiver);
 	}
 }

@@ -13,7 +13,7 @@ public class UIBuyConfirmationMessageBox : UIMessageBox {
 		
 		User user = @global.gameController.GetDBUser();
 		ObscuredInt playerLevel = @global.gameController.GetUserLevel();
-		ObscuredInt playerMoney = (ObscuredInt)user.GetMoney();
+		ObscuredInt playerMoney = user.GetMoney();
 		
 		UserItemPrefab itemResource = buyItem.prefab;
 		

@@ -33,7 +33,7 @@ public class UICreateBattleMessageBox : UIMessageBox
         // Dropdown option i gets the "GameMode.i" text, so option order must match the GAME_MODE
         // numbering.
         for (int i = 0; i < gameModeDropdown.options.Count; i++)
-            gameModeDropdown.options[i].text = LocalizationController.GetText(string.Format("GameMode.{0}", (int)i));
+            gameModeDropdown.options[i].text = LocalizationController.GetText(string.Format("GameMode.{0}", i));
 
         // The caption text is set by hand alongside value, so it shows the current mode even
         // before the dropdown redraws.
@@ -43,7 +43,7 @@ public class UICreateBattleMessageBox : UIMessageBox
         // Option i means i + 2 players, so the smallest choice is 2; OnMaxPlayersChanged adds the
         // same 2 back.
         for (int i = 0; i < maxPlayersDropdown.options.Count; i++)
-            maxPlayersDropdown.options[i].text = string.Format("{0}", (int)(i + 2));
+            maxPlayersDropdown.options[i].text = string.Format("{0}", i + 2);
 
         // A stored maxPlayers of 4 selects option 2.
         maxPlayersDropdown.value = @global.networkController.maxPlayers - 2;
@@ -51,7 +51,7 @@ public class UICreateBattleMessageBox : UIMessageBox
 
         // Option i means i bots, starting at zero, so the value maps to botCount unchanged.
         for (int i = 0; i < maxBotsDropdown.options.Count; i++)
-            maxBotsDropdown.options[i].text = string.Format("{0}", (int)i);
+            maxBotsDropdown.options[i].text = string.Format("{0}", i);
 
         maxBotsDropdown.value = @global.networkController.botCount;
         maxBotsDropdownText.text = string.Format("{0}", @global.networkController.botCount);

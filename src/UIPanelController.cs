@@ -47,7 +47,7 @@ public class UIPanelController : MonoBehaviour
 
 			// Splits the scroll view width minus 40 into three columns. For example, 1000 wide
 			// gives 320.
-			grid.cellSize = new Vector2(((marketScrollView.GetComponent<RectTransform>().rect.width - 40) /3), grid.cellSize.y);
+			grid.cellSize = new Vector2(((marketScrollView.rect.width - 40) /3), grid.cellSize.y);
 
 			// Wider screens take more off each cell. At 1920x1080 the ratio is 1.78, so a 320 cell
 			// becomes 230. Below 1.48 nothing is taken off.

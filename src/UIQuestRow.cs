@@ -24,7 +24,7 @@ public class UIQuestRow : MonoBehaviour {
 			return;
 		}
 		
-		User player = (User) @global.gameController.GetDBUser();
+		User player = @global.gameController.GetDBUser();
 		ObscuredInt score = @global.gameController.GetUserLevel();
 
 		if(score < quest.level) {

@@ -18,7 +18,7 @@ public class UISelectArenaMessageBox : UIMessageBox {
         Arena[] arenaArray = @global.gameController.GetArenaArray();
         // Content width is one 230-unit cell per arena, so the scroll range fits the row count;
         // for example, 4 arenas give 920 units.
-        arenaContent.GetComponent<RectTransform>().sizeDelta = new Vector2(arenaArray.Length * cellSize.x, cellSize.y);
+        arenaContent.sizeDelta = new Vector2(arenaArray.Length * cellSize.x, cellSize.y);
         for (int i = 0; i < arenaArray.Length; i++) {
             Arena l = arenaArray[i];
             // Each row starts one cell right of the previous one; SetParent with false keeps that

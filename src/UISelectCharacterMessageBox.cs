@@ -32,7 +32,7 @@ public class UISelectCharacterMessageBox : UIMessageBox {
         // 0.5 show as 55.
         string desc = string.Format("{0}: {1}\n{2}: {3}\n{4}: {5}\n{6}: {7}", 
                                     LocalizationController.GetText("Profile.PersonalData.Health"), @global.gameController.GetStartHealthForSkin((CHARACTER) currentSkin), 
-                                    LocalizationController.GetText("Item.Abs.su"), (int)(((float)Utils.MAX_FORWARD_SPEED + (float)@global.gameController.GetSpeedBonusForSkin((CHARACTER) currentSkin)) * 10.0f), 
+                                    LocalizationController.GetText("Item.Abs.su"), (int)((Utils.MAX_FORWARD_SPEED + (float)@global.gameController.GetSpeedBonusForSkin((CHARACTER) currentSkin)) * 10.0f), 
                                     LocalizationController.GetText("Defense"), @global.gameController.GetStartDefenseForSkin((CHARACTER) currentSkin),
                                     LocalizationController.GetText("Level") , @global.gameController.GetLevelForSkin((CHARACTER) currentSkin));
         description.text = desc;

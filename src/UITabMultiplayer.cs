@@ -469,7 +469,7 @@ public class UITabMultiplayer : UIBaseTab
             roomCount = 1;
         }
 
-		IComparer sort = (IComparer)new SortItemsByDateTime();
+		IComparer sort = new SortItemsByDateTime();
 		fightsList.Sort(sort);
 
 		UpdateFightStats();

@@ -38,7 +38,7 @@ public class UITabSettings : UIBaseTab {
 	/// </summary>
 	public override void OnBecomeActive() {
 		bool ru = LocalizationController.GetLanguage() == LANGUAGE.RUSSIAN;
-		user = (User)(@global.gameController.GetDBUser());
+		user = @global.gameController.GetDBUser();
 
 		SetCurrentTab(0);
 

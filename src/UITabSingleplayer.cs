@@ -198,7 +198,7 @@ public class UITabSingleplayer : UIBaseTab {
 	}
 	
 	public void UnloadScrollView() {
-		UIQuestRow[] rows = (UIQuestRow[]) questContent.GetComponentsInChildren<UIQuestRow>(true);
+		UIQuestRow[] rows = questContent.GetComponentsInChildren<UIQuestRow>(true);
 	
 		for(int i=0; i<rows.Length; i++){
 			Destroy(rows[i].gameObject);

@@ -25,7 +25,7 @@ public class UITop : UIBaseTab {
 
 	public override void OnBecomeActive()
 	{
-		user = (User)(@global.gameController.GetDBUser());
+		user = @global.gameController.GetDBUser();
 
 		// Without a cached rating, a load is started and the spinner stays until OnRatingLoaded.
 		if(!user.IsRatingCached()) {
@@ -236,7 +236,7 @@ public class UITop : UIBaseTab {
 	}
 
 	public void UnloadScrollView() {
-		UIRatingRow[] rows = (UIRatingRow[]) content.GetComponentsInChildren<UIRatingRow>(true);
+		UIRatingRow[] rows = content.GetComponentsInChildren<UIRatingRow>(true);
 		
 		for(int i=0; i<rows.Length; i++){
 			Destroy(rows[i].gameObject);
