@@ -4,8 +4,6 @@ public class PromoMessageBox : MessageBox
 {
     protected override void DrawWindow()
     {
-        User user = @global.gameController.GetDBUser();
-        
         GUILayout.BeginVertical();
         
         GUI.skin = mainMenu.smallDefaultSkin;

@@ -4,8 +4,6 @@ public class SocialMobileAdvertMessageBox : MessageBox
 {
 	protected override void DrawWindow()
 	{		
-		User user = @global.gameController.GetDBUser();
-		
 		GUI.skin = @global.gameController.buttonFullSkin;
 		
 		// Banner and open button both call OpenURL, so every path leads to the same store page;

@@ -87,7 +87,6 @@ public class TabFights : BaseTab {
 		GUILayout.Space(10);
 
 		PeerState state = PhotonNetwork.connectionStateDetailed;
-		Arena arena = gameController.GetSelectedArena();
 		if (state != PeerState.JoinedLobby)
 		{
 			GUILayout.BeginHorizontal();
@@ -290,7 +289,6 @@ public class TabFights : BaseTab {
 		fightsList.Clear();
 		string localizatedText = string.Empty;
 		string gameModeText = LocalizationController.GetText("GameMode.0");
-		Arena selectedArena = gameController.GetSelectedArena();
 		
 		foreach (RoomInfo room in PhotonNetwork.GetRoomList())
 		{

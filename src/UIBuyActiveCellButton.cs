@@ -39,8 +39,6 @@ public class UIBuyActiveCellButton : MonoBehaviour
             return;
         }
 
-        ObscuredInt currentMoney = dbUser.GetMoney();
-
         // The check uses the prefab price. When the balance is short, the out-of-money box is
         // shown and nothing is bought.
         if (oldMoney >= item.prefab.price)

@@ -40,7 +40,7 @@ public class UIChestRow : MonoBehaviour {
 	private void SetItemInSlot(int freeSlot) {
 		int id = item.GetId();
 		@global.audioController.PlayWeaponDrawingSoundByItemId(id);
-		@global.gameController.SetItemSlot(item.GetId(), freeSlot);
+		@global.gameController.SetItemSlot(id, freeSlot);
 		@global.panelController.SendMessageToCurrentPanel("UpdateInvenory");
 	}
 }

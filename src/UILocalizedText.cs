@@ -17,8 +17,7 @@ public class UILocalizedText : MonoBehaviour {
 	public void UpdateTextLocalization() {
 		// Before Start runs text is null, so an early language refresh does nothing here.
 		if (text != null) {
-			String localizedText = LocalizationController.GetText(this.localizedText);
-			text.text = localizedText;
+			text.text = LocalizationController.GetText(localizedText);
 		}
 	}
 }

@@ -137,8 +137,6 @@ public class UIMainMenu : UIMenuBase {
 	/// Order matters: update first, then level-up, network error, invite and rating.
 	/// </summary>
 	public void ShowPopupAtStart() {
-		User user = @global.gameController.GetDBUser();
-		
 		// Popups in queue
 		popupQueue.Enqueue(POPUP.FORCE_UPDATE);
 		popupQueue.Enqueue(POPUP.LEVEL_UP);

@@ -52,8 +52,7 @@ public class UIOutOfMoneyMessageBox : UIMessageBox
         String userName = Parse.ParseUser.CurrentUser != null && Parse.ParseUser.CurrentUser.IsAuthenticated
             ? Parse.ParseUser.CurrentUser.Username
             : LocalizationController.GetText("OutOfMoneyMessageBox.MessageBox.accountTextNo.Auth");
-        string accountText = string.Format("{0}: {1}", LocalizationController.GetText("OutOfMoneyMessageBox.MessageBox.accountText.Auth"), userName);
-        this.accountText.text = accountText;
+        accountText.text = string.Format("{0}: {1}", LocalizationController.GetText("OutOfMoneyMessageBox.MessageBox.accountText.Auth"), userName);
     }
 
     /// <summary>

@@ -340,9 +340,6 @@ public class UITabMultiplayer : UIBaseTab
 		#region Fill Room Info from network 
 		string map = string.Empty;
         string gameMode = LocalizationController.GetText("GameMode.0");
-        string playerCount = LocalizationController.GetText("Fights.PlayerCount");
-
-        Arena arena = @global.gameController.GetSelectedArena();
 
         //get room list
         foreach (RoomInfo roomInfo in PhotonNetwork.GetRoomList())
@@ -740,8 +737,6 @@ public class UITabMultiplayer : UIBaseTab
     //fill new battle setup elements
     void InitCreateBattleTab()
     {
-        Arena arena = @global.gameController.GetSelectedArena();
-
         for(int i=0;i<gameModeDropdown.options.Count;i++)
         {
             gameModeDropdown.options[i].text = LocalizationController.GetText(string.Format("GameMode.{0}", i));

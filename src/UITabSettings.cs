@@ -37,7 +37,6 @@ public class UITabSettings : UIBaseTab {
 	/// the user field set here.
 	/// </summary>
 	public override void OnBecomeActive() {
-		bool ru = LocalizationController.GetLanguage() == LANGUAGE.RUSSIAN;
 		user = @global.gameController.GetDBUser();
 
 		SetCurrentTab(0);
@@ -80,7 +79,6 @@ public class UITabSettings : UIBaseTab {
 	}
 
 	void UpdateRegionButton() {
-		bool auto = @global.networkController.IsAutoRegionEnabled();
 		string r = user.GetSettingsValue(SETTINGS.REGION_ID);
 		// An empty region setting maps to index 0, the automatic option. A non-numeric value makes
 		// Convert.ToInt32 throw.

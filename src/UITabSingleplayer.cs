@@ -39,8 +39,6 @@ public class UITabSingleplayer : UIBaseTab {
 
 		SetCurrentTab(0);
 
-		Arena arena = @global.gameController.GetSelectedArena();
-
 		for(int i = 0; i < gameModeDropdown.options.Count; i++){
 			gameModeDropdown.options[i].text = LocalizationController.GetText("GameMode."+i);
 		}
