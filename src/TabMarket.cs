@@ -139,8 +139,8 @@ public class TabMarket : BaseTab
             GUILayout.Box(buttonTexture, GUILayout.Width(cellWidth), GUILayout.Height(cellHeight));
             GUILayout.Box(GetItemText(curentItem), GUILayout.Height(cellHeight));
 
-            // The skins change inside each row. Line 189 restores tableSkin so that the next row's
-            // boxes draw with it.
+            // The skins change inside each row. The tableSkin set after the buy button restores it
+            // so that the next row's boxes draw with it.
             GUI.skin = buyLabelSkin;
             GUILayout.BeginVertical(GUILayout.Width(150));
             // A price of zero or less shows as free. Such an item also passes the money check with
@@ -340,39 +340,39 @@ public class TabMarket : BaseTab
             }
         }
 
-        IComparer myComparer = new SortItemsById();
+        IComparer myComparer = new SortItemsByLevel();
         swordList.Sort(myComparer);
 
-        myComparer = new SortItemsById();
+        myComparer = new SortItemsByLevel();
         axeList.Sort(myComparer);
 
-        myComparer = new SortItemsById();
+        myComparer = new SortItemsByLevel();
         sword2List.Sort(myComparer);
 
-        myComparer = new SortItemsById();
+        myComparer = new SortItemsByLevel();
         shieldList.Sort(myComparer);
 
-        myComparer = new SortItemsById();
+        myComparer = new SortItemsByLevel();
         defendList.Sort(myComparer);
 
-        myComparer = new SortItemsById();
+        myComparer = new SortItemsByLevel();
         itemsList.Sort(myComparer);
     }
 
     public void SetStartScrollPos()
     {
         // This uses the userLevel field, which OnBecomeActive refreshes before calling here.
-        int prevLevel = 0;
-        // tempLevel starts at 1, so level-1 items never start a fallback group.
-        int tempLevel = 1;
+        int fallbackIndex = 0;
+        // fallbackLevel starts at 1, so level-1 items never start a fallback group.
+        int fallbackLevel = 1;
         itemsScrollPos = Vector2.zero;
         bool isFound = false;
         // Every item in the tab is queued for icon loading, not only the visible ones. The loop
         // runs to the end even after a match, so the queueing is never cut short.
         for (int i = 0 ; i < currentList.Count ; ++i)
         {
-            int index = System.Convert.ToInt32( ((Item)currentList[i]).GetId());
-            UserItemPrefab prefab = @global.gameController.GetUserItemDataById(index);
+            int itemId = ((Item)currentList[i]).GetId();
+            UserItemPrefab prefab = @global.gameController.GetUserItemDataById(itemId);
             mainMenu.AddItemForLoadingImage((Item)currentList[i]);
             if ( prefab != null && isFound == false)
             {
@@ -386,21 +386,21 @@ public class TabMarket : BaseTab
                     itemsScrollPos = new Vector2(0, i * 123);
                     isFound = true;
                 }
-                else if (tempLevel != prefab.level && prefab.level < userLevel)
+                else if (fallbackLevel != prefab.level && prefab.level < userLevel)
                 {
-                    tempLevel = prefab.level;
-                    prevLevel = i;
+                    fallbackLevel = prefab.level;
+                    fallbackIndex = i;
                 }
             }
         }
 
         if (isFound == false)
         {
-            // prevLevel 0 also means "nothing found", so a fallback group at index 0 leaves the
+            // fallbackIndex 0 also means "nothing found", so a fallback group at index 0 leaves the
             // view at the top, which is the same place.
-            if (prevLevel > 0)
+            if (fallbackIndex > 0)
             {
-                itemsScrollPos = new Vector2(0, prevLevel * 123 );
+                itemsScrollPos = new Vector2(0, fallbackIndex * 123 );
             }
         }
 
@@ -408,15 +408,14 @@ public class TabMarket : BaseTab
 
 
 
-    public class SortItemsById : IComparer
+    public class SortItemsByLevel : IComparer
     {
-        public SortItemsById()
+        public SortItemsByLevel()
         {
         }
  
         /// <summary>
-        /// Items are ordered by required level, ascending, not by id. Items without level data come
-        /// first.
+        /// Items are ordered by required level, ascending. Items without level data come first.
         /// </summary>
         int IComparer.Compare(System.Object obj1, System.Object obj2)
         {

@@ -35,7 +35,7 @@ public class UITabMarket : UIBaseTab
 	/// Orders items by prefab level, ascending. A null prefab on either side compares as equal, so
 	/// such items keep no defined place in the sort.
 	/// </summary>
-	public class SortItemsById : IComparer
+	public class SortItemsByLevel : IComparer
 	{
 		int IComparer.Compare(System.Object obj1, System.Object obj2)
 		{
@@ -287,14 +287,14 @@ public class UITabMarket : UIBaseTab
 		}
 
         // itemsList is not sorted here, so items keep the order returned by GetItemsList.
-        swordList.Sort(new SortItemsById());
-        axeList.Sort(new SortItemsById());
-        sword2List.Sort(new SortItemsById());
-        shieldList.Sort(new SortItemsById());
-        defendList.Sort(new SortItemsById());
+        swordList.Sort(new SortItemsByLevel());
+        axeList.Sort(new SortItemsByLevel());
+        sword2List.Sort(new SortItemsByLevel());
+        shieldList.Sort(new SortItemsByLevel());
+        defendList.Sort(new SortItemsByLevel());
         // availableItems is local and dropped after this method, so sorting it has no visible
         // effect.
-        availableItems.Sort(new SortItemsById());
+        availableItems.Sort(new SortItemsByLevel());
 	}
 	
 
@@ -313,20 +313,20 @@ public class UITabMarket : UIBaseTab
 	
 		List<RectTransform> list = new List<RectTransform>(); 	
 
-		// recommendLoss starts at 0, so a fallback candidate at index 0 looks the same as "no
+		// fallbackIndex starts at 0, so a fallback candidate at index 0 looks the same as "no
 		// candidate"; targetItemNum then stays 0 either way.
-		int recommendLoss = 0;
-		int smalestLoss = 1;
+		int fallbackIndex = 0;
+		int fallbackLevel = 1;
 		int targetItemNum = 0;
 
 		int lvl = (int)global.gameController.GetUserLevel();
-		bool bFinger = false;
+		bool targetFound = false;
 
 		// Rows are laid out top-down at 110-unit steps: three visible items sit at y = 0, -110,
 		// -220, and content height ends as 330. Items failing IsAvailable get no row.
-		for(int itemObj = 0; itemObj < currentList.Count; itemObj++)
+		for(int itemIndex = 0; itemIndex < currentList.Count; itemIndex++)
 		{
-			Item item = (Item)currentList[itemObj];
+			Item item = (Item)currentList[itemIndex];
 			
             if (!item.IsAvailable())
                 continue;
@@ -363,30 +363,30 @@ public class UITabMarket : UIBaseTab
 			// the last item met below the player's level whose level differs from the previous
 			// candidate is kept, which in a level-sorted list is the highest level under the
 			// player's.
-			if(prefab != null && !bFinger)
+			if(prefab != null && !targetFound)
 			{
 				if(prefab.level == (ObscuredInt)lvl)
 				{
 					// targetItemNum indexes the row list, which SnapToRect uses.
 					targetItemNum = list.Count - 1;
-					bFinger = true;
+					targetFound = true;
 				}
 				else
 				{
-					if(smalestLoss != (int)prefab.level && (int)prefab.level < lvl)
+					if(fallbackLevel != (int)prefab.level && (int)prefab.level < lvl)
 					{
-						smalestLoss = (int)prefab.level;
-						recommendLoss = list.Count - 1;
+						fallbackLevel = (int)prefab.level;
+						fallbackIndex = list.Count - 1;
 					}
 				}
 			}
 			
 		}
 
-		if(!bFinger)
+		if(!targetFound)
 		{
-			if(recommendLoss > 0)
-				targetItemNum = recommendLoss;
+			if(fallbackIndex > 0)
+				targetItemNum = fallbackIndex;
 		}
 
 		global.gameController.UpdateFontForObject(content.transform);
@@ -400,7 +400,7 @@ public class UITabMarket : UIBaseTab
 		// indices 0..5.
 		for(int i = 0; i < buttons.Length; i++)
 		{
-			buttons[i].interactable = (currentListIndex == i) ? false : true; 
+			buttons[i].interactable = currentListIndex != i;
 		}
 	}
 
