@@ -101,7 +101,7 @@ public class UIResetPasswordMessageBox : UIMessageBox
     {
         switch (Utils.IsValidEmail(emailText.text))
         {
-            case Utils.ValidateEmailErrors.None:
+            case EMAIL_VALIDATION_STATE.VALID:
                 break;
             default:
                 global.messageBoxController.HideAll();

@@ -72,12 +72,6 @@ public static class Utils
 	public static readonly Vector3 botSpawnPosition = new Vector3(0, -1000, 0);
 	public static readonly Vector3 moneySpawnPosition = new Vector3(0, -2000, 0);
 
-	/// <summary>The only result the reset-password dialog accepts.</summary>
-	public static class ValidateEmailErrors
-	{
-		public const EMAIL_VALIDATION_STATE None = EMAIL_VALIDATION_STATE.VALID;
-	}
-
 	public static bool IsOneHandedSword(int dbId)
 	{
 		return dbId >= 1 && dbId < 50;
