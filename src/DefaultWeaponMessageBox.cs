@@ -7,8 +7,8 @@ public class DefaultWeaponMessageBox : MessageBox {
     private Item defaultShield;
     
     protected override void OnShow() {
-        defaultSword = @global.gameController.GetItemById(1);
-        defaultShield = @global.gameController.GetItemById(150);
+        defaultSword = @global.gameController.GetItemById((int)ITEM_ID.FALSHION);
+        defaultShield = @global.gameController.GetItemById((int)ITEM_ID.BLACK_SHIELD);
     }
 
     protected override void DrawWindow() {
@@ -21,11 +21,11 @@ public class DefaultWeaponMessageBox : MessageBox {
         GUILayout.Space(10);
         GUILayout.BeginHorizontal();
         GUILayout.Box(mainMenu.defaultWeaponImage, GUILayout.Width(cellWidth), GUILayout.Height(cellHeight));
-        GUILayout.Box(GetItemText(), GUILayout.Width(isMobile ? 340 : 260), GUILayout.Height(cellHeight));
+        GUILayout.Box(GetSwordText(), GUILayout.Width(isMobile ? 340 : 260), GUILayout.Height(cellHeight));
         GUILayout.EndHorizontal();
         GUILayout.BeginHorizontal();
         GUILayout.Box(mainMenu.defaultWeaponImage, GUILayout.Width(cellWidth), GUILayout.Height(cellHeight));
-        GUILayout.Box(GetItemText2(), GUILayout.Width(isMobile ? 340 : 260), GUILayout.Height(cellHeight));
+        GUILayout.Box(GetShieldText(), GUILayout.Width(isMobile ? 340 : 260), GUILayout.Height(cellHeight));
         GUILayout.EndHorizontal();
         GUILayout.Space(10);
         GUI.skin = mainMenu.smallGreenSkin;
@@ -42,7 +42,7 @@ public class DefaultWeaponMessageBox : MessageBox {
         GUILayout.EndVertical();
     }
 
-    private string GetItemText() {
+    private string GetSwordText() {
         string itemName = defaultSword.GetName();
         UserItemPrefab prefab = defaultSword.prefab;
         if (prefab == null) {
@@ -53,7 +53,7 @@ public class DefaultWeaponMessageBox : MessageBox {
         return itemText;
     }
     
-    private string GetItemText2() {
+    private string GetShieldText() {
         string itemName = defaultShield.GetName();
         UserItemPrefab prefab = defaultShield.prefab;
         if (prefab == null) {

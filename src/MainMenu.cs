@@ -515,7 +515,7 @@ public class MainMenu : UIMenuBase
 	private bool ShowDefaultWeaponMessageBox()
 	{
 		// The default-weapon box appears only when the user has no item with id 1.
-		Item weapon = gameController.GetUserItemById(1);
+		Item weapon = gameController.GetUserItemById((int)ITEM_ID.FALSHION);
 		if (weapon == null)
 		{
 			string message = LocalizationController.GetText("MessageBox.DefaultWeapon.Header");
