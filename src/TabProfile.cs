@@ -43,7 +43,7 @@ public class TabProfile : BaseTab
     private ObscuredInt currentSkin = 0;
 
     private Vector2 scrollPos;
-    private Vector2 scrollPos2;
+    private Vector2 spareScrollPos;
     private Item itemTooltip;
     private bool activeItemTooltip;
     private int addNewCellTooltip;
@@ -258,13 +258,13 @@ public class TabProfile : BaseTab
             // marks an item as not active.
             for (int i = 1; i <= activeSlotsCount; i++)
             {
-                Sklad wareItem1 = gameController.GetWareItemBySlot(i);
-                if (wareItem1 != null && wareItem1.item != null)
+                Sklad activeWareItem = gameController.GetWareItemBySlot(i);
+                if (activeWareItem != null && activeWareItem.item != null)
                 {
                     GUILayout.BeginVertical();
                     GUI.skin = cellSkin;
 
-                    Texture2D texture = wareItem1.item.GetItemIcon();
+                    Texture2D texture = activeWareItem.item.GetItemIcon();
                     if (texture == null)
                     {
                         texture = loadingItemIcon;
@@ -275,7 +275,7 @@ public class TabProfile : BaseTab
                         // spare slot is free; otherwise an inventory-full message appears.
                         if (gameController.IsUserHaveFreeNonActiveItemSlot())
                         {
-                            gameController.SetItemSlot(wareItem1.item.GetId(), Utils.INVENTORY_FREE_SLOT);
+                            gameController.SetItemSlot(activeWareItem.item.GetId(), Utils.INVENTORY_FREE_SLOT);
                         }
                         else
                         {
@@ -292,11 +292,11 @@ public class TabProfile : BaseTab
                     // tested only on that event.
                     if (Event.current.type == EventType.Repaint && lastCellButtonRect.Contains(Event.current.mousePosition))
                     {
-                        itemTooltip = wareItem1.item;
+                        itemTooltip = activeWareItem.item;
                         activeItemTooltip = true;
                     }
 
-                    string dateEnd = wareItem1.GetDateEndText();
+                    string dateEnd = activeWareItem.GetDateEndText();
                     if (dateEnd != null)
                     {
                         // The expiry text is pinned 40 px wide in the cell's top-right corner, 3
@@ -307,7 +307,7 @@ public class TabProfile : BaseTab
                     GUI.skin = mainMenu.smallDefaultLeftAlignSkin;
                     GUILayout.BeginHorizontal();
                     string key = string.Format("{0} {1}", LocalizationController.GetText("Profile.PersonalData.Inventory.Key"), i);
-                    if (IsItemAutoActivated(wareItem1.item))
+                    if (IsItemAutoActivated(activeWareItem.item))
                     {
                         key = LocalizationController.GetText("Profile.PersonalData.InventoryAuto");
                     }
@@ -389,7 +389,7 @@ public class TabProfile : BaseTab
         {
             GUILayout.BeginHorizontal();
             GUILayout.Space(220);
-            scrollPos2 = GUILayout.BeginScrollView(scrollPos2, GUILayout.Height(113));
+            spareScrollPos = GUILayout.BeginScrollView(spareScrollPos, GUILayout.Height(113));
 
             GUILayout.BeginHorizontal();
             int inactiveSlotsCount = gameController.GetUserInventoryNotActiveSlotsCount();
@@ -400,10 +400,10 @@ public class TabProfile : BaseTab
             {
                 if (i < items.Count)
                 {
-                    Item item2 = (Item)items[i];
+                    Item spareItem = (Item)items[i];
 
                     GUI.skin = cellSkin;
-                    Texture2D texture = item2.GetItemIcon();
+                    Texture2D texture = spareItem.GetItemIcon();
                     if (texture == null)
                     {
                         texture = loadingItemIcon;
@@ -412,10 +412,10 @@ public class TabProfile : BaseTab
                     {
                         // Clicking a spare item moves it to a free active slot that can take it.
                         // INVENTORY_FREE_SLOT means none was found.
-                        int slot = gameController.GetFreeActiveItemSlotForItem(item2);
+                        int slot = gameController.GetFreeActiveItemSlotForItem(spareItem);
                         if (slot != Utils.INVENTORY_FREE_SLOT)
                         {
-                            gameController.SetItemSlot(item2.GetId(), slot);
+                            gameController.SetItemSlot(spareItem.GetId(), slot);
                         }
                         else
                         {
@@ -430,14 +430,14 @@ public class TabProfile : BaseTab
                     Rect lastCellButtonRect = GUILayoutUtility.GetLastRect();
                     if (Event.current.type == EventType.Repaint && lastCellButtonRect.Contains(Event.current.mousePosition))
                     {
-                        itemTooltip = item2;
+                        itemTooltip = spareItem;
                         activeItemTooltip = false;
                     }
 
-                    Sklad wareItem2 = gameController.GetWareItemById(item2.GetId());
-                    if (wareItem2 != null)
+                    Sklad spareWareItem = gameController.GetWareItemById(spareItem.GetId());
+                    if (spareWareItem != null)
                     {
-                        string dateEnd = wareItem2.GetDateEndText();
+                        string dateEnd = spareWareItem.GetDateEndText();
                         if (dateEnd != null)
                         {
                             GUI.Label(new Rect(lastCellButtonRect.x + lastCellButtonRect.width - 40, lastCellButtonRect.y - 3, 40, 30), dateEnd);
@@ -468,7 +468,7 @@ public class TabProfile : BaseTab
 
             if (!mainMenu.IsShowMessageBox())
             {
-                scrollPos2 = Utils.ScrollUpdate(scrollPos2);
+                spareScrollPos = Utils.ScrollUpdate(spareScrollPos);
             }
 
             GUILayout.Space(10);

@@ -59,7 +59,7 @@ public class UICreateBattleMessageBox : UIMessageBox
         levelToggle.isOn = @global.networkController.roomLevelLimitEnabled;
 
         GameObject newRow = null;
-        UIArenaRow battleRow = null;
+        UIArenaRow arenaRow = null;
         float positionX = 0;
 
         Arena[] arenas = @global.gameController.GetArenaArray();
@@ -72,12 +72,12 @@ public class UICreateBattleMessageBox : UIMessageBox
 
             newRow.transform.SetParent(content.transform, false);
 
-            battleRow = newRow.GetComponent<UIArenaRow>();
-            battleRow.description.text = arena.GetLocalizedName();
-            battleRow.arena = arena;
-            battleRow.image.sprite = arena.previewImage;
+            arenaRow = newRow.GetComponent<UIArenaRow>();
+            arenaRow.description.text = arena.GetLocalizedName();
+            arenaRow.arena = arena;
+            arenaRow.image.sprite = arena.previewImage;
             // Only the row of the selected arena shows its title marker.
-            battleRow.title.gameObject.SetActive( selectedArena == arena );
+            arenaRow.title.gameObject.SetActive( selectedArena == arena );
 
             positionX += 230;
         }

@@ -20,17 +20,17 @@ public class UISelectArenaMessageBox : UIMessageBox {
         // for example, 4 arenas give 920 units.
         arenaContent.sizeDelta = new Vector2(arenaArray.Length * cellSize.x, cellSize.y);
         for (int i = 0; i < arenaArray.Length; i++) {
-            Arena l = arenaArray[i];
+            Arena arena = arenaArray[i];
             // Each row starts one cell right of the previous one; SetParent with false keeps that
             // offset as a local position under the content.
             go = (GameObject) Instantiate(arenaRowPrefab, new Vector3(startPosX, 0, 0), Quaternion.identity);
             go.transform.SetParent(arenaContent.transform, false);
             row = go.GetComponent<UIArenaRow>();
-            row.description.text = l.GetLocalizedName();
-            row.arena = l;
-            row.image.sprite = l.previewImage;
+            row.description.text = arena.GetLocalizedName();
+            row.arena = arena;
+            row.image.sprite = arena.previewImage;
             // Only the row for the currently selected arena shows its title marker.
-            row.title.gameObject.SetActive(currentArena == l);
+            row.title.gameObject.SetActive(currentArena == arena);
             startPosX += cellSize.x;
         }
         @global.gameController.UpdateFontForObject(arenaContent.transform);

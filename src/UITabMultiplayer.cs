@@ -67,12 +67,12 @@ public class UITabMultiplayer : UIBaseTab
 		/// </summary>
 		int IComparer.Compare(object obj1, object obj2)
 		{
-            DateTime item1 = ((UserHostData)obj1).dateTime;
-            DateTime item2 = ((UserHostData)obj2).dateTime;
+            DateTime x = ((UserHostData)obj1).dateTime;
+            DateTime y = ((UserHostData)obj2).dateTime;
 
-            if (item1 > item2)
+            if (x > y)
                 return -1;
-            else if (item1 < item2)
+            else if (x < y)
                 return 1;
             else
                 return 0;
@@ -85,7 +85,7 @@ public class UITabMultiplayer : UIBaseTab
     ObscuredBool checkActivity = false;
     UnityEvent onCloseBlockedMessageBoxEvent = new UnityEvent(); 
 
-    #region UIBasePanel implementation
+    #region UIBaseTab implementation
     //setup event listeners (one time)
     void Start() 
     {
@@ -362,9 +362,9 @@ public class UITabMultiplayer : UIBaseTab
                 continue;
             }
 
-            UserHostData userHostDataClass = new UserHostData();
+            UserHostData hostData = new UserHostData();
             // Default sort date; rooms without a valid fightUpTime sort last.
-            userHostDataClass.dateTime = DateTime.Parse(minTime, CultureInfo.InvariantCulture);
+            hostData.dateTime = DateTime.Parse(minTime, CultureInfo.InvariantCulture);
 
             map = LocalizationController.GetText("Arena." + roomInfo.customProperties["arena"]);
 
@@ -391,14 +391,14 @@ public class UITabMultiplayer : UIBaseTab
             if (roomInfo.customProperties["roomName"] != null)
                 roomName = ((string)roomInfo.customProperties["roomName"]).Trim();
 
-            userHostDataClass.arena = (string)roomInfo.customProperties["arena"];
-            userHostDataClass.roomNameText = roomName;
-            userHostDataClass.arenaNameText = map;
-            userHostDataClass.playerCountText = string.Format("{0}/{1}", roomInfo.playerCount, roomInfo.maxPlayers);
-            userHostDataClass.gameModeText = gameMode;
+            hostData.arena = (string)roomInfo.customProperties["arena"];
+            hostData.roomNameText = roomName;
+            hostData.arenaNameText = map;
+            hostData.playerCountText = string.Format("{0}/{1}", roomInfo.playerCount, roomInfo.maxPlayers);
+            hostData.gameModeText = gameMode;
             // Hash identifies the row for SelectBattle and JoinGame; it is not the Photon room
             // name.
-            userHostDataClass.hash = roomInfo.GetHashCode();
+            hostData.hash = roomInfo.GetHashCode();
 
             string fightVersion = LocalizationController.GetText("Fights.VersionOld");
             // Rooms that do not send a version show the localized "old version" text, which then
@@ -407,13 +407,13 @@ public class UITabMultiplayer : UIBaseTab
             {
                 fightVersion = (string)roomInfo.customProperties["version"];
             }
-            userHostDataClass.version = fightVersion;
+            hostData.version = fightVersion;
 
             //Check room time
             DateTime updateTime;
             if (roomInfo.customProperties["fightUpTime"] != null && DateTime.TryParse((string)roomInfo.customProperties["fightUpTime"], CultureInfo.InvariantCulture, DateTimeStyles.None, out updateTime))
             {
-                userHostDataClass.dateTime = updateTime;
+                hostData.dateTime = updateTime;
 
                 //If room updated day and current user day is different
                 if (updateTime.Day != currentDateTime.Day)
@@ -423,18 +423,18 @@ public class UITabMultiplayer : UIBaseTab
 
                     //Set min date for skip rooms
                     if (hours > 24)
-                        userHostDataClass.dateTime = DateTime.Parse(minTime, CultureInfo.InvariantCulture);
+                        hostData.dateTime = DateTime.Parse(minTime, CultureInfo.InvariantCulture);
                 }
             }
 
-            userHostDataClass.room = roomInfo;
+            hostData.room = roomInfo;
 
             if (roomInfo.customProperties["levelLimit"] != null)
             {
-                userHostDataClass.levelLimit = (int)roomInfo.customProperties["levelLimit"];
+                hostData.levelLimit = (int)roomInfo.customProperties["levelLimit"];
             }
 
-            fightsList.Add(userHostDataClass);
+            fightsList.Add(hostData);
 		}
         #endregion
 
@@ -444,23 +444,23 @@ public class UITabMultiplayer : UIBaseTab
             Arena defaultArena = @global.gameController.GetDefaultArena();
 
             //Add fake room
-            UserHostData userHostDataClass = new UserHostData();
-            userHostDataClass.dateTime = DateTime.Parse(minTime, CultureInfo.InvariantCulture);
-            userHostDataClass.isFake = true;
-            userHostDataClass.room = new RoomInfo(string.Empty, null);
+            UserHostData hostData = new UserHostData();
+            hostData.dateTime = DateTime.Parse(minTime, CultureInfo.InvariantCulture);
+            hostData.isFake = true;
+            hostData.room = new RoomInfo(string.Empty, null);
 
             map = defaultArena.GetLocalizedName();
             gameMode = LocalizationController.GetText(string.Format("GameMode.{0}", 0));
 
-            userHostDataClass.arena = defaultArena.name;
-            userHostDataClass.roomNameText = LocalizationController.GetText("Welcome");
-            userHostDataClass.arenaNameText = map;
-            userHostDataClass.playerCountText = string.Format("{0}/{1}", Utils.FAKE_ROOM_BOT_COUNT, defaultArena.GetMaxPlayers());
-            userHostDataClass.gameModeText = gameMode;
-            userHostDataClass.version = @global.gameController.version;
+            hostData.arena = defaultArena.name;
+            hostData.roomNameText = LocalizationController.GetText("Welcome");
+            hostData.arenaNameText = map;
+            hostData.playerCountText = string.Format("{0}/{1}", Utils.FAKE_ROOM_BOT_COUNT, defaultArena.GetMaxPlayers());
+            hostData.gameModeText = gameMode;
+            hostData.version = @global.gameController.version;
             // Hash 0 is the fake room's key in SelectBattle and JoinGame.
-            userHostDataClass.hash = 0;
-            fightsList.Add(userHostDataClass);
+            hostData.hash = 0;
+            fightsList.Add(hostData);
 
             // Reports one active fight for the fake room even though no real rooms exist.
             roomCount = 1;
@@ -487,12 +487,12 @@ public class UITabMultiplayer : UIBaseTab
 			rowObject.transform.SetParent(content.transform, false);
 			row = rowObject.GetComponent<UIBattleRow>();
 
-            UserHostData userHostDataClass = (UserHostData)fightsList[i];
-            row.version.text = userHostDataClass.version;
-            row.battleName.text = userHostDataClass.roomNameText;
-            row.arena.text = userHostDataClass.arenaNameText;
-            row.players.text = userHostDataClass.playerCountText;
-			row.battleHash = userHostDataClass.hash;
+            UserHostData hostData = (UserHostData)fightsList[i];
+            row.version.text = hostData.version;
+            row.battleName.text = hostData.roomNameText;
+            row.arena.text = hostData.arenaNameText;
+            row.players.text = hostData.playerCountText;
+			row.battleHash = hostData.hash;
 
             Color color = Color.white;
             // Rows start with a transparent background; SelectBattle makes the selected one opaque
@@ -502,12 +502,12 @@ public class UITabMultiplayer : UIBaseTab
 
             string levelText = LocalizationController.GetText("Fights.LevelType");
             // levelLimit 0 means no limit and shows the generic level text.
-            if(userHostDataClass.levelLimit > 0)
+            if(hostData.levelLimit > 0)
             {
-                levelText =  string.Format("{0} - {1}", @global.gameController.GetLowerLevelByLevel(userHostDataClass.levelLimit), @global.gameController.GetHighLevelByLevel(userHostDataClass.levelLimit));
+                levelText =  string.Format("{0} - {1}", @global.gameController.GetLowerLevelByLevel(hostData.levelLimit), @global.gameController.GetHighLevelByLevel(hostData.levelLimit));
             }
             row.level.text = levelText;
-            row.gamemode.text = userHostDataClass.gameModeText;
+            row.gamemode.text = hostData.gameModeText;
 
             yPos = yPos - 50;
 		}
@@ -589,10 +589,10 @@ public class UITabMultiplayer : UIBaseTab
         // missing hash ends the join silently.
         for (int i=0;i<fightsList.Count;i++)
         {
-            UserHostData userHostDataClass = (UserHostData)fightsList[i];
-            if (userHostDataClass.hash == battleHash)
+            UserHostData hostData = (UserHostData)fightsList[i];
+            if (hostData.hash == battleHash)
             {
-                battle = userHostDataClass;
+                battle = hostData;
                 break;
             }
         }

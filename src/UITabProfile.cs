@@ -25,7 +25,7 @@ public class UITabProfile : UIBaseTab
 
     User user; //current user
 
-    #region UIBasePanel implementation
+    #region UIBaseTab implementation
     //called when this window first become visible
     public override void OnBecomeActive() 
     {

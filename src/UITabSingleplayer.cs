@@ -130,22 +130,22 @@ public class UITabSingleplayer : UIBaseTab {
 	/// that same level get a row, so one level's quests appear at a time.
 	/// </summary>
 	private void CreateQuests() {
-		GameObject item = null;
+		GameObject newRow = null;
 		UIQuestRow row;
-		int cur = 0;
+		int currentLevel = 0;
 		float pos = 0;
 		
 		foreach(Quest quest in @global.gameController.GetQuests()) {
 
 			bool finished = quest.IsFinished();
 
-			if(cur == (int) quest.level && cur != 0 || cur == 0) {
+			if(currentLevel == (int) quest.level && currentLevel != 0 || currentLevel == 0) {
 				if(!finished) {
-					cur = (int) quest.level;
+					currentLevel = (int) quest.level;
 
-					item = (GameObject) Instantiate(questRowPrefab, new Vector3(0, pos, 0), Quaternion.identity);
-					item.transform.SetParent(questContent.transform, false);
-					row = item.GetComponent<UIQuestRow>();
+					newRow = (GameObject) Instantiate(questRowPrefab, new Vector3(0, pos, 0), Quaternion.identity);
+					newRow.transform.SetParent(questContent.transform, false);
+					row = newRow.GetComponent<UIQuestRow>();
 					row.title.text = quest.GetTitle();
 					row.description.text = quest.GetDescription();
 					

@@ -140,7 +140,7 @@ public class UITop : UIBaseTab {
 	}
 
 	private void CreateTopForRatingList(IList<object> list) {
-		GameObject item = null;
+		GameObject newRow = null;
 		UIRatingRow row;
 		
 		float pos = 0;
@@ -160,10 +160,10 @@ public class UITop : UIBaseTab {
 				continue;
 			}
 
-			item = (GameObject) Instantiate(rowPrefab, new Vector3(0, pos, 0), Quaternion.identity);
-			item.transform.SetParent(content.transform, false);
+			newRow = (GameObject) Instantiate(rowPrefab, new Vector3(0, pos, 0), Quaternion.identity);
+			newRow.transform.SetParent(content.transform, false);
 		
-			row = item.GetComponent<UIRatingRow>();
+			row = newRow.GetComponent<UIRatingRow>();
 			row.background.gameObject.SetActive(false);
 
 			int kills = 0;
