@@ -318,7 +318,7 @@ public class TabFights : BaseTab {
 				if (room.customProperties["gameMode"] != null)
 				{
 					int gameMode = (int)room.customProperties["gameMode"];
-					if (gameMode < 3)
+					if (gameMode < (int)GAME_MODE.MAX_GAME_MODE)
 						gameModeText = LocalizationController.GetText(string.Format("GameMode.{0}", gameMode));
 					else continue;
 				}

@@ -373,7 +373,7 @@ public class UITabMultiplayer : UIBaseTab
                 int mode = (int)roomInfo.customProperties["gameMode"];
                 // Only modes 0 to 2 are listed; rooms with a higher mode or no mode are skipped
                 // after being counted in roomCount.
-                if (mode < 3)
+                if (mode < (int)GAME_MODE.MAX_GAME_MODE)
                 {
                     gameMode = LocalizationController.GetText(string.Format("GameMode.{0}", mode));
                 }
