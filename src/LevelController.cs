@@ -147,8 +147,6 @@ public class LevelController : Photon.MonoBehaviour
 
 		@global.gameController.SendScreenMetric("Level.Start");
 
-		string mapName = @global.gameController.GetShortSceneName(Application.loadedLevelName);
-
 		RecalcActivePlayers ();
 
 		spawners = (MonoSpawner[])FindObjectsOfType(typeof(MonoSpawner));
@@ -268,7 +266,6 @@ public class LevelController : Photon.MonoBehaviour
 		User user = @global.gameController.GetDBUser();
 		string deviceSettings;
 
-		deviceSettings = user.GetSettingsValue(SETTINGS.SHADOWS);
 		Light[] lights = (Light[])FindObjectsOfType (typeof(Light));
 
 		// Shadows are turned off on every light whatever the SHADOWS setting says.
@@ -362,9 +359,9 @@ public class LevelController : Photon.MonoBehaviour
 		// Creates two more coins than there are spawners. Scene view ids are allocated by the room
 		// owner, and every client spawns the coins with the same id.
 		for (int i=0; i<spawners.Length + 2; i++) {
-			int id1	= PhotonNetwork.AllocateSceneViewID();
+			int viewId	= PhotonNetwork.AllocateSceneViewID();
 
-			photonView.RPC("CallSpawnMoney", PhotonTargets.All, id1);
+			photonView.RPC("CallSpawnMoney", PhotonTargets.All, viewId);
 		}
 	}
 
@@ -1261,7 +1258,7 @@ public class LevelController : Photon.MonoBehaviour
 			if (player.IsMine()) {
 				if (player.IsAI()) {
 					photonView.RPC("CallSpawnPlayer", newPlayer, 
-			               (int)0, 
+			               0, 
 						   player.transform.position, 
 						   player.transform.rotation, 
 						   player.GetPhotonView().viewID, 
@@ -1826,7 +1823,7 @@ public class LevelController : Photon.MonoBehaviour
 	 * Spawn player
 	 */
 	[RPC]
-	private void CallSpawnPlayer(int botIndex, Vector3 pos, Quaternion rot, int id1, int skin, PhotonPlayer np, float respawnTime)
+	private void CallSpawnPlayer(int botIndex, Vector3 pos, Quaternion rot, int viewId, int skin, PhotonPlayer np, float respawnTime)
 	{
 		// The prefab is chosen by skin number and the view id is set before Init so that the
 		// Photon identity matches on every client.
@@ -1837,7 +1834,7 @@ public class LevelController : Photon.MonoBehaviour
 		MonoPlayer monoPlayer			= go.GetComponent<MonoPlayer>();
 		monoPlayer.SetData(respawnTime, skin);
 
-		go.GetComponent<PhotonView>().viewID = id1;
+		go.GetComponent<PhotonView>().viewID = viewId;
 
 		monoPlayer.Init (botIndex);
 
@@ -1848,18 +1845,18 @@ public class LevelController : Photon.MonoBehaviour
 	 * Spawn money
 	 */
 	[RPC]
-	private void CallSpawnMoney(int id1)
+	private void CallSpawnMoney(int viewId)
 	{
-		SpawnMoney(id1);
+		SpawnMoney(viewId);
 	}
 	
 	/**
 	 * Spawn money
 	 */
 	[RPC]
-	private void CallSpawnMoney(int id1, Vector3 newPosition, int ownerId, bool disabled)
+	private void CallSpawnMoney(int viewId, Vector3 newPosition, int ownerId, bool disabled)
 	{
-		MoneyDropped drop = SpawnMoney(id1);
+		MoneyDropped drop = SpawnMoney(viewId);
 		
 		// Restores the owner and the enabled state of an existing coin for a late joiner.
 		drop.ownerId 					= ownerId;
@@ -1869,12 +1866,12 @@ public class LevelController : Photon.MonoBehaviour
 	/**
 	 * Spawn money coin
 	 */
-	public MoneyDropped SpawnMoney(int id1)
+	public MoneyDropped SpawnMoney(int viewId)
 	{
 		Transform moneyPrefab 						= @global.gameController.GetDroppedMoneyPrefab ();
 		
 		Transform money 							= (Transform)Instantiate(moneyPrefab);
-		money.GetComponent<PhotonView>().viewID 	= id1;
+		money.GetComponent<PhotonView>().viewID 	= viewId;
 		
 		MoneyDropped moneyDropped					= money.GetComponent<MoneyDropped>();
 		moneyDropped.Init();
@@ -1948,8 +1945,6 @@ public class LevelController : Photon.MonoBehaviour
 		}
 
 		if (currentPlayer != null && currentPlayer.GetLifeState() == Utils.STATE_ALIVE) {
-			GAME_MODE mode = networkController.GetRoomGameMode();
-
 			if (!showRoundStats && topStats.gameObject.activeSelf) {
 				topStats.Show(false);
 				topTeamStats.Show(false);

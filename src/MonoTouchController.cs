@@ -444,7 +444,6 @@ public class MonoTouchController : MonoKeyboardController
     private float CalculateMoveTouchAngle(Vector2 pos)
     {
         Vector2 moveBackground = levelController.moveImageBackground.rect.size / 2f;
-        Vector2 zero = Vector2.zero;
 
         RectTransformUtility.ScreenPointToLocalPointInRectangle(levelController.moveImageBackground, pos, null, out pos);
         var result = pos - moveBackground;

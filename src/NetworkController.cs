@@ -57,8 +57,7 @@ public class NetworkController : Photon.MonoBehaviour
     {
         string lang = LocalizationController.GetLanguage();
 
-        string language = string.Empty;
-        language = string.Format("{0}android", lang);
+        string language = string.Format("{0}android", lang);
 
         if (IsAutoRegionEnabled())
         {
@@ -123,7 +122,7 @@ public class NetworkController : Photon.MonoBehaviour
     {
         string errorText = string.Empty;
 
-        if ((int)connectionErrorNumber < 7)
+        if (connectionErrorNumber < ConnectionErrorState.ErrorMaxState)
         {
             string locId = string.Format("Photon.Connection.Error{0}", (int)@global.networkController.connectionErrorNumber);
             errorText = LocalizationController.GetText(locId);

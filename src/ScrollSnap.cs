@@ -24,7 +24,7 @@ public class ScrollSnap: MonoBehaviour {
 		SnapToRect(GetCharacterBySkin(skin).GetComponent<RectTransform>());
 
 		for (int i = 0; i < Characters.Length; ++i) {
-			int reqLvl = (int)global.gameController.GetLevelForSkin((CHARACTER)Characters[i].type);
+			int reqLvl = (int)global.gameController.GetLevelForSkin(Characters[i].type);
 			int userLvl = (int)global.gameController.GetUserLevel();
 			// At or above the required level shows the preview, otherwise the silhouette.
 			Characters[i].GetComponent<UnityEngine.UI.Image>().sprite =  userLvl >= reqLvl ?  Characters[i].previewSprite : Characters[i].previewSilhouette;

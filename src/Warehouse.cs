@@ -291,7 +291,7 @@ public class Warehouse : MonoBehaviour
     {
         string data = string.Empty;
         // Hashtable order is not defined, so the saved order can differ from the order in tovars.
-        foreach (Sklad item in itemMap.Values as ICollection)
+        foreach (Sklad item in itemMap.Values)
         {
             string itemData = string.Format("{0}-{1}-{2}", item.item.GetId(), item.slot, item.dateend);
             if (data != string.Empty)
@@ -306,7 +306,7 @@ public class Warehouse : MonoBehaviour
     public void CheckExpiredItems(DateTime currentDate)
     {
         List<Sklad> expiredItems = new List<Sklad>();
-        foreach (Sklad item in itemMap.Values as ICollection)
+        foreach (Sklad item in itemMap.Values)
         {
             // Проверку на истечение срока
 
