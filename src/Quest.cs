@@ -58,8 +58,6 @@ public class Quest : MonoBehaviour
 	
 	public string GetDescription()
 	{
-		// The arena name is computed but not used in the returned text.
-		string arenaName = (arena != null? arena.GetLocalizedName(): LocalizationController.GetText("Random1"));
 		return string.Format("{0}\n{1}: {2}\n{3}: {4}", GetTaskText(), LocalizationController.GetText("Equipment"), GetEquipment(), LocalizationController.GetText("GameMode"), LocalizationController.GetText(string.Format("GameMode.{0}", (int)gameMode)).ToLower());
 	}
 	
@@ -261,13 +259,13 @@ public class Quest : MonoBehaviour
 				// level above 1, break the rule.
 				if (ware != null && ware.GetActive() > 0 && ware.GetActive() <= global.gameController.GetUserInventoryActiveSlotsCount() && ware.item.prefab.level > 1)
 				{
-					Item knife = global.gameController.GetItemById(1);
-					Item gloves = global.gameController.GetItemById(150);
-					Item boots = global.gameController.GetItemById(206);
+					Item sword = global.gameController.GetItemById((int)ITEM_ID.FALSHION);
+					Item shield = global.gameController.GetItemById((int)ITEM_ID.BLACK_SHIELD);
+					Item helmet = global.gameController.GetItemById((int)ITEM_ID.LIGHT_HELMET);
 
 					string msg = string.Format("{0} {1}, {2}, {3} {4}",
 						LocalizationController.GetText("Quest.Error.BreakingBad"),
-						knife.GetName(), gloves.GetName(), boots.GetName(),
+						sword.GetName(), shield.GetName(), helmet.GetName(),
 						LocalizationController.GetText("Etc")
 					);
 

@@ -288,10 +288,10 @@ public class User : MonoBehaviour
 	
 	public void AddDefaltInventory()
 	{
-        Item item = gameController.GetItemById(1);
-		Item item2 = gameController.GetItemById(150);
-		gameController.BuyItem(item);
-		gameController.BuyItem(item2);
+        Item sword = gameController.GetItemById((int)ITEM_ID.FALSHION);
+		Item shield = gameController.GetItemById((int)ITEM_ID.BLACK_SHIELD);
+		gameController.BuyItem(sword);
+		gameController.BuyItem(shield);
 	}
 
 	private void CheckNewUser()
@@ -1629,7 +1629,7 @@ public class User : MonoBehaviour
 
     public void onMarketPurchase(PurchasableVirtualItem pvi, string payload, Dictionary<string, string> extra)
     {
-		@global.gameController.SendMetric("Player", "BuyIapSuccess", ((Soomla.Store.VirtualItem)pvi).ItemId);
+		@global.gameController.SendMetric("Player", "BuyIapSuccess", pvi.ItemId);
 		
 		// выводим сообщение, что покупка удалась
 		if (global.messageBoxController != null) 
@@ -1643,7 +1643,7 @@ public class User : MonoBehaviour
 			}
 		}
       
-        string itemId = string.IsNullOrEmpty(((Soomla.Store.VirtualItem)pvi).ItemId) ? "unknown" : ((Soomla.Store.VirtualItem)pvi).ItemId;
+        string itemId = string.IsNullOrEmpty(pvi.ItemId) ? "unknown" : pvi.ItemId;
         string transactionId = "unknown";
 
         if (extra.ContainsKey("orderId")) 
@@ -1656,7 +1656,7 @@ public class User : MonoBehaviour
 
     public void onMarketPurchaseCancelled(PurchasableVirtualItem pvi)
     {
-				@global.gameController.SendMetric("Player", "BuyIapCanceled", ((Soomla.Store.VirtualItem)pvi).ItemId);
+				@global.gameController.SendMetric("Player", "BuyIapCanceled", pvi.ItemId);
 
 		if (global.messageBoxController != null && global.messageBoxController.outOfMoney != null) 
 		{
