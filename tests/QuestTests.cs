@@ -9,7 +9,6 @@ namespace Tests
 		/// <summary>A deadly blow from the player (a bot is stopped first, so that it does not dodge it).</summary>
 		static void Kill(Session game, object victim)
 		{
-			object human = BattleTests.Human(game);
 			if ((bool)Session.Call(victim, "IsAI"))
 			{
 				BattleTests.StopBrain(victim);

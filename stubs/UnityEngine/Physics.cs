@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): colliders as axis-aligned boxes, trigger messages each
 // fixed step, ray and line casts, CharacterController.Move, a NavMeshAgent that walks straight to its
-// destination, and an Animator that keeps its parameters and current state.
+// destination, and an Animator that keeps its parameters and when its current state began.
 using System;
 using System.Collections.Generic;
 
@@ -223,7 +223,6 @@ namespace UnityEngine
 		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 		readonly Dictionary<string, int> ints = new Dictionary<string, int>();
 		readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-		string state = "";
 		float stateStart;
 		public float speed { get; set; } = 1;
 		/// <summary>The length in seconds of every state.</summary>
@@ -234,8 +233,8 @@ namespace UnityEngine
 		public int GetInteger(string n) { int v; return ints.TryGetValue(n, out v) ? v : 0; }
 		public void SetBool(string n, bool v) { bools[n] = v; }
 		public bool GetBool(string n) { bool v; return bools.TryGetValue(n, out v) && v; }
-		public void Play(string stateName) { state = stateName; stateStart = Time.time; }
-		public void Play(string stateName, int layer, float normalizedTime) { state = stateName; stateStart = Time.time - normalizedTime * stateLength / Math.Max(speed, 1e-3f); }
+		public void Play(string stateName) { stateStart = Time.time; }
+		public void Play(string stateName, int layer, float normalizedTime) { stateStart = Time.time - normalizedTime * stateLength / Math.Max(speed, 1e-3f); }
 		public void CrossFade(string stateName, float transition) { Play(stateName); }
 		public void CrossFade(string stateName, float transition, int layer, float normalizedTime) { Play(stateName, layer, normalizedTime); }
 		public bool IsInTransition(int layer) { return false; }
