@@ -139,8 +139,8 @@ public class TabMarket : BaseTab
             GUILayout.Box(buttonTexture, GUILayout.Width(cellWidth), GUILayout.Height(cellHeight));
             GUILayout.Box(GetItemText(curentItem), GUILayout.Height(cellHeight));
 
-            // The skins change inside each row. The tableSkin set after the buy button restores it
-            // so that the next row's boxes draw with it.
+            // The skins change inside each row. Setting tableSkin again after the buy button lets
+            // the next row's boxes draw with it.
             GUI.skin = buyLabelSkin;
             GUILayout.BeginVertical(GUILayout.Width(150));
             // A price of zero or less shows as free. Such an item also passes the money check with
